@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GMBotContainer : MonoBehaviour {
+
+
+    public Transform bossPos;
+	public Transform[] playerPos;
+}

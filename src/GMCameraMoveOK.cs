@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GMCameraMoveOK : MonoBehaviour {
+	public void MoveOK()
+	{
+		Destroy(gameObject);
+	}
+}
