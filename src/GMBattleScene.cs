@@ -74,7 +74,7 @@ public class GMBattleScene : GMSceneBase {
         // A battle that is already showing ignores a new start request.
         if (!gameObject.activeSelf)
         {
-            MapSubData currentMap = GMMapMaker.Instance.makeBackGround;
+            GMMapBackground currentMap = GMMapMaker.Instance.makeBackGround;
             bgSpriteRenderer.sprite = currentMap.BattleSprite;
 
             gameObject.SetActive(true);
@@ -189,7 +189,7 @@ public class GMBattleScene : GMSceneBase {
                 if(monster != null) { 
                     // Tap damage lands only while the monster is idle, so taps during its
                     // animations are ignored.
-                    if(monster.STATE == StateBattle.IDLE)
+                    if(monster.STATE == AnimationType.IDLE)
                     {
                         monster.TouchDamage(Player.Playdata.battleAttack);
 

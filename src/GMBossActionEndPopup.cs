@@ -121,19 +121,19 @@ public class GMBossActionEndPopup : Popup.GMPopupBase
         switch (GMData.Player.Playdata.StageName.ToUpper())
         {
             case "SLIME2":
-                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP1, GMData.GMDBData.instance._tutorialLoader.MAP1);
+                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP1, GMDBData.instance._tutorialLoader.MAP1);
                 break;
             case "SLIME3":
-                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP2, GMData.GMDBData.instance._tutorialLoader.MAP2);
+                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP2, GMDBData.instance._tutorialLoader.MAP2);
                 break;
             case "ANT5":
-                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP3, GMData.GMDBData.instance._tutorialLoader.MAP3);
+                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP3, GMDBData.instance._tutorialLoader.MAP3);
                 break;
             case "GOBLIN4":
-                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP4, GMData.GMDBData.instance._tutorialLoader.MAP4);
+                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP4, GMDBData.instance._tutorialLoader.MAP4);
                 break;
             case "BUG8":
-                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP5, GMData.GMDBData.instance._tutorialLoader.MAP5);
+                GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.MAP5, GMDBData.instance._tutorialLoader.MAP5);
                 break;
             default:
                 GMSvData.UserSaveData.Save();

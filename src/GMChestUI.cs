@@ -70,7 +70,7 @@ public class GMChestUI : MonoBehaviour {
     {
         boxGrade = grade;
         boxName.SetID(chestName[boxGrade], LocalChange.LocalTarget.UI);
-        _lineSprite.spriteName = GMConst.GMConstData.GetTierLineSpriteName(boxGrade);
+        _lineSprite.spriteName = MyUtil.GMConst.GMConstData.GetTierLineSpriteName(boxGrade);
         _chestSprite.spriteName = chestSpriteName[boxGrade];
         _countLabel.text = NeedKeyCount(boxGrade).ToString();
         BoxRefresh();

@@ -48,7 +48,7 @@ public class GMDragInvenItem : UIDragDropItem
                     case GMInventory.INVENTORY_TYPE.SKILL:
                         GMInventory.DragCardEquipment(result.linkItem);
                         break;
-                    case GMInventory.INVENTORY_TYPE.MATERIAL:
+                    case GMInventory.INVENTORY_TYPE.SMITHY_MATERIAL:
                         GMInventory.DragMaterialSmithySlot(surface, result.linkItem);
                         break;
                     default: // 장착 관련 인벤 아이템 아님.

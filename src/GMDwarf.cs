@@ -218,6 +218,12 @@ public class GMDwarf : MonoBehaviour
 		RIGHT
 	}
 
+	// Animator State values (see SetIdle); the boss scene stands the party in the idle branch.
+	public enum STATE
+	{
+		READY = 1,
+	}
+
 	public void SetDirectioin(DIRECTION direction)
 	{
 		_thisTRS.localScale = new Vector3((int)direction == 0 ? -1f : 1f, 1);
@@ -347,7 +353,7 @@ public class GMDwarf : MonoBehaviour
 		GMSceneManager.SceneMgr.UiScene.HotkeyRefresh();
 	}
 
-	public void ExclamationMark(bool isActive, Transform parent)
+	public void ExclamationMark(bool isActive, Transform parent = null)
 	{
 		
 		if (isActive)

@@ -39,7 +39,7 @@ public class GMInvenSlot : MonoBehaviour
     /// </summary>
     private GMSlotMake make = new GMSlotMake();
 
-    public void Init(int panelDepth, int sortingOrder)
+    public void Init(int panelDepth, int sortingOrder = 0)
     {
         this.Empty();
         this.linkItem = null;

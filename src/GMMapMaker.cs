@@ -151,7 +151,7 @@ public class GMMapBackground
     if(monsterDB != null && animator != null)
     {
       animator.runtimeAnimatorController = monsterDB.controller;
-      animator.SetInteger("State", (int)GMMonster.ANIMATION_StATE.IDLE);
+      animator.SetInteger("State", (int)GMData.AnimationType.IDLE);
     }
 
     _dwarfBossPosition.Clear();
@@ -592,9 +592,9 @@ public class GMMapMaker : MonoBehaviour {
   public void BossDieAni()
   {
     Animator animator = BossMonsterTRS.GetComponentInChildren<Animator>();
-    animator.SetInteger("State", (int)GMMonster.ANIMATION_StATE.DIE);
+    animator.SetInteger("State", (int)GMData.AnimationType.DIE);
   }
-  public void SnakeCamera(float duration, float amount, Action complete)
+  public void SnakeCamera(float duration, float amount, Action complete = null)
   {
     GMSceneManager.SceneMgr.PlayScene._snakeCamera.Shake(GMSceneManager.SceneMgr.PlayScene._mainCameraTRS.localPosition, duration, amount, complete);
   }

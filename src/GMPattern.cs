@@ -128,7 +128,7 @@ public class GMPattern : MonoBehaviour {
 			_SearchBlockList.Clear ();
 
 			for (int i=defPosCnt; i < _blockList.Count; i++) {
-				if (_blockList [i]._blockType == GMPatternData.BLOCK_TYPE.EMPTY || _blockList [i]._blockType == GMPatternData.BLOCK_TYPE.GEMSTONE || _blockList [i]._blockType == GMPatternData.BLOCK_TYPE.MINERAL) {
+				if (_blockList [i]._blockType == GMPatternData.BLOCK_TYPE.BLOCK || _blockList [i]._blockType == GMPatternData.BLOCK_TYPE.GEMSTONE || _blockList [i]._blockType == GMPatternData.BLOCK_TYPE.MINERAL) {
 					_SearchBlockList.Add (_blockList [i]);
 				}
 			}
@@ -143,7 +143,7 @@ public class GMPattern : MonoBehaviour {
 
 
 	/// <summary>
-	/// Like the touch-block search but limited to EMPTY blocks; returns null when none exist.
+	/// Like the touch-block search but limited to plain BLOCK blocks; returns null when none exist.
 	/// </summary>
 	public GMBlock RandomBlock_OnlyBlock
 	{
@@ -158,7 +158,7 @@ public class GMPattern : MonoBehaviour {
 			_SearchBlockList.Clear ();
 
 			for (int i=defPosCnt; i < _blockList.Count; i++) {
-				if (_blockList [i]._blockType == GMPatternData.BLOCK_TYPE.EMPTY) {
+				if (_blockList [i]._blockType == GMPatternData.BLOCK_TYPE.BLOCK) {
 					_SearchBlockList.Add (_blockList [i]);
 				}
 			}

@@ -114,7 +114,7 @@ public class GMPlayerSkillSlot : MonoBehaviour
         }
         else
         {
-            DB = GMData.GMDBData.instance._playerSkillLoader.GetPlayerCashSkill(_cashSkillType);
+            DB = GMDBData.instance._playerSkillLoader.GetPlayerCashSkill(_cashSkillType);
             // Any skill type other than AUTO_CLICK reads the game speed skill level here.
             Level = (_cashSkillType == PLAYER_SKILL.AUTO_CLICK) ? GMData.Player.AutoClickSkill.LEVEL : GMData.Player.GameSpeedSkill.LEVEL;
             // Level 0 means the skill is not owned yet, so the slot is hidden.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GMConst;
+using MyUtil.GMConst;
 using GMData;
 using GMLocal;
 using Popup;

@@ -195,7 +195,7 @@ public class GMShopItemSlot : MonoBehaviour
 
         if (this.pType == ShopPopType.Card)
         {
-            if (GMLocal.Localize.LanguageType == GMLocal.LANG_TYPE.KOR)
+            if (GMLocal.Localize.LanguageType == GMData.LANGUAGE_TYPE.KOR)
                 this.itemSprite.spriteName = data.Name + "_KOR";
             else
                 this.itemSprite.spriteName = data.Name + "_USD";
@@ -478,7 +478,7 @@ public class GMShopItemSlot : MonoBehaviour
         this.priceDracon.SetID(data.DRAGON.ToString(),LocalChange.LocalTarget.UI);
         // The skill-pack sprite name has a suffix that depends on the language: "_KOR" for Korean
         // and "_USD" for everything else.
-        if (GMLocal.Localize.LanguageType == GMLocal.LANG_TYPE.KOR)
+        if (GMLocal.Localize.LanguageType == GMData.LANGUAGE_TYPE.KOR)
             this.itemSprite.spriteName = data.Name + "_KOR";
         else
             this.itemSprite.spriteName = data.Name + "_USD";

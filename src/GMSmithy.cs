@@ -40,8 +40,8 @@ public class GMSmithy : GMUIBase
 
     private void Awake()
     {
-        recipeLabelSpecial.color = GMConst.GMConstData.GradeLabelColor(GMData.GRADE.SPECIAL);
-        recipeLabelLegend.color = GMConst.GMConstData.GradeLabelColor(GMData.GRADE.LEGEND);
+        recipeLabelSpecial.color = MyUtil.GMConst.GMConstData.GradeLabelColor(GMData.GRADE.SPECIAL);
+        recipeLabelLegend.color = MyUtil.GMConst.GMConstData.GradeLabelColor(GMData.GRADE.LEGEND);
 
     }
 

@@ -48,7 +48,7 @@ public static class GMTutorialManager
     /// A completed or skipped conditional tutorial runs NextFunc at once; otherwise NextFunc runs
     /// when the tutorial ends.
     /// </summary>
-    static public void OnOpenTermsTutorial(TutorialTermsType type, int idx, System.Action NextFunc)
+    static public void OnOpenTermsTutorial(TutorialTermsType type, int idx, System.Action NextFunc = null)
     {
         if (!GMIntro.isIntroSceneStart)
         {

@@ -566,7 +566,7 @@ public class GMTutorialUI : MonoBehaviour
             for (int i = 0; i < 2; i++)
             {
                 Vector3 spotPosition = GMData.Player.party.GetPartyList[i].DWARF._thisTRS.position;
-                Transform effectTRS = MyUtil.UnityResources.Instantiate(trs);
+                Transform effectTRS = MyUtil.UnityResources.Instantiate<Transform>(trs);
                 effectTRS.position = spotPosition;
                 GMData.Player.party.GetPartyList[i].RecoveryHealth(100);
                 GMData.Player.party.GetPartyList[i].RecoveryStamina(100);
@@ -643,7 +643,7 @@ public class GMTutorialUI : MonoBehaviour
                 if (_char[i] != null && _char[i].DWARF != null)
                 {
                     Vector3 spotPosition = _char[i].DWARF._thisTRS.position;
-                    Transform effectTRS = MyUtil.UnityResources.Instantiate(trs);
+                    Transform effectTRS = MyUtil.UnityResources.Instantiate<Transform>(trs);
                     effectTRS.position = spotPosition;
                     _char[i].RecoveryStamina(_char[i].maxStats.Stamina);
                 }

@@ -301,8 +301,8 @@ namespace GMBattle
 			yield return new WaitForSeconds(waitTime);
 
 			// The turn waits until both fighters finish their animations and are back in IDLE.
-			while (_attacker.STATE != GMBattleCharacter.BATTLE_STATE.IDLE  ||
-			       _defender.STATE != GMBattleCharacter.BATTLE_STATE.IDLE)
+			while (_attacker.STATE != AnimationType.IDLE  ||
+			       _defender.STATE != AnimationType.IDLE)
 			{
 				yield return new WaitForEndOfFrame();
 			}

@@ -351,7 +351,7 @@ namespace GMData
         /// <summary>
         /// 스탯 새로 고침
         /// </summary>
-        public void StatsRefresh(bool isFull)
+        public void StatsRefresh(bool isFull = false)
         {
             DwarfStats dwarfStats = GMDBData.instance._dwarfStatsLoader.FindDwarf(this.ID);
 

@@ -38,7 +38,7 @@ namespace GMData {
 			Transform coin = _coinPrefab [Random.Range (0, _coinPrefab.Length)];
 
 			if (coin != null) {
-				Transform tr = MyUtil.UnityResources.Instantiate (coin);
+				Transform tr = MyUtil.UnityResources.Instantiate<Transform> (coin);
 
 				if (tr != null) {
 					tr.position = pos;

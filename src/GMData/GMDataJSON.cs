@@ -728,7 +728,7 @@ namespace GMData
             takeTick = UnbiasedTime.Instance.Now().Ticks;
         }
 
-        public void QuestPlay(DailyQuestData.TYPE type, int nTarget, string strTarget, int cnt = 1, JOB job = JOB.NONE)
+        public void QuestPlay(DailyQuestData.TYPE type, int nTarget = 0, string strTarget = "", int cnt = 1, JOB job = JOB.NONE)
         {
 			int AllClearCount = 0;
 			// Excludes the last slot, which is derived from the others rather than matched against

@@ -201,7 +201,7 @@ namespace GMData
         #endregion
 
         #region
-        public static void AllDwarfStatsRefresh(bool isFull)
+        public static void AllDwarfStatsRefresh(bool isFull = false)
         {
             for (int i = 0; i < Player.WorkerList.Count; i++)
                 Player.WorkerList[i].StatsRefresh(isFull);

@@ -212,7 +212,7 @@ public class GMRecipeLoader : ScriptableObject
 
                     // Non-weapon PIECE items are offset per job, e.g. item 5 for a chef becomes
                     // 2005; other jobs keep the base ID.
-                    if (item.part != ITEM_PART.Weapon && item.type == ARMOR_TYPE.PIECE)
+                    if (item.part != ITEM_PART.Weapon && item.type == TYPE.Equip)
                     {
                         switch (job)
                         {

@@ -267,7 +267,7 @@ namespace GMData
                 this.ReturnList.Clear();
                 for (int i = 0; i < this.ItemList.Count; i++)
                 {
-                    if (this.ItemList[i].TYPE == TYPE.Equipment)
+                    if (this.ItemList[i].TYPE == TYPE.Equip)
                     {
                         this.ReturnList.Add(this.ItemList[i]);
                     }
@@ -283,7 +283,7 @@ namespace GMData
             {
                 // Looks up item data for every equipment item on each call, so cost grows with the
                 // size of the inventory.
-                if ((this.ItemList[i].TYPE == TYPE.Equipment) && (GMDBData.instance._itemLoader.FindItem(this.ItemList[i].ID).job == job))
+                if ((this.ItemList[i].TYPE == TYPE.Equip) && (GMDBData.instance._itemLoader.FindItem(this.ItemList[i].ID).job == job))
                 {
                     this.ReturnList.Add(this.ItemList[i]);
                 }
@@ -296,7 +296,7 @@ namespace GMData
             this.ReturnList.Clear();
             for (int i = 0; i < this.ItemList.Count; i++)
             {
-                if ((this.ItemList[i].TYPE == TYPE.Equipment) && (GMDBData.instance._itemLoader.FindItem(this.ItemList[i].ID).part == part))
+                if ((this.ItemList[i].TYPE == TYPE.Equip) && (GMDBData.instance._itemLoader.FindItem(this.ItemList[i].ID).part == part))
                 {
                     this.ReturnList.Add(this.ItemList[i]);
                 }
@@ -309,7 +309,7 @@ namespace GMData
             this.ReturnList.Clear();
             for (int i = 0; i < this.ItemList.Count; i++)
             {
-                if (((this.ItemList[i].TYPE == TYPE.Equipment) && (GMDBData.instance._itemLoader.FindItem(this.ItemList[i].ID).part == part)) && (GMDBData.instance._itemLoader.FindItem(this.ItemList[i].ID).job == job))
+                if (((this.ItemList[i].TYPE == TYPE.Equip) && (GMDBData.instance._itemLoader.FindItem(this.ItemList[i].ID).part == part)) && (GMDBData.instance._itemLoader.FindItem(this.ItemList[i].ID).job == job))
                 {
                     this.ReturnList.Add(this.ItemList[i]);
                 }

@@ -123,7 +123,8 @@ namespace GMLocal
 					loader = null;
 				}
 
-				loader = Resources.Load<GMLocalizeLoader>("Localize/"+fileName);
+				loader = ScriptableObject.CreateInstance<GMLocalizeLoader>();
+				loader.LoadLocal(ZKCSV.Read(Resources.Load<TextAsset>("Localize/"+fileName)));
 			}
 		}
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using GMSvData;
-using Item;
 
 
 namespace GMSvData

@@ -61,7 +61,7 @@ namespace GMUI
                     break;
             }
      
-            tierSprite.spriteName = GMConst.GMConstData.GetTierLineSpriteName(tier-1);
+            tierSprite.spriteName = MyUtil.GMConst.GMConstData.GetTierLineSpriteName(tier-1);
             // The new marker is optional on the prefab, so a slot without one skips it.
             if (newSprite != null)
             {
@@ -114,9 +114,9 @@ namespace GMUI
 
             base.SetUI(isNew, itemDB.Tier, itemDB.grade, itemDB.type);
 
-            jobSprite.spriteName = GMConst.GMConstData.GetJobSpriteName(itemDB.job);
+            jobSprite.spriteName = MyUtil.GMConst.GMConstData.GetJobSpriteName(itemDB.job);
             iconSprite.spriteName = itemDB.spriteName;
-            divisionLabel.text = GMConst.GMConstData.GetItemDivisiton(itemDB.division);
+            divisionLabel.text = MyUtil.GMConst.GMConstData.GetItemDivisiton(itemDB.division);
             // Always hidden here. The item overload turns it back on from EquipTarget after this
             // call.
             equip.SetActive(false);
@@ -176,7 +176,7 @@ namespace GMUI
                         skillSlot[i].gameObject.SetActive(false);
                     }
                 }
-                faceSprite.sprite2D = GMConst.GMConstData.GetCharacterFaceSprite(db.CHAR_ID, 0);
+                faceSprite.sprite2D = MyUtil.GMConst.GMConstData.GetCharacterFaceSprite(db.CHAR_ID, 0);
             }
 
 
@@ -251,10 +251,10 @@ namespace GMUI
         /// </summary>
         public void SetCard(int id)
         {
-            faceSprite.sprite2D = GMConst.GMConstData.GetCharacterFaceSprite(GMDBData.instance._skillCardLoader.FindItem(id).CHAR_ID, 0);
+            faceSprite.sprite2D = MyUtil.GMConst.GMConstData.GetCharacterFaceSprite(GMDBData.instance._skillCardLoader.FindItem(id).CHAR_ID, 0);
             faceSprite.gameObject.SetActive(true);
 
-            tierSprite.spriteName = GMConst.GMConstData.GetTierBGSpriteName_C(0);
+            tierSprite.spriteName = MyUtil.GMConst.GMConstData.GetTierBGSpriteName_C(0);
             countLabel.gameObject.SetActive(false);
             iconSprite.gameObject.SetActive(false);
         }
@@ -264,9 +264,9 @@ namespace GMUI
             faceSprite.gameObject.SetActive(false);
 
             countLabel.gameObject.SetActive(true);
-            countLabel.text = GMConst.GMConstData.GetItemDivisiton(db.division);
+            countLabel.text = MyUtil.GMConst.GMConstData.GetItemDivisiton(db.division);
 
-            tierSprite.spriteName = GMConst.GMConstData.GetTierLineSpriteName(db.Tier - 1);
+            tierSprite.spriteName = MyUtil.GMConst.GMConstData.GetTierLineSpriteName(db.Tier - 1);
             tierSprite.gameObject.SetActive(true);
 
             iconSprite.spriteName = db.spriteName;
@@ -537,7 +537,7 @@ namespace GMUI
                 }
                 else
                 {
-                    job.spriteName = GMConst.GMConstData.GetJobSpriteName(recipeData.job);
+                    job.spriteName = MyUtil.GMConst.GMConstData.GetJobSpriteName(recipeData.job);
                     job.gameObject.SetActive(true);               
                 }
 

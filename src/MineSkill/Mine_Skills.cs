@@ -91,7 +91,7 @@ namespace MineSkill
 
 		        for (int i = savePattern._blockList.Count - 1; i >= attCount; i--)
 		        {
-			        if (savePattern._blockList[i]._blockType == GMData.BlockData.BLOCK_TYPE.Common)
+			        if (savePattern._blockList[i]._blockType == GMPatternData.BLOCK_TYPE.BLOCK)
 			        {
                         savePattern._blockList[i].Mining(_character, dmg, false);
 			        }

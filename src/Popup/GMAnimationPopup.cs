@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using static Popup.AnimationPopupData;
+using TYPE = Popup.AnimationPopupData.TYPE;
 
 namespace Popup
 {

@@ -137,7 +137,7 @@ namespace Popup
                         {
                             GMData.Player.Inven.AddMaterial(ID, CNT);
                         }
-                        else if (tampItemData.type == GMData.TYPE.Itm)
+                        else if (tampItemData.type == GMData.TYPE.Equip)
                         {
                             // Equipment items are added once, and CNT is ignored for them.
                             GMData.Player.Inven.AddItem(ID);

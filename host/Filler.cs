@@ -1,0 +1,137 @@
+// The generic filler: wires a prefab template as an unwritten scene would be, before any Awake runs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Filler
+{
+    const int MaxDepth = 6;
+    static readonly MethodInfo addComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
+    static readonly MethodInfo getComponent = typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes);
+
+    /// <summary>Array sizes the code indexes, by "DeclaringType.field".</summary>
+    public static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
+    /// <summary>How many blank children the object of a field has, for code that walks them (GetChild), by "DeclaringType.field".</summary>
+    public static readonly Dictionary<string, int> Kids = new Dictionary<string, int>();
+    /// <summary>Which prefab a prefab field holds: the component type of its template, by "DeclaringType.field" or "field".</summary>
+    public static readonly Dictionary<string, Type> PrefabOf = new Dictionary<string, Type>();
+    /// <summary>Makes (once per type) the template a prefab field points at.</summary>
+    public static Func<Type, GameObject> MakePrefab;
+    static readonly Dictionary<Type, GameObject> prefabs = new Dictionary<Type, GameObject>();
+    /// <summary>Components the host placed by hand: a field of their type in the same template points at them.</summary>
+    static readonly List<Component> placed = new List<Component>();
+
+    public static T Add<T>(GameObject g) where T : Component
+    {
+        var c = g.GetComponent<T>() ?? g.AddComponent<T>();
+        placed.Add(c);
+        return c;
+    }
+
+    /// <summary>A template child (not live) under parent, or a template root.</summary>
+    public static GameObject Child(GameObject parent, string name)
+    {
+        var g = EngineHost.NewPrefab(name);
+        if (parent != null) g.transform.SetParent(parent.transform, false);
+        return g;
+    }
+
+    public static void Fill(Component c) { Fill(c, c.gameObject, 0, ""); }
+
+    /// <summary>Gives each null serialized field of target a blank object or an instance, as Unity's serializer and an empty scene would.</summary>
+    static void Fill(object target, GameObject owner, int depth, string prefix)
+    {
+        for (var t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                var v = f.GetValue(target);
+                var ft = f.FieldType;
+                string name = prefix + f.Name;
+                int size;
+                bool sized = Sizes.TryGetValue(t.Name + "." + f.Name, out size);
+                Type prefab;
+                if (IsRef(ft) && v as Object == null && (PrefabOf.TryGetValue(t.Name + "." + f.Name, out prefab) || PrefabOf.TryGetValue(f.Name, out prefab)))
+                {
+                    GameObject g;
+                    if (!prefabs.TryGetValue(prefab, out g)) prefabs[prefab] = g = MakePrefab(prefab);
+                    f.SetValue(target, ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? g.transform : Get(g, ft));
+                }
+                else if (IsRef(ft))
+                {
+                    if (v as Object == null && !f.IsDefined(typeof(HideInInspector))) f.SetValue(target, v = Blank(ft, owner, name, depth));
+                    int kids;
+                    if (v as Object != null && Kids.TryGetValue(t.Name + "." + f.Name, out kids))
+                        for (var k = v is GameObject ? ((GameObject)v).transform : ((Component)v).transform; k.childCount < kids; ) Child(k.gameObject, k.childCount.ToString());
+                }
+                else if (ft.IsArray && !f.IsDefined(typeof(HideInInspector)))
+                {
+                    var a = (Array)v;
+                    if (a == null || sized && a.Length == 0) f.SetValue(target, a = Array.CreateInstance(ft.GetElementType(), sized ? size : 0));
+                    for (int i = 0; i < a.Length; i++)
+                        if (a.GetValue(i) == null || a.GetValue(i) is Object && (Object)a.GetValue(i) == null) a.SetValue(Value(ft.GetElementType(), owner, name + " " + i, depth), i);
+                }
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    if (v == null) f.SetValue(target, v = Activator.CreateInstance(ft));
+                    foreach (var e in (IList)v) if (e != null && IsData(e.GetType())) Fill(e, owner, depth + 1, name + ".");
+                }
+                else if (ft == typeof(string)) { if (v == null) f.SetValue(target, ""); }
+                else if (IsData(ft) && depth < MaxDepth)
+                {
+                    if (v == null) f.SetValue(target, v = Activator.CreateInstance(ft));
+                    Fill(v, owner, depth + 1, name + ".");
+                }
+            }
+    }
+
+    static bool IsRef(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+
+    static bool IsData(Type t)
+    {
+        return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
+            && !(t.Namespace ?? "").StartsWith("System") && t.GetConstructor(Type.EmptyTypes) != null;
+    }
+
+    static object Value(Type t, GameObject owner, string name, int depth)
+    {
+        if (IsRef(t)) return Blank(t, owner, name, depth);
+        if (t == typeof(string)) return "";
+        if (IsData(t)) { var v = Activator.CreateInstance(t); Fill(v, owner, depth + 1, name + "."); return v; }
+        return t.IsValueType ? Activator.CreateInstance(t) : null;
+    }
+
+    /// <summary>A new child object carrying the type (filled too), or the component of that type above it or placed by the host in this template.</summary>
+    static Object Blank(Type t, GameObject owner, string name, int depth)
+    {
+        if (t.Assembly != typeof(Object).Assembly)
+        {
+            var root = owner.transform;
+            for (var p = root; p != null; root = p, p = p.parent)
+                if (Get(p.gameObject, t) != null) return Get(p.gameObject, t);
+            foreach (var c in placed)
+                if (t.IsInstanceOfType(c) && c != null && Under(c.transform, root)) return c;
+        }
+        if (t.IsAbstract || depth >= MaxDepth) return null;
+        var g = Child(owner, name);
+        g.AddComponent<BoxCollider>();   // touchable, as NGUI's buttons are
+        if (t == typeof(GameObject)) return g;
+        if (t == typeof(Transform)) return g.transform;
+        var comp = (Component)addComponent.MakeGenericMethod(t).Invoke(g, null);
+        Fill(comp, g, depth + 1, "");
+        return comp;
+    }
+
+    static Component Get(GameObject g, Type t) { return (Component)getComponent.MakeGenericMethod(t).Invoke(g, null); }
+
+    static bool Under(Transform t, Transform root)
+    {
+        for (; t != null; t = t.parent) if (t == root) return true;
+        return false;
+    }
+
+    public static void Reset() { placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); }
+}

@@ -1,0 +1,286 @@
+// The scenes and prefabs the game loads, built as templates, filled by the generic filler, with by hand only
+// what no filler can know: which prefab a field holds, list entries, array sizes, names, tags and assets.
+using System;
+using System.Collections.Generic;
+using GMBattle;
+using GMUI;
+using Popup;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Scenes
+{
+    public const string First = "INTRO";
+
+    public static void Register()
+    {
+        Filler.Reset();
+        Sizes();
+        Filler.MakePrefab = t =>
+        {
+            var g = Filler.Child(null, t.Name);
+            Place(g, t);
+            if (t == typeof(UISprite)) Filler.Child(g, "Count").AddComponent<UILabel>();
+            FillAll(g);
+            return g;
+        };
+        var intro = Template<GMLogo>("UI Root (Intro)", g => { g.AddComponent<UIRoot>(); Filler.Add<GMIntro>(g); });
+        EngineHost.RegisterScene(First, () =>
+        {
+            var tutorialRoot = new GameObject("UI Root (Tutorial)");   // the intro tutorial lives on into PLAY
+            tutorialRoot.AddComponent<UIRoot>();
+            Object.DontDestroyOnLoad(tutorialRoot);
+            intro.GetComponent<GMIntro>().tutorialPanelTRS = tutorialRoot.transform;
+            Live(intro);
+        });
+
+        var play = Template<GMPlayScene>("PLAY", g =>
+        {
+            var cam = g.AddComponent<Camera>();
+            cam.orthographicSize = 115f;
+            g.tag = "MainCamera";
+            g.AddComponent<AudioListener>();
+            var s = g.GetComponent<GMPlayScene>();
+            s._mainCamera = cam;
+            s._mainCameraTRS = g.transform;
+        });
+        EngineHost.RegisterScene("PLAY", () => Live(play));
+
+        var ui = Template<GMUIScene>("UI Root", UIScene);
+        EngineHost.RegisterScene("UI", () => Live(ui));
+
+        var battle = Template<GMBattleScene>("BATTLE", BattleScene);
+        EngineHost.RegisterScene("BATTLE", () => Live(battle));
+
+        Prefabs();
+    }
+
+    static void Sizes()
+    {
+        var s = Filler.Sizes;
+        s["GMLogo.LogoObject"] = 2;
+        s["GMShop.saleSlots"] = 3; s["GMShop.dragonSlots"] = 6; s["GMShop.keySlots"] = 3; s["GMShop.exchageSlots"] = 3;
+        s["GMShop.packageSlots"] = 6; s["GMShop.recipeSlots"] = 3; s["GMShop.skillSlots"] = 6; s["GMShop.materialSlots"] = 6;
+        s["GMBotContainer.playerPos"] = 5;
+        s["MoneyInfoUI._KeyLabel"] = s["MoneyInfoUI._DragonLabel"] = s["MoneyInfoUI._CoinLabel"] = 1;
+        Filler.Kids["GMSmithy.slotParent"] = 9;
+        var p = Filler.PrefabOf;
+        foreach (var f in new[] { "slotPrefab", "invenSlotPrefab", "itemSlotPrefab" }) p[f] = typeof(GMInvenSlot);
+        p["GMAchivement.slotPrefab"] = typeof(GMAchivementSlot);
+        p["_slotPrefab"] = typeof(GMCharacterListSlot);
+        p["_cashSkillListSlotPrefab"] = typeof(GMMyInfoSkillSlot_Cash);
+        p["_coinSkillListSlotPrefab"] = typeof(GMMyInfoSkillSlot);
+        p["_materialPrefab"] = typeof(UISprite);
+        p["cardOpenPopup"] = typeof(GMCardOpenPopup);
+        p["cardPacOpenPopup"] = typeof(GMCardPacOpenPopup);
+    }
+
+    // ---- scenes ----
+
+    static void UIScene(GameObject root)
+    {
+        var s = root.GetComponent<GMUIScene>();
+        s._uiRoot = root.AddComponent<UIRoot>();
+        var popups = Filler.Child(root, "Popup Panel");
+        popups.tag = "PopupList";
+        s._popupPanel = popups.AddComponent<UIPanel>();
+        var screens = new Dictionary<UILinker.TYPE, Type>
+        {
+            { UILinker.TYPE.MyInfo, typeof(GMMyInfo) }, { UILinker.TYPE.Inventory, typeof(GMInventory) },
+            { UILinker.TYPE.Party, typeof(GMParty) }, { UILinker.TYPE.Smithy, typeof(GMSmithy) },
+            { UILinker.TYPE.Achivement, typeof(GMAchivement) }, { UILinker.TYPE.Shop, typeof(GMShop) },
+            { UILinker.TYPE.Mimimap, typeof(GMMinimap) }, { UILinker.TYPE.ADS, typeof(GMAdsUI) },
+        };
+        foreach (var e in screens)
+            s._uiList.Add(new UILinker { type = e.Key, ui = (GMUIBase)Place(Filler.Child(root, e.Value.Name), e.Value) });
+        var shop = root.GetComponentInChildren<GMShop>();
+        shop.shopLoader = ScriptableObject.CreateInstance<GMShopLoader>();
+        shop.shopLoader.LoadData(Resources.Load<TextAsset>("Table/GMShopLoader"));
+
+        // bottom menu buttons, unlocked by the tutorial steps that use them
+        var buttons = new[] { "Party Btn Sprite", "Inventory Btn Sprite", "MyInfo Btn Sprite", "Smithy Btn Sprite", "Shop Btn Sprite" };
+        var steps = new[] { 2, 3, 8, 9, 11 };
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            var b = Filler.Child(root, buttons[i]);
+            var c = b.AddComponent<GMTUtorialContainer>();
+            c.showID = steps[i];
+            c.lockObject = Filler.Child(b, "lock Sprite");
+            s._bottomButton.Add(b);
+        }
+        s.sculptTouchArea = Filler.Child(root, "Sculpt Touch Area");
+        s.sculptTouchArea.AddComponent<BoxCollider>();
+
+        foreach (POPUP_TYPE t in Enum.GetValues(typeof(POPUP_TYPE)))
+        {
+            Type c;
+            if (!popupTypes.TryGetValue(t, out c)) continue;
+            var p = Filler.Child(null, t.ToString());
+            var popup = (GMPopupBase)Place(p, c);
+            popup._popupType = t;
+            if (c == typeof(GMCouponPopup)) p.AddComponent<LorralioCoupon>();
+            if (c == typeof(GMBossActionLockPopup)) Filler.Child(p, "lock Sprite");
+            FillAll(p);
+            s._popupPrefab.Add(p.transform);
+        }
+    }
+
+    static readonly Dictionary<POPUP_TYPE, Type> popupTypes = new Dictionary<POPUP_TYPE, Type>
+    {
+        { POPUP_TYPE.YesOrNo, typeof(GMYesNoPopup) }, { POPUP_TYPE.TextOk, typeof(GMMessagePopup) },
+        { POPUP_TYPE.GameEnd, typeof(GMExitPopup) }, { POPUP_TYPE.MakeSuccess, typeof(GMMakeSuccessPopup) },
+        { POPUP_TYPE.MakeLoading, typeof(GMMakeLoadingPopup) }, { POPUP_TYPE.Party_Info, typeof(GMPartyInfoPopup) },
+        { POPUP_TYPE.YesOrNoText, typeof(GMYesNoTextPopup) }, { POPUP_TYPE.YesOrNoSkillCard, typeof(GMSkillCardPopup) },
+        { POPUP_TYPE.YesOrNoShopItem, typeof(GMShopItemPopup) }, { POPUP_TYPE.YesOrNoShopCardPac, typeof(GMShopCardPopup) },
+        { POPUP_TYPE.ChestPopup, typeof(GMChestOpenPopup) }, { POPUP_TYPE.CHESTListPopup, typeof(GMChestListPopup) },
+        { POPUP_TYPE.CardPacOpen, typeof(GMCardPacOpenPopup) }, { POPUP_TYPE.RecipeTake, typeof(GMTakeRecipePopup) },
+        { POPUP_TYPE.Notice, typeof(GMNoticePopup) }, { POPUP_TYPE.BOSS, typeof(GMBossActionPopup) },
+        { POPUP_TYPE.ANIMATION_POPUP, typeof(GMAnimationPopup) }, { POPUP_TYPE.MINI_GAME, typeof(GMMineralMiniGamePopup) },
+        { POPUP_TYPE.INVEN_ITEM_INFO, typeof(GMInvenItemPopup) }, { POPUP_TYPE.INVEN_MATERIAL_INFO, typeof(GMInvenMaterialPopup) },
+        { POPUP_TYPE.RECIPE_BASE, typeof(GMRecipeBasePopup) }, { POPUP_TYPE.RECIPE_ITEM, typeof(GMRecipeItemPopup) },
+        { POPUP_TYPE.RECIPE_MATERIAL, typeof(GMRecipeMaterialPopup) }, { POPUP_TYPE.COUNT_POPUP, typeof(GMCountPopup) },
+        { POPUP_TYPE.BOSS_END_LOCK, typeof(GMBossActionEndPopup) }, { POPUP_TYPE.GEM_MINIGAME, typeof(GMGemMinigamePopup) },
+        { POPUP_TYPE.ITEM_TAKE, typeof(GMTakeItemPopup) }, { POPUP_TYPE.FIND_CHARACTER, typeof(GMCharacterFindPopup) },
+        { POPUP_TYPE.JORMUNGAND_GRADE, typeof(GMJormungandGradePopup) }, { POPUP_TYPE.INVENTORY_BUY, typeof(GMInventoryBuyPopup) },
+        { POPUP_TYPE.LOCK, typeof(GMBossActionLockPopup) }, { POPUP_TYPE.OPTION, typeof(GMOptionPopup) },
+        { POPUP_TYPE.COUPON, typeof(GMCouponPopup) }, { POPUP_TYPE.TEXT_OK_CALLBACK, typeof(GMTextCallBackPopup) },
+        { POPUP_TYPE.CARD_LOADING, typeof(GMMakeLoadingPopup) }, { POPUP_TYPE.ITEM_TAKE_MESSAGE, typeof(GMTakeItemMessagePopup) },
+        { POPUP_TYPE.LEGEND_POPUP_1, typeof(GMShopLegendInfoPopup) }, { POPUP_TYPE.LEGEND_POPUP_2, typeof(GMShopLegendInfoPopup) },
+        { POPUP_TYPE.LEGEND_POPUP_3, typeof(GMShopLegendInfoPopup) }, { POPUP_TYPE.LEGEND_POPUP_4, typeof(GMShopLegendInfoPopup) },
+        { POPUP_TYPE.QUEST, typeof(GMHomeQuestUI) }, { POPUP_TYPE.TRADE, typeof(GMHomeTradeUI) }, { POPUP_TYPE.ANDVARY, typeof(GMAndvaryUI) },
+    };
+
+    static void BattleScene(GameObject root)
+    {
+        root.AddComponent<UIRoot>();
+    }
+
+    // ---- prefabs ----
+
+    static void Prefabs()
+    {
+        Register("Prefab/UI Root - Loading", Template<GMLoadingUI>("UI Root - Loading", g => g.AddComponent<UIRoot>()));
+        Register("Prefab/AudioSource", Plain("AudioSource", typeof(AudioSource)));
+        Register("Prefab/Tutorial Panel", Template<GMTutorialUI>("Tutorial Panel", TutorialPanel));
+        Register("Prefab/MapMaker", Template<GMMapMaker>("MapMaker", MapMaker));
+        Register("Prefab/Stage/TOP", Plain("TOP", typeof(SpriteRenderer)));
+        Filler.Child(Resources.Load<GameObject>("Prefab/Stage/TOP"), "Deco").AddComponent<SpriteRenderer>();
+        Register("Prefab/Stage/MID", Plain("MID", typeof(SpriteRenderer)));
+        Register("Prefab/Stage/BOT", Template<GMBotContainer>("BOT", g => g.AddComponent<SpriteRenderer>()));
+        Filler.Child(Resources.Load<GMBotContainer>("Prefab/Stage/BOT").bossPos.gameObject, "Boss").AddComponent<Animator>();
+        Register("Prefab/Sculpt", Template<GMSculpt>("Sculpt"));
+
+        var pool = Filler.Child(null, "SpawnPool");
+        var pools = new Dictionary<string, Type>
+        {
+            { "MiningEffect", typeof(GMMiningEffect) }, { "Touch Particle", typeof(GMParticleEffect) },
+            { "Dwarf exhausted", typeof(GMDwarfExhausted) }, { "Material", typeof(GMMaterial) },
+            { "Exclamation mark", typeof(GMExclamationMark) }, { "Damage Number", typeof(GMBattleDamageLabel) },
+            { "Cri Number", typeof(GMBattleDamageLabel) }, { "Miss Number", typeof(GMBattleMissLabel) },
+            { "Touch_battle", typeof(ParticleSystem) },
+        };
+        foreach (var e in pools)
+        {
+            var sp = Filler.Child(pool, e.Key).AddComponent<GMSpawn>();
+            sp.SpawnpoolName = e.Key;
+            sp._prefab = Plain(e.Key, e.Value).transform;
+        }
+        Register("Prefab/SpawnPool", pool);
+
+        var effects = new List<string> { "P_11021", "P_Fail" };
+        foreach (var d in ZKCSV.Read(Resources.Load<TextAsset>("Table/GMDwarfSkillLoader")))
+            foreach (var k in new[] { "baEffect", "baUIEffect" })
+                if (d[k].ToString() != "" && !effects.Contains(d[k].ToString())) effects.Add(d[k].ToString());
+        foreach (var name in effects) Register("MineEffect/" + name, Plain(name, typeof(ParticleSystem)));
+    }
+
+    static void TutorialPanel(GameObject g)
+    {
+        var t = g.GetComponent<GMTutorialUI>();
+        t.objectGroupTRS = Filler.Child(g, "objectGroupTRS").transform;
+        var id = Filler.Child(t.objectGroupTRS.gameObject, "ID Input");
+        Filler.Add<GMTutorialID_Input>(id);
+        id.SetActive(false);
+        Filler.Child(t.objectGroupTRS.gameObject, "UI Panel").SetActive(false);
+        t.fadeInOutPanel = Filler.Child(g, "fadeInOutPanel").AddComponent<UIPanel>();
+        Filler.Child(t.fadeInOutPanel.gameObject, "Sprite").AddComponent<UISprite>();
+        var text = Filler.Child(g, "textLabel");
+        t.textLabel = text.AddComponent<UILabel>();
+        t.typeEffect = text.AddComponent<TypewriterEffect>();
+        g.AddComponent<TypewriterWiring>();
+    }
+
+    /// <summary>The scene's event wiring of the typewriter's end to GMTutorialUI.FinishEffect, made on each copy.</summary>
+    public class TypewriterWiring : MonoBehaviour
+    {
+        void Awake() { var t = GetComponent<GMTutorialUI>(); t.typeEffect.onFinished.Add(t.FinishEffect); }
+    }
+
+    static void MapMaker(GameObject g)
+    {
+        var m = g.GetComponent<GMMapMaker>();
+        m._blockSprite = Resources.Load<Sprite>("Sprite/block");
+        m._blockPrefab = Template<GMBlock>("Block", b => b.AddComponent<SpriteRenderer>()).transform;
+        m._patternPrefab = Template<GMPattern>("Pattern").transform;
+        m._monsterPrefab = Template<GMMonster>("Monster").transform;
+        m._highMonsterPrefab = Template<GMMonster>("High Monster").transform;
+        m._chestPrefab = Template<GMMonster>("Chest", c => Filler.Add<GMChest>(c)).transform;
+        m._gemStonePrefab = Plain("GemStone", typeof(SpriteRenderer)).transform;
+        m._mineralPrefab = Plain("Mineral", typeof(SpriteRenderer)).transform;
+        m._bossMonsterPrefab = Template<GMMonster>("Boss Monster").transform;
+        m._dwarfPrefab = Template<GMDwarf>("Dwarf", d =>
+        {
+            var body = Filler.Child(d, "Body");
+            d.GetComponent<GMDwarf>()._animator = body.AddComponent<Animator>();
+            Filler.Add<GMDwarfAniFunc>(body);
+        }).transform;
+    }
+
+    // ---- helpers ----
+
+    /// <summary>A filled template root carrying T (and what build adds); prefabs and scenes are copies of it.</summary>
+    static GameObject Template<T>(string name, Action<GameObject> build = null) where T : Component
+    {
+        var g = Filler.Child(null, name);
+        Filler.Add<T>(g);
+        if (build != null) build(g);
+        FillAll(g);
+        return g;
+    }
+
+    static GameObject Plain(string name, Type t)
+    {
+        var g = Filler.Child(null, name);
+        Place(g, t);
+        FillAll(g);
+        return g;
+    }
+
+    static Component Place(GameObject g, Type t)
+    {
+        return (Component)typeof(Filler).GetMethod("Add").MakeGenericMethod(t).Invoke(null, new object[] { g });
+    }
+
+    static void FillAll(GameObject g)
+    {
+        var off = new List<GameObject>();
+        Activate(g.transform, off);
+        foreach (var c in g.GetComponentsInChildren<Component>()) Filler.Fill(c);
+        foreach (var o in off) o.SetActive(false);
+    }
+
+    static void Activate(Transform t, List<GameObject> off)
+    {
+        if (!t.gameObject.activeSelf) { off.Add(t.gameObject); t.gameObject.SetActive(true); }
+        for (int i = 0; i < t.childCount; i++) Activate(t.GetChild(i), off);
+    }
+
+    static void Register(string path, GameObject g) { EngineHost.RegisterPrefab(path, g); }
+
+    static void Live(GameObject template)
+    {
+        Debug.Log("[host] scene " + template.name);
+        var g = Object.Instantiate(template);
+        g.name = template.name;
+    }
+}
