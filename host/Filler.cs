@@ -16,6 +16,8 @@ public static class Filler
     public static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
     /// <summary>How many blank children the object of a field has, for code that walks them (GetChild), by "DeclaringType.field".</summary>
     public static readonly Dictionary<string, int> Kids = new Dictionary<string, int>();
+    /// <summary>Transform fields wired to the component's own object, by "DeclaringType.field".</summary>
+    public static readonly HashSet<string> Self = new HashSet<string>();
     /// <summary>Which prefab a prefab field holds: the component type of its template, by "DeclaringType.field" or "field".</summary>
     public static readonly Dictionary<string, Type> PrefabOf = new Dictionary<string, Type>();
     /// <summary>Makes (once per type) the template a prefab field points at.</summary>
@@ -60,6 +62,7 @@ public static class Filler
                     if (!prefabs.TryGetValue(prefab, out g)) prefabs[prefab] = g = MakePrefab(prefab);
                     f.SetValue(target, ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? g.transform : Get(g, ft));
                 }
+                else if (Self.Contains(t.Name + "." + f.Name)) f.SetValue(target, owner.transform);
                 else if (IsRef(ft))
                 {
                     if (v as Object == null && !f.IsDefined(typeof(HideInInspector))) f.SetValue(target, v = Blank(ft, owner, name, depth));
@@ -133,5 +136,5 @@ public static class Filler
         return false;
     }
 
-    public static void Reset() { placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); }
+    public static void Reset() { placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); Self.Clear(); }
 }

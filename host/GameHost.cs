@@ -1,12 +1,16 @@
 // The host's part of Unity: boots the first scene, runs frames at a fixed step, plays the player's
 // actions and prints the screen as text. Program.cs and the tests use it.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using GMData;
+using GMSceneManager;
 
 public static class GameHost
 {
@@ -18,6 +22,7 @@ public static class GameHost
     {
         EngineHost.Reset();
         EngineHost.SetDataPath(dataFolder);
+        seen.Clear();
         Scenes.Register();
         SceneManager.LoadScene(Scenes.First);
         EngineHost.Frame(Step);
@@ -25,26 +30,64 @@ public static class GameHost
 
     public static void RunSeconds(float seconds)
     {
-        for (float t = 0; t < seconds && !EngineHost.QuitRequested; t += Step) EngineHost.Frame(Step);
+        for (float t = 0; t < seconds && !EngineHost.QuitRequested; t += Step) { EngineHost.Frame(Step); Watch(); }
     }
 
-    /// <summary>One player action: "Class.Method [arg]" calls that public method on each active component of
-    /// the class (for a UILabel field: types arg into it); "wait S"; "key Escape"; "screen".</summary>
+    /// <summary>Log lines for what the game shows only by its state (its own Debug.Log is compiled out): each
+    /// probe is printed when its value changes.</summary>
+    static readonly Dictionary<string, Func<string>> probes = new Dictionary<string, Func<string>>
+    {
+        { "loading", () => GMLoadingUI._loadingUI != null ? GMLoadingUI._loadingUI.label.text : null },
+        { "init", () => string.Join(" ", new GMSceneBase[] { SceneMgr.PlayScene, SceneMgr.UiScene, SceneMgr.BattleScene }
+            .Where(sc => sc != null && (bool)initialized.GetValue(sc)).Select(sc => sc.name)) },
+        { "tables", () => dbInstance.GetValue(null) == null ? null : typeof(GMDBData).GetFields().Count(f => f.GetValue(GMDBData.instance) != null) + " tables loaded" },
+        { "save", () => string.Join(", ", Directory.GetFiles(Application.persistentDataPath).Select(Path.GetFileName).OrderBy(n => n)) },
+        { "map", () => GMMapMaker.Instance == null ? null : "stage " + Player.Playdata.StageName + " (map " + Player.Playdata.MAP + "): "
+            + GMMapMaker.Instance.PatternCount + " patterns" },
+        { "dwarves", () => string.Join(", ", Player.party.GetPartyList.Where(c => c != null && c.DWARF != null)
+            .Select(c => c.ID + (c.DWARF.transform.parent == null ? " waiting" : " on " + c.DWARF.transform.parent.parent.name + " " + c.DWARF.transform.position))) },
+    };
+    static readonly Dictionary<string, string> seen = new Dictionary<string, string>();
+    static readonly FieldInfo initialized = typeof(GMSceneBase).GetField("_initialize", BindingFlags.NonPublic | BindingFlags.Instance);
+    static readonly FieldInfo dbInstance = typeof(GMDBData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+
+    static void Watch()
+    {
+        foreach (var p in probes)
+        {
+            string v, old;
+            try { v = p.Value(); } catch (Exception) { v = null; }
+            if (string.IsNullOrEmpty(v) || seen.TryGetValue(p.Key, out old) && old == v) continue;
+            seen[p.Key] = v;
+            Console.WriteLine("[" + p.Key + "] " + v);
+        }
+    }
+
+    /// <summary>One player action: "Class.Method [arg] [@ path]" calls that public method on each active component
+    /// of the class (on objects whose path contains path; arg converted to the parameter's type, an object named by
+    /// the end of its path for a GameObject/component); for a UILabel field it types arg into it; "wait S";
+    /// "key Escape"; "screen".</summary>
     public static string Act(string line)
     {
         line = line.Trim();
         if (line.Length == 0 || line.StartsWith("#")) return "";
+        int at = line.IndexOf(" @ ");
+        string only = at < 0 ? null : line.Substring(at + 3).Trim();
+        if (at >= 0) line = line.Substring(0, at).Trim();
         int sp = line.IndexOf(' ');
         string head = sp < 0 ? line : line.Substring(0, sp), arg = sp < 0 ? null : line.Substring(sp + 1).Trim();
         if (head == "wait") { RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); return ""; }
         if (head == "screen") return Screen();
+        if (head == "dumpf") return string.Join("\n", Active().Where(c => c.GetType().Name == arg).SelectMany(c => c.GetType().GetFields(BindingFlags.Instance|BindingFlags.NonPublic|BindingFlags.Public|BindingFlags.DeclaredOnly).Select(f => f.Name + "=" + f.GetValue(c)))) + "\nisAction=" + SceneMgr.isAction + " cur=" + GMMapMaker.CurrentPattern;
+        if (head == "dumpx") return string.Join("\n", EngineHost.AllObjects.Where(g => g.name.Contains(arg)).Select(g => PathOf(g.transform) + " " + g.transform.position + " active=" + g.activeInHierarchy));
         if (head == "key") { EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); EngineHost.Frame(Step); return ""; }
         int dot = head.LastIndexOf('.');
         if (dot < 0) return "unknown action: " + line;
         string cls = head.Substring(0, dot), member = head.Substring(dot + 1);
         var type = game.GetTypes().Concat(stubs.GetTypes()).FirstOrDefault(t => t.FullName == cls || t.Name == cls);
         if (type == null) return "no class " + cls;
-        var targets = Active().Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)).ToArray();
+        var targets = Active().Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)
+            && (only == null || PathOf(c.transform).Contains(only))).ToArray();
         if (targets.Length == 0) return "no active " + cls;
         var field = type.GetField(member);
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -55,7 +98,7 @@ public static class GameHost
             if (field != null && field.FieldType == typeof(UILabel)) { ((UILabel)field.GetValue(c)).text = arg; continue; }
             object[] args = arg == null ? null : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
             try { method.Invoke(c, args); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
         }
         return "";
     }
@@ -63,6 +106,11 @@ public static class GameHost
     static object Convert(string s, Type t)
     {
         if (t.IsEnum) return Enum.Parse(t, s, true);
+        if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+        {
+            var c = Active().FirstOrDefault(x => t.IsInstanceOfType(x.gameObject == x ? null : t == typeof(GameObject) ? (object)x.gameObject : x) && PathOf(x.transform).EndsWith(s));
+            return c == null ? null : t == typeof(GameObject) ? (object)c.gameObject : c;
+        }
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 
@@ -81,11 +129,11 @@ public static class GameHost
                 string shown = w is UILabel ? "\"" + ((UILabel)w).text.Replace("\n", "\\n") + "\""
                     : w is UISprite ? "[" + ((UISprite)w).spriteName + "]"
                     : w is UI2DSprite ? "[" + (((UI2DSprite)w).sprite2D != null ? ((UI2DSprite)w).sprite2D.name : "") + "]" : null;
-                if (shown != null && shown != "\"\"" && !(w is UISprite && shown == "[]") && w.enabled) sb.Append(Path(w.transform)).Append(": ").Append(shown)
+                if (shown != null && shown != "\"\"" && !(w is UISprite && shown == "[]") && w.enabled) sb.Append(PathOf(w.transform)).Append(": ").Append(shown)
                     .Append(w.alpha < 1f ? " (alpha " + w.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "").Append('\n');
             }
         return sb.ToString();
     }
 
-    static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+    static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 }

@@ -31,7 +31,7 @@ public static class Scenes
             tutorialRoot.AddComponent<UIRoot>();
             Object.DontDestroyOnLoad(tutorialRoot);
             intro.GetComponent<GMIntro>().tutorialPanelTRS = tutorialRoot.transform;
-            Live(intro);
+            Live(First, intro);
         });
 
         var play = Template<GMPlayScene>("PLAY", g =>
@@ -44,13 +44,13 @@ public static class Scenes
             s._mainCamera = cam;
             s._mainCameraTRS = g.transform;
         });
-        EngineHost.RegisterScene("PLAY", () => Live(play));
+        EngineHost.RegisterScene("PLAY", () => Live("PLAY", play));
 
         var ui = Template<GMUIScene>("UI Root", UIScene);
-        EngineHost.RegisterScene("UI", () => Live(ui));
+        EngineHost.RegisterScene("UI", () => Live("UI", ui));
 
         var battle = Template<GMBattleScene>("BATTLE", BattleScene);
-        EngineHost.RegisterScene("BATTLE", () => Live(battle));
+        EngineHost.RegisterScene("BATTLE", () => Live("BATTLE", battle));
 
         Prefabs();
     }
@@ -64,6 +64,8 @@ public static class Scenes
         s["GMBotContainer.playerPos"] = 5;
         s["MoneyInfoUI._KeyLabel"] = s["MoneyInfoUI._DragonLabel"] = s["MoneyInfoUI._CoinLabel"] = 1;
         Filler.Kids["GMSmithy.slotParent"] = 9;
+        Filler.Self.Add("GMDwarf._thisTRS");
+        Filler.Self.Add("GMBattleCharacter._thisTRS");
         var p = Filler.PrefabOf;
         foreach (var f in new[] { "slotPrefab", "invenSlotPrefab", "itemSlotPrefab" }) p[f] = typeof(GMInvenSlot);
         p["GMAchivement.slotPrefab"] = typeof(GMAchivementSlot);
@@ -220,6 +222,7 @@ public static class Scenes
     {
         var m = g.GetComponent<GMMapMaker>();
         m._blockSprite = Resources.Load<Sprite>("Sprite/block");
+        m._intervalVec = new Vector3(10f, 10f, 5f);
         m._blockPrefab = Template<GMBlock>("Block", b => b.AddComponent<SpriteRenderer>()).transform;
         m._patternPrefab = Template<GMPattern>("Pattern").transform;
         m._monsterPrefab = Template<GMMonster>("Monster").transform;
@@ -277,9 +280,9 @@ public static class Scenes
 
     static void Register(string path, GameObject g) { EngineHost.RegisterPrefab(path, g); }
 
-    static void Live(GameObject template)
+    static void Live(string scene, GameObject template)
     {
-        Debug.Log("[host] scene " + template.name);
+        Console.WriteLine("[scene] " + scene);
         var g = Object.Instantiate(template);
         g.name = template.name;
     }

@@ -49,6 +49,9 @@ public class DukeManager : MonoBehaviour
         IgaworksUnityAOS.IgaworksUnityPluginAOS.Common.startApplication();
         IgaworksUnityAOS.IgaworksUnityPluginAOS.Common.startSession();
 
+        // Rewarded video
+        OneWayManager.Init();
+
         // Retention
         start_time = TimeManager.Now;
     }

@@ -144,6 +144,7 @@ public class GMUIScene : GMSceneBase
         Clk_CloseUI();
         
         RefreshUI();
+        materialInfo.Init(this);
 
         // Maps each linked panel to its typed field by UILinker type; a wrong pairing throws on
         // the cast. Every linked panel is initialized and then hidden.
@@ -199,6 +200,7 @@ public class GMUIScene : GMSceneBase
         // loaded data.
         GMSvData.UserSaveData.Load();        
         GMSceneManager.SceneMgr.UiScene._playerSkillUI.Refresh();
+        materialInfo.Refresh();
 
 
         for(int i = 0; i < helpMessage.Length; ++i)

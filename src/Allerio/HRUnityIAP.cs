@@ -45,6 +45,24 @@ namespace Allerio {
         shop.Purchase_Package_Process(productId);
       else if (productId.StartsWith(prefix + "pre_package_"))
         shop.Purchase_Premium_Process(productId);
+      else if (productId.StartsWith(prefix + "lg_package_"))
+        GrantLegend(productId[productId.Length - 1] - '1');
+    }
+
+    /// <summary>
+    /// Legend pack N (1..4) belongs to the worker, warrior, chef and thief slot in that order.
+    /// </summary>
+    static void GrantLegend(int tier) {
+      Popup.TakeItemData[] items = new[] { GMLegendItemSlot.WorkerData, GMLegendItemSlot.WarriorData, GMLegendItemSlot.ChefData, GMLegendItemSlot.ThiefData }[tier];
+      GMData.ShopItem_Package[] counts = { GMData.Player.shop.Legend2Tier1, GMData.Player.shop.Legend2Tier2, GMData.Player.shop.Legend2Tier3, GMData.Player.shop.Legend2Tier4 };
+      for (int i = 0; i < items.Length; i++)
+        GMData.Player.TakeItem(items[i].ID, items[i].Cnt);
+      counts[tier].BuyComplete();
+      for (int i = 0; i < GMLegendItemSlot.LegendListSlot.Count; i++)
+        GMLegendItemSlot.LegendListSlot[i].Refresh();
+      Popup.GMTakeItemPopup.takeItemArray = items;
+      Popup.Manager.Open(Popup.POPUP_TYPE.ITEM_TAKE);
+      GMSvData.UserSaveData.Save();
     }
   }
 }

@@ -47,43 +47,43 @@ namespace Allerio {
           itemName = "coin_11760";
           amount = 11760;
           break;
-        case "com.meldeto.dwarflikegold.package_1_ca":
+        case "com.meldeto.dwarflikegold.package_1":
           itemName = "package_beginner";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.package_2_ca":
+        case "com.meldeto.dwarflikegold.package_2":
           itemName = "package_intermediate";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.package_3_ca":
+        case "com.meldeto.dwarflikegold.package_3":
           itemName = "package_expert";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.pre_package_1_ca":
+        case "com.meldeto.dwarflikegold.pre_package_1":
           itemName = "package_premium1";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.pre_package_2_ca":
+        case "com.meldeto.dwarflikegold.pre_package_2":
           itemName = "package_premium2";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.pre_package_3_ca":
+        case "com.meldeto.dwarflikegold.pre_package_3":
           itemName = "package_premium3";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.lg_package_1_ca":
+        case "com.meldeto.dwarflikegold.lg_package_1":
           itemName = "package_slimeking";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.lg_package_2_ca":
+        case "com.meldeto.dwarflikegold.lg_package_2":
           itemName = "package_slimeking";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.lg_package_3_ca":
+        case "com.meldeto.dwarflikegold.lg_package_3":
           itemName = "package_slimeking";
           amount = 1;
           break;
-        case "com.meldeto.dwarflikegold.lg_package_4_ca":
+        case "com.meldeto.dwarflikegold.lg_package_4":
           itemName = "package_slimeking";
           amount = 1;
           break;
