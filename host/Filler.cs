@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -14,8 +15,9 @@ public static class Filler
 
     /// <summary>Array sizes the code indexes, by "DeclaringType.field".</summary>
     public static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
-    /// <summary>How many blank children the object of a field has, for code that walks them (GetChild), by "DeclaringType.field".</summary>
-    public static readonly Dictionary<string, int> Kids = new Dictionary<string, int>();
+    /// <summary>The blank children the object of a field has, for code that walks or finds them, by "DeclaringType.field":
+    /// names or counts, each optionally with a component ("+,empty,item:UISprite", "9", "40:GMDragInvenItem").</summary>
+    public static readonly Dictionary<string, string> Kids = new Dictionary<string, string>();
     /// <summary>Transform fields wired to the component's own object, by "DeclaringType.field".</summary>
     public static readonly HashSet<string> Self = new HashSet<string>();
     /// <summary>Which prefab a prefab field holds: the component type of its template, by "DeclaringType.field" or "field".</summary>
@@ -55,27 +57,29 @@ public static class Filler
                 string name = prefix + f.Name;
                 int size;
                 bool sized = Sizes.TryGetValue(t.Name + "." + f.Name, out size);
-                Type prefab;
-                if (IsRef(ft) && v as Object == null && (PrefabOf.TryGetValue(t.Name + "." + f.Name, out prefab) || PrefabOf.TryGetValue(f.Name, out prefab)))
+                var prefab = Prefab(t, f, ft.IsArray ? ft.GetElementType() : ft);
+                if (prefab != null && ft.IsArray && v == null)
                 {
-                    GameObject g;
-                    if (!prefabs.TryGetValue(prefab, out g)) prefabs[prefab] = g = MakePrefab(prefab);
-                    f.SetValue(target, ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? g.transform : Get(g, ft));
+                    var a = Array.CreateInstance(ft.GetElementType(), sized ? size : 0);
+                    for (int i = 0; i < a.Length; i++) a.SetValue(prefab, i);
+                    f.SetValue(target, a);
                 }
+                else if (prefab != null && v as Object == null) f.SetValue(target, prefab);
                 else if (Self.Contains(t.Name + "." + f.Name)) f.SetValue(target, owner.transform);
                 else if (IsRef(ft))
                 {
-                    if (v as Object == null && !f.IsDefined(typeof(HideInInspector))) f.SetValue(target, v = Blank(ft, owner, name, depth));
-                    int kids;
+                    string kids;
+                    if (v as Object != null || f.IsDefined(typeof(HideInInspector))) continue;
+                    f.SetValue(target, v = Blank(Concrete(t, f, ft), owner, name, depth));
                     if (v as Object != null && Kids.TryGetValue(t.Name + "." + f.Name, out kids))
-                        for (var k = v is GameObject ? ((GameObject)v).transform : ((Component)v).transform; k.childCount < kids; ) Child(k.gameObject, k.childCount.ToString());
+                        AddKids(v is GameObject ? (GameObject)v : ((Component)v).gameObject, kids);
                 }
                 else if (ft.IsArray && !f.IsDefined(typeof(HideInInspector)))
                 {
                     var a = (Array)v;
                     if (a == null || sized && a.Length == 0) f.SetValue(target, a = Array.CreateInstance(ft.GetElementType(), sized ? size : 0));
                     for (int i = 0; i < a.Length; i++)
-                        if (a.GetValue(i) == null || a.GetValue(i) is Object && (Object)a.GetValue(i) == null) a.SetValue(Value(ft.GetElementType(), owner, name + " " + i, depth), i);
+                        if (a.GetValue(i) == null || a.GetValue(i) is Object && (Object)a.GetValue(i) == null) a.SetValue(Value(Concrete(t, f, ft.GetElementType()), owner, name + " " + i, depth), i);
                 }
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 {
@@ -89,6 +93,35 @@ public static class Filler
                     Fill(v, owner, depth + 1, name + ".");
                 }
             }
+    }
+
+    static object Prefab(Type owner, FieldInfo f, Type ft)
+    {
+        Type t;
+        if (!IsRef(ft) || !PrefabOf.TryGetValue(owner.Name + "." + f.Name, out t) && !PrefabOf.TryGetValue(f.Name, out t)) return null;
+        GameObject g;
+        if (!prefabs.TryGetValue(t, out g)) prefabs[t] = g = MakePrefab(t);
+        return ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? g.transform : Get(g, ft);
+    }
+
+    /// <summary>The concrete type the host gives a field (or its elements) declared with a base type, by "DeclaringType.field".</summary>
+    public static readonly Dictionary<string, Type> TypeOf = new Dictionary<string, Type>();
+    static Type Concrete(Type owner, FieldInfo f, Type t) { Type c; return TypeOf.TryGetValue(owner.Name + "." + f.Name, out c) ? c : t; }
+
+    public static void AddKids(GameObject g, string kids)
+    {
+        foreach (var k in kids.Split(','))
+        {
+            var part = k.Split(':');
+            int n;
+            foreach (var name in int.TryParse(part[0], out n) ? Enumerable.Range(0, n).Select(i => i.ToString()) : new[] { part[0] })
+            {
+                var c = Child(g, name);
+                if (part.Length < 2) continue;
+                var t = typeof(UIWidget).Assembly.GetType(part[1]) ?? typeof(GMSceneBase).Assembly.GetType(part[1]);
+                Fill((Component)addComponent.MakeGenericMethod(t).Invoke(c, null));
+            }
+        }
     }
 
     static bool IsRef(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
@@ -136,5 +169,5 @@ public static class Filler
         return false;
     }
 
-    public static void Reset() { placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); Self.Clear(); }
+    public static void Reset() { placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); Self.Clear(); TypeOf.Clear(); }
 }

@@ -44,9 +44,15 @@ public static class GameHost
         { "save", () => string.Join(", ", Directory.GetFiles(Application.persistentDataPath).Select(Path.GetFileName).OrderBy(n => n)) },
         { "map", () => GMMapMaker.Instance == null ? null : "stage " + Player.Playdata.StageName + " (map " + Player.Playdata.MAP + "): "
             + GMMapMaker.Instance.PatternCount + " patterns" },
+        { "tutorial", () => Player.isTutorialOpen && GMTutorialManager.TutorialIndex >= 0 ? Row(GMTutorialManager.TutorialIndex) : null },
         { "dwarves", () => string.Join(", ", Player.party.GetPartyList.Where(c => c != null && c.DWARF != null)
             .Select(c => c.ID + (c.DWARF.transform.parent == null ? " waiting" : " on " + c.DWARF.transform.parent.parent.name + " " + c.DWARF.transform.position))) },
     };
+    static string Row(int i)
+    {
+        var r = GMDBData.instance._tutorialLoader.tutorialList[i];
+        return "row " + i + " " + r.type + " " + r.TargetID + " " + r.TEXT;
+    }
     static readonly Dictionary<string, string> seen = new Dictionary<string, string>();
     static readonly FieldInfo initialized = typeof(GMSceneBase).GetField("_initialize", BindingFlags.NonPublic | BindingFlags.Instance);
     static readonly FieldInfo dbInstance = typeof(GMDBData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
@@ -56,15 +62,15 @@ public static class GameHost
         foreach (var p in probes)
         {
             string v, old;
-            try { v = p.Value(); } catch (Exception) { v = null; }
-            if (string.IsNullOrEmpty(v) || seen.TryGetValue(p.Key, out old) && old == v) continue;
+            try { v = p.Value() ?? ""; } catch (Exception) { v = ""; }
+            if (string.IsNullOrEmpty(v.Trim()) || seen.TryGetValue(p.Key, out old) && old == v) continue;
             seen[p.Key] = v;
             Console.WriteLine("[" + p.Key + "] " + v);
         }
     }
 
-    /// <summary>One player action: "Class.Method [arg] [@ path]" calls that public method on each active component
-    /// of the class (on objects whose path contains path; arg converted to the parameter's type, an object named by
+    /// <summary>One player action: "Class.Method [arg] [@ path|N]" calls that public method on each active component
+    /// of the class (on objects whose path contains path, or the Nth only; arg converted to the parameter's type, an object named by
     /// the end of its path for a GameObject/component); for a UILabel field it types arg into it; "wait S";
     /// "key Escape"; "screen".</summary>
     public static string Act(string line)
@@ -79,6 +85,7 @@ public static class GameHost
         if (head == "wait") { RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); return ""; }
         if (head == "screen") return Screen();
         if (head == "dumpf") return string.Join("\n", Active().Where(c => c.GetType().Name == arg).SelectMany(c => c.GetType().GetFields(BindingFlags.Instance|BindingFlags.NonPublic|BindingFlags.Public|BindingFlags.DeclaredOnly).Select(f => f.Name + "=" + f.GetValue(c)))) + "\nisAction=" + SceneMgr.isAction + " cur=" + GMMapMaker.CurrentPattern;
+        if (head == "unreached") { var cf = typeof(GameObject).GetField("comps", BindingFlags.NonPublic | BindingFlags.Instance); var live = new HashSet<Type>(EngineHost.AllObjects.SelectMany(g => ((System.Collections.IList)cf.GetValue(g)).Cast<Component>()).Select(c => c.GetType())); return string.Join(" ", game.GetTypes().Where(ty => typeof(MonoBehaviour).IsAssignableFrom(ty) && !ty.IsAbstract && !live.Contains(ty)).Select(ty => ty.Name)); }
         if (head == "dumpx") return string.Join("\n", EngineHost.AllObjects.Where(g => g.name.Contains(arg)).Select(g => PathOf(g.transform) + " " + g.transform.position + " active=" + g.activeInHierarchy));
         if (head == "key") { EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); EngineHost.Frame(Step); return ""; }
         int dot = head.LastIndexOf('.');
@@ -86,8 +93,10 @@ public static class GameHost
         string cls = head.Substring(0, dot), member = head.Substring(dot + 1);
         var type = game.GetTypes().Concat(stubs.GetTypes()).FirstOrDefault(t => t.FullName == cls || t.Name == cls);
         if (type == null) return "no class " + cls;
+        int idx;
         var targets = Active().Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)
-            && (only == null || PathOf(c.transform).Contains(only))).ToArray();
+            && (only == null || int.TryParse(only, out idx) || PathOf(c.transform).Contains(only))).ToArray();
+        if (only != null && int.TryParse(only, out idx)) targets = targets.Skip(idx).Take(1).ToArray();
         if (targets.Length == 0) return "no active " + cls;
         var field = type.GetField(member);
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -108,7 +117,7 @@ public static class GameHost
         if (t.IsEnum) return Enum.Parse(t, s, true);
         if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
         {
-            var c = Active().FirstOrDefault(x => t.IsInstanceOfType(x.gameObject == x ? null : t == typeof(GameObject) ? (object)x.gameObject : x) && PathOf(x.transform).EndsWith(s));
+            var c = Active().FirstOrDefault(x => (t == typeof(GameObject) ? x is Transform : t.IsInstanceOfType(x)) && PathOf(x.transform).EndsWith(s));
             return c == null ? null : t == typeof(GameObject) ? (object)c.gameObject : c;
         }
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
@@ -128,8 +137,8 @@ public static class GameHost
             {
                 string shown = w is UILabel ? "\"" + ((UILabel)w).text.Replace("\n", "\\n") + "\""
                     : w is UISprite ? "[" + ((UISprite)w).spriteName + "]"
-                    : w is UI2DSprite ? "[" + (((UI2DSprite)w).sprite2D != null ? ((UI2DSprite)w).sprite2D.name : "") + "]" : null;
-                if (shown != null && shown != "\"\"" && !(w is UISprite && shown == "[]") && w.enabled) sb.Append(PathOf(w.transform)).Append(": ").Append(shown)
+                    : w is UI2DSprite && ((UI2DSprite)w).sprite2D != null ? "[" + ((UI2DSprite)w).sprite2D.name + "]" : null;
+                if (shown != null && shown != "\"\"" && shown != "[]" && w.enabled) sb.Append(PathOf(w.transform)).Append(": ").Append(shown)
                     .Append(w.alpha < 1f ? " (alpha " + w.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "").Append('\n');
             }
         return sb.ToString();

@@ -21,10 +21,13 @@ public static class Scenes
             var g = Filler.Child(null, t.Name);
             Place(g, t);
             if (t == typeof(UISprite)) Filler.Child(g, "Count").AddComponent<UILabel>();
+            if (t == typeof(GMCharacterListSlot))   // the face the player drags into a party slot
+                Filler.Child(Filler.Child(Filler.Child(g, "Face Point").AddComponent<UIPanel>().gameObject, "Face").AddComponent<GMDragObject>().gameObject, "Panel").AddComponent<UIPanel>();
             FillAll(g);
             return g;
         };
         var intro = Template<GMLogo>("UI Root (Intro)", g => { g.AddComponent<UIRoot>(); Filler.Add<GMIntro>(g); });
+        foreach (var logo in intro.GetComponent<GMLogo>().LogoObject) logo.sprite2D = Resources.Load<Sprite>(logo.name);   // the logo art
         EngineHost.RegisterScene(First, () =>
         {
             var tutorialRoot = new GameObject("UI Root (Tutorial)");   // the intro tutorial lives on into PLAY
@@ -36,6 +39,7 @@ public static class Scenes
 
         var play = Template<GMPlayScene>("PLAY", g =>
         {
+            Place(Filler.Child(g, "GMCoinManager"), typeof(GMCoinManager));
             var cam = g.AddComponent<Camera>();
             cam.orthographicSize = 115f;
             g.tag = "MainCamera";
@@ -62,8 +66,16 @@ public static class Scenes
         s["GMShop.saleSlots"] = 3; s["GMShop.dragonSlots"] = 6; s["GMShop.keySlots"] = 3; s["GMShop.exchageSlots"] = 3;
         s["GMShop.packageSlots"] = 6; s["GMShop.recipeSlots"] = 3; s["GMShop.skillSlots"] = 6; s["GMShop.materialSlots"] = 6;
         s["GMBotContainer.playerPos"] = 5;
+        s["PartyInfo._selectSlot"] = 5; s["PartyAllList.menuSprite"] = 4;
+        s["GMPlayerSkillUI.slotList"] = 3; s["GMChestOpenPopup.chest"] = 5; s["GMUIScene.helpMessage"] = 3;
+        s["CoinManagerData._coinPrefab"] = 4; s["BattleManager._player"] = s["BattleManager._monster"] = 2;
+        s["BattleUI.awaiterPlayer"] = s["BattleUI.awaiterMonster"] = 4;
+        Filler.TypeOf["BattleManager._player"] = typeof(GMBattleCharacter_Dwarf);
+        Filler.TypeOf["BattleManager._monster"] = typeof(GMBattleCharacter_Monster);
+        Filler.Kids["GMMinimapBot_Normal.gridTRS"] = "slot:GMMinimapNormalSlot";
         s["MoneyInfoUI._KeyLabel"] = s["MoneyInfoUI._DragonLabel"] = s["MoneyInfoUI._CoinLabel"] = 1;
-        Filler.Kids["GMSmithy.slotParent"] = 9;
+        Filler.Kids["GMSmithy.slotParent"] = "9";
+        Filler.Kids["EquipmentSlot.itemSlotTRS"] = "+,empty,item:UISprite";
         Filler.Self.Add("GMDwarf._thisTRS");
         Filler.Self.Add("GMBattleCharacter._thisTRS");
         var p = Filler.PrefabOf;
@@ -75,6 +87,7 @@ public static class Scenes
         p["_materialPrefab"] = typeof(UISprite);
         p["cardOpenPopup"] = typeof(GMCardOpenPopup);
         p["cardPacOpenPopup"] = typeof(GMCardPacOpenPopup);
+        p["_coinPrefab"] = typeof(GMCoin);
     }
 
     // ---- scenes ----
@@ -95,10 +108,6 @@ public static class Scenes
         };
         foreach (var e in screens)
             s._uiList.Add(new UILinker { type = e.Key, ui = (GMUIBase)Place(Filler.Child(root, e.Value.Name), e.Value) });
-        var shop = root.GetComponentInChildren<GMShop>();
-        shop.shopLoader = ScriptableObject.CreateInstance<GMShopLoader>();
-        shop.shopLoader.LoadData(Resources.Load<TextAsset>("Table/GMShopLoader"));
-
         // bottom menu buttons, unlocked by the tutorial steps that use them
         var buttons = new[] { "Party Btn Sprite", "Inventory Btn Sprite", "MyInfo Btn Sprite", "Smithy Btn Sprite", "Shop Btn Sprite" };
         var steps = new[] { 2, 3, 8, 9, 11 };
@@ -112,6 +121,33 @@ public static class Scenes
         }
         s.sculptTouchArea = Filler.Child(root, "Sculpt Touch Area");
         s.sculptTouchArea.AddComponent<BoxCollider>();
+        FillAll(root);
+        var party = root.GetComponentInChildren<GMParty>();
+        for (int i = 0; i < 5; i++)   // party slots side by side: a dragged face lands in the one it is dropped on
+        {
+            party.PartyInfo._selectSlot[i].PartySelectSlotData.INDEX = i + 1;
+            party.PartyInfo._selectSlot[i].transform.localPosition = new Vector3(i, 0, 0);
+        }
+        var parts = new[] { GMData.ITEM_PART.Weapon, GMData.ITEM_PART.Helm, GMData.ITEM_PART.Armor, GMData.ITEM_PART.Boots, GMData.ITEM_PART.Accessory, GMData.ITEM_PART.Accessory };
+        var equip = root.GetComponentInChildren<GMInventoryCharacterInfo>().equipSlot;
+        for (int i = 0; i < equip.Length; i++) equip[i].parts = parts[i];
+        var skills = s._playerSkillUI.slotList;
+        var kinds = new[] { GMData.PLAYER_SKILL.AUTO_CLICK, GMData.PLAYER_SKILL.GAME_SPEED_UP, GMData.PLAYER_SKILL.RESURRECTION_PSTN };
+        for (int i = 0; i < skills.Length; i++) { skills[i]._cashSkillType = kinds[i]; skills[i]._continuEffect.AddComponent<UILabel>(); }
+        for (int i = 0; i < s.helpMessage.Length; i++) s.helpMessage[i].TYPE = (GMData.HelpMessageData.TYPE)i;
+        var map = root.GetComponentInChildren<GMMinimap>();
+        map.BottomUI = new GMMinimapBot[] { Bot<GMMinimapBot_Raid>(map, GMMinimap.MINI_TYPE.DRAGON),
+            Bot<GMMinimapBot_Normal>(map, GMMinimap.MINI_TYPE.NORMAL), Bot<GMMinimapBot_Sculpt>(map, GMMinimap.MINI_TYPE.SCULPT) };
+        Place(Filler.Child(root, "GMHomeUI"), typeof(GMHomeUI));
+        for (int i = 0; i < 5; i++) Place(Filler.Child(root, "Dwarf Gauge " + i), typeof(GMDwarfGauge));
+        var inv = root.GetComponentInChildren<GMInventory>();
+        inv.itemListGridTRS.gameObject.AddComponent<UIGrid>();
+        inv.itemListGridTRS.localPosition = new Vector3(0, -3, 0);   // below the character: a drop there equips nothing
+        Filler.AddKids(inv.itemListGridTRS.gameObject, "40:GMDragInvenItem");
+        var shop = root.GetComponentInChildren<GMShop>();
+        shop.shopLoader = ScriptableObject.CreateInstance<GMShopLoader>();
+        shop.shopLoader.LoadData(Resources.Load<TextAsset>("Table/GMShopLoader"));
+
 
         foreach (POPUP_TYPE t in Enum.GetValues(typeof(POPUP_TYPE)))
         {
@@ -125,6 +161,13 @@ public static class Scenes
             FillAll(p);
             s._popupPrefab.Add(p.transform);
         }
+    }
+
+    static GMMinimapBot Bot<T>(GMMinimap map, GMMinimap.MINI_TYPE type) where T : GMMinimapBot
+    {
+        var b = Filler.Add<T>(Filler.Child(map.gameObject, typeof(T).Name));
+        b.type = type;
+        return b;
     }
 
     static readonly Dictionary<POPUP_TYPE, Type> popupTypes = new Dictionary<POPUP_TYPE, Type>
@@ -155,6 +198,11 @@ public static class Scenes
     static void BattleScene(GameObject root)
     {
         root.AddComponent<UIRoot>();
+        FillAll(root);
+        var face = root.GetComponent<GMBattleScene>()._battleManager._ui.awaiterPlayer[3];   // the slot the tutorial lifts
+        face.name = "Battle Character Face X 86_P (4)";
+        face.gameObject.AddComponent<GMTUtorialContainer>();
+        face.gameObject.AddComponent<UIPanel>();
     }
 
     // ---- prefabs ----

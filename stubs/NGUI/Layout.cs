@@ -144,6 +144,7 @@ public class UIDragDropItem : MonoBehaviour
     {
         if (!mDragging) return;
         mDragging = false;
+        if (surface != null) mTrans.position = surface.transform.position;
         OnDragDropRelease(surface);
     }
 

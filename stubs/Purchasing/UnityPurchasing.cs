@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a local store that knows the products the
 // game adds and answers every purchase UNPAID (OnPurchaseFailed), unless a test's own code sets
 // UnityPurchasing.TestStorePays = true; then it hands the product with a receipt to ProcessPurchase.
+// The answer comes on the next frame, from a hidden MonoBehaviour of the engine stand-in.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -130,6 +131,9 @@ namespace UnityEngine.Purchasing
 			listener.OnInitialized(store, store);
 		}
 
+		static Runner runner;
+		class Runner : MonoBehaviour { }
+
 		class LocalStore : IStoreController, IExtensionProvider, IAppleExtensions
 		{
 			readonly IStoreListener listener;
@@ -141,17 +145,30 @@ namespace UnityEngine.Purchasing
 				this.products = products;
 			}
 
+			// Like a real store, the answer comes later (a frame on), not inside the call.
 			public void InitiatePurchase(Product product)
 			{
+				bool pays = TestStorePays;
+				if (runner == null)
+				{
+					runner = new GameObject("LocalStore").AddComponent<Runner>();
+					Object.DontDestroyOnLoad(runner.gameObject);
+				}
+				runner.StartCoroutine(Answer(product, pays));
+			}
+
+			IEnumerator Answer(Product product, bool pays)
+			{
+				yield return null;
 				if (product == null || products.WithID(product.definition.id) != product)
 				{
 					listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
-					return;
+					yield break;
 				}
-				if (!TestStorePays)
+				if (!pays)
 				{
 					listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-					return;
+					yield break;
 				}
 				product.receipt = "{\"Store\":\"LocalTestStore\",\"TransactionID\":\"" + Guid.NewGuid().ToString("N") + "\",\"ProductID\":\"" + product.definition.id + "\"}";
 				listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });

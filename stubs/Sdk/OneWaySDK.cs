@@ -28,6 +28,13 @@ public class OneWaySDK
 
 	public static bool IsReady() { return ready; }
 
+	// EngineHost.Reset: the next boot is a new app, with the SDK not started and no handlers.
+	internal static void Reset()
+	{
+		ready = false;
+		onOneWaySDKReadyEvent = null; onOneWaySDKDidStartEvent = null; onOneWaySDKDidFinishEvent = null; onOneWaySDKDidErrorEvent = null;
+	}
+
 	public static void showPlacementID(string placementId)
 	{
 		if (!ready)

@@ -9,8 +9,9 @@ namespace UnityEngine
 {
     public static class EngineHost
     {
-        /// <summary>Drops every object without callbacks; clears scenes, prefabs, timers, time, PlayerPrefs cache and the quit flag.</summary>
-        public static void Reset() { Engine.Reset(); Resources.Clear(); }
+        /// <summary>Drops every object without callbacks; clears scenes, prefabs, timers, time, PlayerPrefs cache, the quit flag
+        /// and the rewarded-video SDK's handlers (a new app start has none).</summary>
+        public static void Reset() { Engine.Reset(); Resources.Clear(); OneWaySDK.Reset(); }
 
         /// <summary>Sets Application.persistentDataPath (the folder is created).</summary>
         public static void SetDataPath(string folder)
