@@ -16,8 +16,11 @@ public static class Filler
     /// <summary>Array sizes the code indexes, by "DeclaringType.field".</summary>
     public static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
     /// <summary>The blank children the object of a field has, for code that walks or finds them, by "DeclaringType.field":
-    /// names or counts, each optionally with a component ("+,empty,item:UISprite", "9", "40:GMDragInvenItem").</summary>
+    /// paths or counts, each optionally with a component ("+,empty,item:UISprite", "9", "40:GMDragInvenItem", "cell/have Label:UILabel").</summary>
     public static readonly Dictionary<string, string> Kids = new Dictionary<string, string>();
+    /// <summary>Fields whose object sits in a group object of its own (carrying the given type), for code that
+    /// works on the object's parent, by "DeclaringType.field".</summary>
+    public static readonly Dictionary<string, Type> Parent = new Dictionary<string, Type>();
     /// <summary>Transform fields wired to the component's own object, by "DeclaringType.field".</summary>
     public static readonly HashSet<string> Self = new HashSet<string>();
     /// <summary>Which prefab a prefab field holds: the component type of its template, by "DeclaringType.field" or "field".</summary>
@@ -70,7 +73,10 @@ public static class Filler
                 {
                     string kids;
                     if (v as Object != null || f.IsDefined(typeof(HideInInspector))) continue;
-                    f.SetValue(target, v = Blank(Concrete(t, f, ft), owner, name, depth));
+                    Type holder;
+                    var at = Parent.TryGetValue(t.Name + "." + f.Name, out holder) ? Child(owner, name + " group") : owner;
+                    if (holder != null && holder != typeof(Transform)) addComponent.MakeGenericMethod(holder).Invoke(at, null);
+                    f.SetValue(target, v = Blank(Concrete(t, f, ft), at, name, depth));
                     if (v as Object != null && Kids.TryGetValue(t.Name + "." + f.Name, out kids))
                         AddKids(v is GameObject ? (GameObject)v : ((Component)v).gameObject, kids);
                 }
@@ -114,9 +120,11 @@ public static class Filler
         {
             var part = k.Split(':');
             int n;
-            foreach (var name in int.TryParse(part[0], out n) ? Enumerable.Range(0, n).Select(i => i.ToString()) : new[] { part[0] })
+            foreach (var path in int.TryParse(part[0], out n) ? Enumerable.Range(0, n).Select(i => i.ToString()) : new[] { part[0] })
             {
-                var c = Child(g, name);
+                var c = g;
+                foreach (var name in path.Split('/'))
+                    c = c.transform.Find(name) != null ? c.transform.Find(name).gameObject : Child(c, name);
                 if (part.Length < 2) continue;
                 var t = typeof(UIWidget).Assembly.GetType(part[1]) ?? typeof(GMSceneBase).Assembly.GetType(part[1]);
                 Fill((Component)addComponent.MakeGenericMethod(t).Invoke(c, null));
@@ -169,5 +177,5 @@ public static class Filler
         return false;
     }
 
-    public static void Reset() { placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); Self.Clear(); TypeOf.Clear(); }
+    public static void Reset() { placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); Self.Clear(); TypeOf.Clear(); Parent.Clear(); }
 }

@@ -84,9 +84,6 @@ public static class GameHost
         string head = sp < 0 ? line : line.Substring(0, sp), arg = sp < 0 ? null : line.Substring(sp + 1).Trim();
         if (head == "wait") { RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); return ""; }
         if (head == "screen") return Screen();
-        if (head == "dumpf") return string.Join("\n", Active().Where(c => c.GetType().Name == arg).SelectMany(c => c.GetType().GetFields(BindingFlags.Instance|BindingFlags.NonPublic|BindingFlags.Public|BindingFlags.DeclaredOnly).Select(f => f.Name + "=" + f.GetValue(c)))) + "\nisAction=" + SceneMgr.isAction + " cur=" + GMMapMaker.CurrentPattern;
-        if (head == "unreached") { var cf = typeof(GameObject).GetField("comps", BindingFlags.NonPublic | BindingFlags.Instance); var live = new HashSet<Type>(EngineHost.AllObjects.SelectMany(g => ((System.Collections.IList)cf.GetValue(g)).Cast<Component>()).Select(c => c.GetType())); return string.Join(" ", game.GetTypes().Where(ty => typeof(MonoBehaviour).IsAssignableFrom(ty) && !ty.IsAbstract && !live.Contains(ty)).Select(ty => ty.Name)); }
-        if (head == "dumpx") return string.Join("\n", EngineHost.AllObjects.Where(g => g.name.Contains(arg)).Select(g => PathOf(g.transform) + " " + g.transform.position + " active=" + g.activeInHierarchy));
         if (head == "key") { EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); EngineHost.Frame(Step); return ""; }
         int dot = head.LastIndexOf('.');
         if (dot < 0) return "unknown action: " + line;
@@ -101,7 +98,7 @@ public static class GameHost
         var field = type.GetField(member);
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .FirstOrDefault(m => m.Name == member && m.GetParameters().Length == (arg == null ? 0 : 1));
-        if (field == null && method == null) return "no method " + head + (arg == null ? "()" : "(arg)");
+        if (method == null && (field == null || field.FieldType != typeof(UILabel))) return "no method " + head + (arg == null ? "()" : "(arg)");
         foreach (var c in targets)
         {
             if (field != null && field.FieldType == typeof(UILabel)) { ((UILabel)field.GetValue(c)).text = arg; continue; }

@@ -2,6 +2,7 @@
 // what no filler can know: which prefab a field holds, list entries, array sizes, names, tags and assets.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GMBattle;
 using GMUI;
 using Popup;
@@ -56,7 +57,7 @@ public static class Scenes
         var battle = Template<GMBattleScene>("BATTLE", BattleScene);
         EngineHost.RegisterScene("BATTLE", () => Live("BATTLE", battle));
 
-        Prefabs();
+        Prefabs(battle);
     }
 
     static void Sizes()
@@ -76,6 +77,13 @@ public static class Scenes
         s["MoneyInfoUI._KeyLabel"] = s["MoneyInfoUI._DragonLabel"] = s["MoneyInfoUI._CoinLabel"] = 1;
         Filler.Kids["GMSmithy.slotParent"] = "9";
         Filler.Kids["EquipmentSlot.itemSlotTRS"] = "+,empty,item:UISprite";
+        Filler.Kids["ItemListViewUI.recipeSlotGrid"] = "cell/recipe Label:LocalChange,cell/have Label:UILabel";
+        Filler.Kids["GMRecipeBasePopup.JobGridTRS"] = "WORKER,WARRIOR,CHEF,THIEF";
+        Filler.Kids["GMRecipeBasePopup.TypeGridTRS"] = string.Join(",", new[] { "Ingot", "Gem", "Weapon", "Helm", "Armor", "Boots", "Accesory", "Card", "JORMUNGAND" }
+            .Select(n => n + ":UISprite," + n + "/icon:UISprite"));
+        s["GMRecipeBasePopup.viewUI"] = 2;
+        Filler.Parent["GMRecipeBasePopup.JobGridTRS"] = Filler.Parent["BattleUI._nextMonster"] = typeof(Transform);
+        Filler.Parent["GMInvenItemPopup.AttackValueLabel"] = Filler.Parent["GMInvenItemPopup.PowerValueLabel"] = typeof(UILabel);
         Filler.Self.Add("GMDwarf._thisTRS");
         Filler.Self.Add("GMBattleCharacter._thisTRS");
         var p = Filler.PrefabOf;
@@ -207,7 +215,7 @@ public static class Scenes
 
     // ---- prefabs ----
 
-    static void Prefabs()
+    static void Prefabs(GameObject battle)
     {
         Register("Prefab/UI Root - Loading", Template<GMLoadingUI>("UI Root - Loading", g => g.AddComponent<UIRoot>()));
         Register("Prefab/AudioSource", Plain("AudioSource", typeof(AudioSource)));
@@ -242,6 +250,7 @@ public static class Scenes
             foreach (var k in new[] { "baEffect", "baUIEffect" })
                 if (d[k].ToString() != "" && !effects.Contains(d[k].ToString())) effects.Add(d[k].ToString());
         foreach (var name in effects) Register("MineEffect/" + name, Plain(name, typeof(ParticleSystem)));
+        battle.GetComponent<GMBattleScene>().battleEffect = effects.Select(n => Resources.Load<Transform>("MineEffect/" + n)).ToArray();
     }
 
     static void TutorialPanel(GameObject g)

@@ -300,9 +300,7 @@ public class GMInventory : GMUIBase
 		{
 			if (sortItem.Count > start + i)
 			{
-				// The type is read from sortItem[i] while the slot gets sortItem[start + i], so on
-				// later pages the branch follows a different item.
-				switch (sortItem[i].TYPE)
+				switch (sortItem[start + i].TYPE)
 				{
 				case GMData.TYPE.Equip:
 				case GMData.TYPE.Card:

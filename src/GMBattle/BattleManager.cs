@@ -914,14 +914,13 @@ namespace GMBattle
 				if(itemData == null)
 				{
 					itemData = new TakeItemData();
-					// Every call adds one to the count; the cnt argument is not used.
-					itemData.Cnt = 1;
+					itemData.Cnt = cnt;
 					itemData.ID = id;
 					takeItemList.Add(itemData);
 				}
 				else
 				{
-					++itemData.Cnt;
+					itemData.Cnt += cnt;
 				}
 			}
 		}

@@ -178,7 +178,7 @@ namespace GMData
                     {
                         character = this.party[i];
                     }
-                    else if (character.currentStats.Health < this.party[i].currentStats.Health)
+                    else if (character.currentStats.Health > this.party[i].currentStats.Health)
                     {
                         character = this.party[i];
                     }

@@ -241,17 +241,12 @@ namespace GMSvData
             }
         }
 
-        /// <summary>
-        /// Slots with no dwarf keep the ID they already held, because the array is not reset first.
-        /// </summary>
         void SetParty()
         {
             GMData.Character[] partyArray = GMData.Player.party.GetPartyList;
             for (int i = 0; i < partyArray.Length; i++)
             {
-                if (partyArray[i] == null)
-                    continue;
-                party.dwarfID[i] = partyArray[i].ID;                
+                party.dwarfID[i] = partyArray[i] == null ? 0 : partyArray[i].ID;
             }
         }
     }

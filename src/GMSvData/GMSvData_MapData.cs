@@ -54,9 +54,6 @@ namespace GMSvData
                 pattern.Add("NAME", _mapSvData._patternArray[i].name);
                 pattern.Add("POS_Z", _mapSvData._patternArray[i].transform.position.z);
 
-                // A pattern with no blocks gets no BLOCK_LIST key, so its entry holds only NAME
-                // and POS_Z.
-                if (_mapSvData._patternArray[i]._blockList.Count > 0)
                 {
                     JSONArray blockList = new JSONArray();
 

@@ -1,6 +1,6 @@
 // Stand-in for Boomlagoon.JSON, the small JSON library the save files (src/GMSvData) and the
 // coupon client use. Parsing is handed to System.Text.Json; ToString() writes JSON text.
-// A missing key reads as "" / 0 / false / an empty object / an empty array, and Parse answers
+// A missing key reads as "" / 0 / false / an empty object, an array as null, and Parse answers
 // null for text that is not a JSON object, as the callers expect.
 using System.Collections;
 using System.Collections.Generic;
@@ -153,7 +153,7 @@ namespace Boomlagoon.JSON
 		public double GetNumber(string key) { JSONValue v = Get(key, JsonValueKind.Number); return v != null ? v.number : 0d; }
 		public bool GetBoolean(string key) { return Get(key, JsonValueKind.True) != null; }
 		public JSONObject GetObject(string key) { JSONValue v = Get(key, JsonValueKind.Object); return v != null ? v.Obj : new JSONObject(); }
-		public JSONArray GetArray(string key) { JSONValue v = Get(key, JsonValueKind.Array); return v != null ? v.array : new JSONArray(); }
+		public JSONArray GetArray(string key) { JSONValue v = Get(key, JsonValueKind.Array); return v != null ? v.array : null; }
 
 		public IEnumerator<KeyValuePair<string, JSONValue>> GetEnumerator() { return values.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return values.GetEnumerator(); }

@@ -39,8 +39,14 @@ public static class Play
     {
         EngineHost.Reset();
         ResetStatics();
-        GameHost.Boot(Folder);
-        if (waitReady && !Until(Ready, 30f)) throw new InvalidOperationException("scenes not ready:\n" + Screen());
+        TextWriter out0 = Console.Out, err0 = Console.Error, log = new StringWriter();
+        Console.SetOut(log); Console.SetError(log);
+        try
+        {
+            GameHost.Boot(Folder);
+            if (waitReady && !Until(Ready, 30f)) throw new InvalidOperationException("scenes not ready:\n" + log);
+        }
+        finally { Console.SetOut(out0); Console.SetError(err0); }
     }
 
     /// <summary>As a new process would: every static field of the game back to default, then each type's
@@ -93,6 +99,42 @@ public static class Play
         string said = GameHost.Act(line);
         if (said.StartsWith("no ") || said.StartsWith("unknown")) throw new InvalidOperationException(line + ": " + said);
     }
+
+    /// <summary>The player who has finished every tutorial (main and conditional): none opens any more.</summary>
+    public static void NoTutorials()
+    {
+        GMTutorialManager.IsTutorialPlay = false;
+        GMTutorialManager.TutoriaSaveID = 14;
+        for (int i = 0; i < (int)GMTutorialManager.TutorialTermsType.MAX; i++)
+            GMTutorialManager.GetTutorialData((GMTutorialManager.TutorialTermsType)i).COMPLETE = true;
+    }
+
+    /// <summary>Puts these dwarves in party slots 0, 1, ... as the tutorial's AddParty rows do, and lets them start.</summary>
+    public static void Party(params int[] ids)
+    {
+        for (int i = 0; i < ids.Length; i++) GMTutorialManager.AddParty(ids[i], i);
+        Run(1f);
+    }
+
+    /// <summary>The first live component of type T (active or not), or null.</summary>
+    public static T Find<T>() where T : Component
+    {
+        return EngineHost.AllObjects.Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+    }
+
+    /// <summary>A player past the tutorials (save id 14), with these dwarves in the party, slot 0 first.</summary>
+    public static void Veteran(params int[] dwarves)
+    {
+        GMTutorialManager.IsTutorialPlay = false;
+        GMTutorialManager.TutoriaSaveID = 14;
+        for (int i = 0; i < dwarves.Length; i++) GMTutorialManager.AddParty(dwarves[i], i);
+    }
+
+    /// <summary>The popup on top of the stack (the one shown), or null.</summary>
+    public static Popup.GMPopupBase Top() { return Popup.Manager.PopupList.Count > 0 ? Popup.Manager.PopupList.Peek() : null; }
+
+    /// <summary>The text of the message popup (TextOk) on top, or null when another popup or none is shown.</summary>
+    public static string Message() { var m = Top() as Popup.GMMessagePopup; return m == null ? null : m._text.label.text; }
 
     public static void Run(float seconds) { GameHost.RunSeconds(seconds); }
     public static string Screen() { return GameHost.Screen(); }

@@ -1,0 +1,111 @@
+// Job 16 (inventory): GMInventory pages and page purchase, slots, the item popup (equip, unequip, sell) and the
+// material popup (sell a count); full inventory and refused purchases.
+using GMData;
+using GMSceneManager;
+using Popup;
+using Xunit;
+
+public class InventoryTests
+{
+    static GMInventory Inv { get { return SceneMgr.UiScene.GetInventoryUI; } }
+    static GMPopupBase Top { get { return Manager.PopupList.Count > 0 ? Manager.PopupList.Peek() : null; } }
+
+    /// <summary>The player taps the inventory slot under grid cell i.</summary>
+    static void TapSlot(int i) { Inv.Clk_InventorySlot(Inv.itemListGridTRS.GetChild(i)); }
+
+    [Fact]
+    public void EquipUnequipAndSellAWeaponFromItsSlot()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        Player.TakeItem(30001);   // worker's weapon
+        SceneMgr.UiScene.Clk_Inventory();
+        var worker = Player.GetCharacter(10001);
+        float attack = worker.maxStats.Attack;
+        TapSlot(0);
+        var popup = Assert.IsType<GMInvenItemPopup>(Top);
+        popup.Clk_Epuip();
+        Assert.Equal(30001, worker.Weapon.ID);
+        Assert.True(worker.maxStats.Attack > attack);
+        popup.Clk_Epuip();
+        Assert.Null(worker.Weapon);
+        int coins = Player.COIN.Count;
+        popup.Clk_Sell();
+        Assert.Equal(coins + GMDBData.instance._itemLoader.FindItem(30001).price, Player.COIN.Count);
+        Assert.False(Player.Inven.ContainsEquipment(30001));
+        Assert.Null(Top);
+    }
+
+    [Fact]
+    public void EquippedOrWrongJobItemIsRefused()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        Player.TakeItem(31001);   // warrior's weapon
+        Player.TakeItem(30001);
+        SceneMgr.UiScene.Clk_Inventory();
+        TapSlot(1);   // sorted by id: 31001 second
+        var popup = (GMInvenItemPopup)Top;
+        popup.Clk_Epuip();
+        Assert.Null(Player.GetCharacter(10001).Weapon);
+        Assert.IsType<GMMessagePopup>(Top);
+        Manager.Close();
+        TapSlot(0);
+        popup.Clk_Epuip();
+        int coins = Player.COIN.Count;
+        popup.Clk_Sell();
+        Assert.Equal(coins, Player.COIN.Count);
+        Assert.True(Player.Inven.ContainsEquipment(30001));
+        Assert.IsType<GMMessagePopup>(Top);
+    }
+
+    [Fact]
+    public void SellingPartOfAMaterialStackPaysPerPiece()
+    {
+        Play.Boot();
+        Player.TakeItem(21101, 30);
+        SceneMgr.UiScene.Clk_Inventory();
+        Inv.Clk_TabSmithyMatrial();
+        TapSlot(0);
+        var popup = Assert.IsType<GMInvenMaterialPopup>(Top);
+        popup.Clk_Up10();   // 1 + 10
+        popup.Clk_Down1();
+        int coins = Player.COIN.Count;
+        popup.Clk_Sale();
+        Assert.Equal(coins + 10 * GMDBData.instance._itemLoader.FindItem(21101).price, Player.COIN.Count);
+        Assert.Equal(20, Player.Inven.GetMaterialCount(21101));
+    }
+
+    [Theory]
+    [InlineData(199, 1)]   // page 2 costs 200 gems: refused
+    [InlineData(200, 2)]
+    public void LockedPageOffersItsPurchase(int gems, int pages)
+    {
+        Play.Boot();
+        Player.DRAGON.Take(gems);
+        SceneMgr.UiScene.Clk_Inventory();
+        Inv.Clk_Page_2();
+        Assert.Equal(0, Inv.Page);
+        ((GMInventoryBuyPopup)Top).Clk_OK();
+        Assert.Equal(pages, Player.Inven.ItemPageBuyCount);
+        Assert.Equal(pages == 2 ? 0 : gems, Player.DRAGON.Count);
+        Assert.Equal(pages == 2, Top == null);   // refused: the "not enough gems" message
+    }
+
+    [Fact]
+    public void FullInventoryRefusesAndTheSecondPageShowsTheRest()
+    {
+        Play.Boot();
+        for (int i = 0; i < 40; i++) Player.TakeItem(12001);   // skill cards fill the first page
+        Player.TakeItem(30001);
+        Assert.False(Player.Inven.ContainsEquipment(30001));
+        Player.Inven.ItemPageBuyCount = 2;
+        Player.TakeItem(30001);
+        SceneMgr.UiScene.Clk_Inventory();
+        Inv.SetInventory(GMInventory.INVENTORY_TYPE.EQUIP_SKILL, ITEM_PART.NONE);
+        Inv.Clk_Page_2();
+        Assert.Equal(1, Inv.Page);
+        Assert.Equal(30001, Inv.itemListGridTRS.GetChild(0).GetComponentInChildren<GMInvenSlot>().linkItem.ID);
+        Assert.Null(Inv.itemListGridTRS.GetChild(1).GetComponentInChildren<GMInvenSlot>().linkItem);
+    }
+}

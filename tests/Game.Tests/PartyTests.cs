@@ -1,0 +1,121 @@
+// Jobs 17 (skill cards) and 18 (party): learning from cards, hiring, level up, evolve, setting the party by drag.
+using System.Linq;
+using GMData;
+using GMSceneManager;
+using Xunit;
+
+public class PartyTests
+{
+    static GMUIScene Ui { get { return SceneMgr.UiScene; } }
+
+    static Popup.GMPopupBase Top { get { return Popup.Manager.PopupList.Count > 0 ? Popup.Manager.PopupList.Peek() : null; } }
+
+    [Fact]
+    public void CardDraggedOntoDwarfTeachesItsSkill()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        var dwarf = Player.GetCharacter(10001);
+        dwarf.LEVEL = 5;
+        Player.Inven.AddItem(12077);
+        Ui.Clk_Inventory();
+        Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
+        var card = Player.Inven.GetCard.Single();
+        GMInventory.DragCardEquipment(card);
+        var skill = Ui.GetInventoryUI.characterInfoUI.inventoryCharacter.skill;
+        skill.Clk_LearnSkill();
+        Assert.Equal(1, dwarf.characterSkill[0].LEVEL);
+        Assert.Equal(1f, dwarf.cardStats.Power);
+        Assert.Empty(Player.Inven.GetCard);
+    }
+
+    [Fact]
+    public void CardPastTheDwarfLevelAsksFirstAndTeachesNothing()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        var dwarf = Player.GetCharacter(10001);
+        dwarf.characterSkill[0].LEVEL = 1;   // level 1 dwarf: the skill is at its limit
+        Player.Inven.AddItem(12077);
+        Ui.Clk_Inventory();
+        Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
+        GMInventory.DragCardEquipment(Player.Inven.GetCard.Single());
+        Ui.GetInventoryUI.characterInfoUI.inventoryCharacter.skill.Clk_LearnSkill();
+        var ask = Assert.IsType<Popup.GMYesNoTextPopup>(Top);
+        Assert.Equal(1, Player.Inven.GetCard.Length);
+        ask.Clk_OK();
+        Assert.Equal(1, dwarf.characterSkill[0].LEVEL);
+        Assert.Empty(Player.Inven.GetCard);
+    }
+
+    static GMCharacterListSlot Row(int id)
+    {
+        return Ui.GetPartyUI.PartyInfo.partyAllList.slotList.First(r => r._character.ID == id);
+    }
+
+    [Fact]
+    public void HiredDwarfDraggedIntoSlotJoinsTheParty()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        Player.Inven.AddMaterial(22201, 5);
+        Ui.Clk_Party();
+        Row(10002).Clk_Buy();
+        Assert.Equal(0, Player.GetCharacter(10002).TIER);
+        Assert.Equal(0, Player.Inven.GetMaterialCount(22201));
+        Play.Act("GMDragObject.StartDragging @ 1");
+        Play.Act("GMDragObject.StopDragging _selectSlot 2");
+        Assert.Equal(10002, Player.party.GetPartyList[2].ID);
+        Assert.Equal("Lv1", Ui.GetPartyUI.PartyInfo._selectSlot[2].PartySelectSlotData._levelLabel.text);
+    }
+
+    static string PartyMessage { get { return Ui.GetPartyUI.PartyInfo._buttonMessage._buttonLocalChange.label.text; } }
+
+    [Theory]
+    [InlineData(5, 1000, 2, null)]
+    [InlineData(5, 0, 1, "UI_TEXT_COIN_LACK")]
+    [InlineData(1, 1000, 1, "UI_PARTY_PLAYER_LEVEL_MIN")]
+    public void LevelUpCostsCoinsAndStopsAtPlayerLevel(int playerLevel, int coins, int level, string message)
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        Player.Playdata.LEVEL = playerLevel;
+        Player.COIN.Take(coins);
+        Ui.Clk_Party();
+        int cost = Player.GetCharacter(10001).GetLevelUpCoin;
+        Row(10001).Clk_Levelup();
+        Assert.Equal(level, Player.GetCharacter(10001).LEVEL);
+        Assert.Equal(level == 2 ? coins - cost : coins, Player.COIN.Count);
+        if (message != null) Assert.Equal(GMLocal.Localize.Text(message), PartyMessage);
+    }
+
+    [Theory]
+    [InlineData(10, 1)]
+    [InlineData(9, 0)]
+    public void EvolveAtMaxLevelTakesTheGems(int gems, int tier)
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        var dwarf = Player.GetCharacter(10001);
+        dwarf.LEVEL = GMDBData.instance._dwarfUpgradeLoader.MaxLevel(0);
+        Player.Inven.AddMaterial(22201, gems);
+        Ui.Clk_Party();
+        Row(10001).Clk_Upgrade();
+        Assert.Equal(tier, dwarf.TIER);
+        Assert.Equal(tier == 1 ? 0 : gems, Player.Inven.GetMaterialCount(22201));
+        if (tier == 0) Assert.Equal(GMLocal.Localize.Text("UI_TEXT_GEM_LACK"), PartyMessage);
+        else Assert.Equal(1, dwarf.LEVEL);
+    }
+
+    [Fact]
+    public void HireWithoutGemsIsRefused()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        Player.Inven.AddMaterial(22201, 4);
+        Ui.Clk_Party();
+        Row(10002).Clk_Buy();
+        Assert.Equal(-1, Player.GetCharacter(10002).TIER);
+        Assert.Equal(4, Player.Inven.GetMaterialCount(22201));
+    }
+}

@@ -1,0 +1,77 @@
+// Job 4: the intro and main tutorial rows (GMTutorialUI), the nickname input, the checkpoint saves and a
+// conditional tutorial.
+using System;
+using System.Linq;
+using GMData;
+using Xunit;
+
+public class TutorialTests
+{
+    /// <summary>Touches the tutorial screen as the player would until cond holds.</summary>
+    static bool TouchUntil(Func<bool> cond, float max = 60f)
+    {
+        return Play.Until(() =>
+        {
+            if (cond()) return true;
+            if (Play.Find<GMTutorialUI>() != null) GameHost.Act("GMTutorialUI.Clk_ScrrenTouch");
+            Play.Run(0.3f);
+            return false;
+        }, max);
+    }
+
+    static GMTutorialID_Input IdInput() { var i = Play.Find<GMTutorialID_Input>(); return i != null && i.gameObject.activeInHierarchy ? i : null; }
+
+    [Fact]
+    public void IntroAsksTheNameGreetsAndStartsTheMineWithTwoDwarves()
+    {
+        Play.Boot(false);
+        Assert.True(TouchUntil(() => IdInput() != null));
+        IdInput().labelUI.text = "Bob";
+        Play.Act("GMTutorialID_Input.Clk_OK");
+        Assert.Equal("Bob", Player.Playdata.NickName);
+        Assert.True(Play.Until(() => Play.Screen().Contains("Welcome Bob! Your dwarves are waiting in the mine."), 10f));
+        Assert.True(TouchUntil(() => Play.Screen().Contains("Tap the blocks to help them!")));
+        Assert.True(Play.Ready());
+        Assert.Equal(new[] { 10001, 10101 }, Player.party.GetPartyList.Where(c => c != null).Select(c => c.ID));
+        Assert.True(Player.isTutorialOpen);
+        Assert.True(TouchUntil(() => !Player.isTutorialOpen, 10f));
+        Assert.Equal("T_MINING", GMTutorialManager.tutorialEndTEXT);
+    }
+
+    [Fact]
+    public void AnEmptyNameShowsTheErrorAndTheIntroWaits()
+    {
+        Play.Boot(false);
+        Assert.True(TouchUntil(() => IdInput() != null));
+        var input = IdInput();
+        input.labelUI.text = "";
+        Play.Act("GMTutorialID_Input.Clk_OK");
+        Play.Run(2f);
+        Assert.True(input.ErrorMsg.activeSelf);
+        Assert.True(input.gameObject.activeInHierarchy);
+        Assert.Equal(GMTutorialTalkData.TYPE.Popup, GMDBData.instance._tutorialLoader.tutorialList[GMTutorialManager.TutorialIndex].type);
+    }
+
+    [Fact]
+    public void TheLevelFiveTutorialEndsWithACheckpointSave()
+    {
+        Play.Boot();
+        Player.Playdata.LEVEL = 4;
+        GMTutorialManager.TutoriaSaveID = 8;             // where the level 3 tutorial left off
+        GMTutorialManager.tutorialEndTEXT = "T_LV5";
+        GMSvData.UserSaveData.Save();
+        Play.Reboot();
+        Player.Playdata.TestAddExp();                    // level 5: the level-up popup
+        Play.Run(3f);
+        Play.Act("Popup.GMAnimationPopup.Clk_Close");
+        Assert.True(TouchUntil(() => Play.Screen().Contains("Level 5! Open My Info")));
+        Assert.True(Player.isTutorialOpen);
+        Play.Act("GMUIScene.Clk_MyInfo");
+        Assert.True(TouchUntil(() => !Player.isTutorialOpen));
+        Assert.Equal(9, GMTutorialManager.TutoriaSaveID);
+
+        Play.Reboot();
+        Assert.Equal(9, GMTutorialManager.TutoriaSaveID);
+        Assert.Equal(5, Player.Playdata.LEVEL);
+    }
+}
