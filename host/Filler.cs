@@ -76,7 +76,8 @@ public static class Filler
                     Type holder;
                     var at = Parent.TryGetValue(t.Name + "." + f.Name, out holder) ? Child(owner, name + " group") : owner;
                     if (holder != null && holder != typeof(Transform)) addComponent.MakeGenericMethod(holder).Invoke(at, null);
-                    f.SetValue(target, v = Blank(Concrete(t, f, ft), at, name, depth));
+                    v = Blank(Concrete(t, f, ft), at, name, depth);
+                    f.SetValue(target, v = ft == typeof(GameObject) && v is Component ? ((Component)v).gameObject : v);
                     if (v as Object != null && Kids.TryGetValue(t.Name + "." + f.Name, out kids))
                         AddKids(v is GameObject ? (GameObject)v : ((Component)v).gameObject, kids);
                 }
@@ -110,7 +111,8 @@ public static class Filler
         return ft == typeof(GameObject) ? (object)g : ft == typeof(Transform) ? g.transform : Get(g, ft);
     }
 
-    /// <summary>The concrete type the host gives a field (or its elements) declared with a base type, by "DeclaringType.field".</summary>
+    /// <summary>The concrete type the host gives a field (or its elements) declared with a base type, or the component
+    /// a GameObject field's object carries, by "DeclaringType.field".</summary>
     public static readonly Dictionary<string, Type> TypeOf = new Dictionary<string, Type>();
     static Type Concrete(Type owner, FieldInfo f, Type t) { Type c; return TypeOf.TryGetValue(owner.Name + "." + f.Name, out c) ? c : t; }
 

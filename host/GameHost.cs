@@ -24,6 +24,8 @@ public static class GameHost
         EngineHost.SetDataPath(dataFolder);
         seen.Clear();
         Scenes.Register();
+        // Unity loads the tables' asset with the first scene: the roster (Player) must exist before any scene registers.
+        var tables = GMDBData.instance;
         SceneManager.LoadScene(Scenes.First);
         EngineHost.Frame(Step);
     }

@@ -67,13 +67,30 @@ public static class Scenes
         s["GMShop.saleSlots"] = 3; s["GMShop.dragonSlots"] = 6; s["GMShop.keySlots"] = 3; s["GMShop.exchageSlots"] = 3;
         s["GMShop.packageSlots"] = 6; s["GMShop.recipeSlots"] = 3; s["GMShop.skillSlots"] = 6; s["GMShop.materialSlots"] = 6;
         s["GMBotContainer.playerPos"] = 5;
+        s["GMHotkey_Mine._skill"] = 5;
         s["PartyInfo._selectSlot"] = 5; s["PartyAllList.menuSprite"] = 4;
         s["GMPlayerSkillUI.slotList"] = 3; s["GMChestOpenPopup.chest"] = 5; s["GMUIScene.helpMessage"] = 3;
         s["CoinManagerData._coinPrefab"] = 4; s["BattleManager._player"] = s["BattleManager._monster"] = 2;
         s["BattleUI.awaiterPlayer"] = s["BattleUI.awaiterMonster"] = 4;
         Filler.TypeOf["BattleManager._player"] = typeof(GMBattleCharacter_Dwarf);
         Filler.TypeOf["BattleManager._monster"] = typeof(GMBattleCharacter_Monster);
-        Filler.Kids["GMMinimapBot_Normal.gridTRS"] = "slot:GMMinimapNormalSlot";
+        Filler.Kids["GMMinimapBot_Normal.slotGrid"] = "slot:GMMinimapNormalSlot";
+        Filler.Kids["GMMinimapData.lockObj"] = "Label:LocalChange";
+        s["GMMinimapBot_Raid.daySlot"] = 7; s["GMDwarfTalk._talkUI"] = 2; s["GMChestUI._btnSprite"] = 1;
+        s["GMMineralMiniGamePopup._clickCountObj"] = 3; s["GMGemMinigamePopup.blockSlot"] = 6;
+        Filler.Kids["GMMiniGamePopupBase._itemGrid"] = Filler.Kids["GMChestListPopup._grid"] = "6";
+        Filler.Kids["GMAnimationPopup.itemGrid"] = "8";
+        Filler.Kids["GMTakeItemPopup.grid"] = "10";
+        Filler.Parent["GMNotifyUI._msgUI"] = Filler.Parent["GMNotifyUI._recoveryUI"] = typeof(UIWidget);   // a notice slides across its parent's width
+        foreach (var f in new[] { "_coinArea", "_dragonArea", "_mineralArea" }) Filler.Kids["GMMineralMiniGamePopup." + f] = "icon:UISprite";
+        Filler.Kids["GMSculpt.DwarfPosList"] = "5:UnityEngine.SpriteRenderer";
+        Filler.TypeOf["GMMiniampButton.costLabelObject"] = typeof(LocalChange); Filler.TypeOf["TradeList.buttonObj"] = typeof(UISprite);
+        s["GMHomeQuestUI.slotList"] = 6; s["GMHomeQuestSlot.slotParent"] = 2; s["GMHomeQuestSmithySlot.rewardSlotTRS"] = 3; s["GMHomeTradeUI.tradeSlot"] = 3;
+        Filler.Kids["GMHospitalUI.grid"] = "5:GMHospitalSlot";
+        Filler.Kids["GMMinimapBot_Sculpt.gridTrs"] = "6:GMMinimapBot_SculptSlot";   // one per reward of the day
+        Filler.Kids["GMAdsUI.slotListTRS"] = string.Join(",", Enumerable.Range(0, 20).Select(i => i + "/line Sprite:UISprite," + i + "/Panel"));
+        s["GMSkillCardPopup.skillList"] = s["GMPartyInfoPopup.skillSlot"] = s["PartyListSLotData_USE.SkillIcon"] = 4;   // a dwarf's four skills
+        s["GMCardPacOpenPopup.skCardListPanel"] = 10; s["GMBattleCharacterSlot.conditionSprite"] = 7;
         s["MoneyInfoUI._KeyLabel"] = s["MoneyInfoUI._DragonLabel"] = s["MoneyInfoUI._CoinLabel"] = 1;
         Filler.Kids["GMSmithy.slotParent"] = "9";
         Filler.Kids["EquipmentSlot.itemSlotTRS"] = "+,empty,item:UISprite";
@@ -148,13 +165,29 @@ public static class Scenes
             Bot<GMMinimapBot_Normal>(map, GMMinimap.MINI_TYPE.NORMAL), Bot<GMMinimapBot_Sculpt>(map, GMMinimap.MINI_TYPE.SCULPT) };
         Place(Filler.Child(root, "GMHomeUI"), typeof(GMHomeUI));
         for (int i = 0; i < 5; i++) Place(Filler.Child(root, "Dwarf Gauge " + i), typeof(GMDwarfGauge));
+        foreach (var b in map.BottomUI) FillAll(b.gameObject);
+        var sculpt = map.BottomUI.OfType<GMMinimapBot_Sculpt>().Single();
+        sculpt.slotList = sculpt.gridTrs.GetComponentsInChildren<GMMinimapBot_SculptSlot>();
+        var normal = map.BottomUI.OfType<GMMinimapBot_Normal>().Single();
+        normal.slotList.Add(normal.slotGrid.GetComponentInChildren<GMMinimapNormalSlot>());
         var inv = root.GetComponentInChildren<GMInventory>();
         inv.itemListGridTRS.gameObject.AddComponent<UIGrid>();
+        inv.itemListGridTRS.gameObject.AddComponent<UIPanel>();   // the scroll view's panel: a dragged item draws above it
         inv.itemListGridTRS.localPosition = new Vector3(0, -3, 0);   // below the character: a drop there equips nothing
         Filler.AddKids(inv.itemListGridTRS.gameObject, "40:GMDragInvenItem");
         var shop = root.GetComponentInChildren<GMShop>();
         shop.shopLoader = ScriptableObject.CreateInstance<GMShopLoader>();
         shop.shopLoader.LoadData(Resources.Load<TextAsset>("Table/GMShopLoader"));
+        var jobs = new[] { GMData.JOB.WORKER, GMData.JOB.WARRIOR, GMData.JOB.CHEF, GMData.JOB.THIEF };
+        for (int i = 0; i < jobs.Length; i++)   // the legend packs, on the package tab
+        {
+            var legend = Filler.Child(shop.tapContents2, "Legend Slot " + (i + 1)).AddComponent<GMLegendItemSlot>();
+            legend.job = jobs[i];
+            legend.sku_ = "com.meldeto.dwarflikegold.lg_package_" + (i + 1);
+            Filler.Fill(legend);
+        }
+        root.AddComponent<GMPauseProcess>();
+        s.sculptUI.touchBoxcollider = s.sculptTouchArea.GetComponent<BoxCollider>();
 
 
         foreach (POPUP_TYPE t in Enum.GetValues(typeof(POPUP_TYPE)))
@@ -165,10 +198,30 @@ public static class Scenes
             var popup = (GMPopupBase)Place(p, c);
             popup._popupType = t;
             if (c == typeof(GMCouponPopup)) p.AddComponent<LorralioCoupon>();
-            if (c == typeof(GMBossActionLockPopup)) Filler.Child(p, "lock Sprite");
+            if (c == typeof(GMBossActionLockPopup) || c == typeof(GMBossActionPopup) || typeof(GMMiniGamePopupBase).IsAssignableFrom(c))
+                Filler.Child(p, "lock Sprite");
             FillAll(p);
+            Popup(p);
             s._popupPrefab.Add(p.transform);
         }
+    }
+
+    /// <summary>A popup's own values and its animators' event receivers.</summary>
+    static void Popup(GameObject p)
+    {
+        var ani = p.GetComponent<GMAnimationPopup>();
+        if (ani != null)
+            foreach (var a in new[] { ani.levelUP, ani.Win, ani.Lose, ani.BattleStart })
+            {
+                a.name = a == ani.levelUP ? "Levelup" : a == ani.BattleStart ? "Battle_Start" : a.name;   // the names GMAnimationPopup_func checks
+                a.gameObject.AddComponent<GMAnimationPopup_func>();
+            }
+        var mineral = p.GetComponent<GMMineralMiniGamePopup>();
+        if (mineral == null) return;
+        mineral._barSprite.width = 550;   // the arrow runs from 2 to 550
+        mineral._coinArea.width = mineral._dragonArea.width = mineral._mineralArea.width = 60;
+        mineral.dwarfMoveSpeed = 200f;
+        Filler.Fill(Filler.Add<GMMiniGameDwarfAniFunc>(mineral._dwarfAnimator.gameObject));
     }
 
     static GMMinimapBot Bot<T>(GMMinimap map, GMMinimap.MINI_TYPE type) where T : GMMinimapBot
@@ -226,7 +279,8 @@ public static class Scenes
         Register("Prefab/Stage/MID", Plain("MID", typeof(SpriteRenderer)));
         Register("Prefab/Stage/BOT", Template<GMBotContainer>("BOT", g => g.AddComponent<SpriteRenderer>()));
         Filler.Child(Resources.Load<GMBotContainer>("Prefab/Stage/BOT").bossPos.gameObject, "Boss").AddComponent<Animator>();
-        Register("Prefab/Sculpt", Template<GMSculpt>("Sculpt"));
+        Register("Prefab/Sculpt", Template<GMSculpt>("Sculpt", g => g.GetComponent<GMSculpt>().scluptSpriteList =
+            Enumerable.Range(1, 4).Select(i => Resources.Load<Sprite>("Sculpt/" + i)).ToArray()));
 
         var pool = Filler.Child(null, "SpawnPool");
         var pools = new Dictionary<string, Type>

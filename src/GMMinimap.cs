@@ -65,9 +65,8 @@ public class GMMinimap : GMUIBase
     public void Clk_Left()
     {
         int index = (int)type;
-        // The lower bound is NONE-1 (-2), so the real limit comes from the dragon level check. A
-        // player at or above that level can step past DRAGON to -1 and -2.
-        index = Mathf.Max((index - 1), (int)MINI_TYPE.NONE - 1);
+        // Clamped to DRAGON, and blocked below dragonDungeonOpenLv.
+        index = Mathf.Max((index - 1), (int)MINI_TYPE.NONE + 1);
         if (index == (int)MINI_TYPE.DRAGON)
         {
             if (GMData.Player.Playdata.LEVEL < dragonDungeonOpenLv)

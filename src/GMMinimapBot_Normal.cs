@@ -44,9 +44,7 @@ public class GMMinimapBot_Normal : GMMinimapBot
     }
     public void Next()
     {
-        // The upper bound is mapData.Count, one past the last zero-based index, so the last step
-        // can land on a map that GetStageData may not have.
-        SelectedMap = Mathf.Min(selectedMap +1, GMDBData.instance._blockLoader.mapData.Count);
+        SelectedMap = Mathf.Min(selectedMap +1, GMDBData.instance._blockLoader.mapData.Count - 1);
     }
     private Transform _gridTRS;
     public Transform gridTRS

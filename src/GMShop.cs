@@ -782,6 +782,7 @@ public class GMShop : GMUIBase
         if (GMData.Player.Inven.ItemEmptySlotCount < _selectedCnt)
         {
             Popup.Manager.Open<string>(Popup.POPUP_TYPE.TextOk, GMLocal.Localize.Text("UI_TEXT_NOMORE_INVENTORY"));
+            return;
         }
 
         Popup.Manager.Open(Popup.POPUP_TYPE.CARD_LOADING);

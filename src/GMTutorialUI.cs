@@ -175,6 +175,7 @@ public class GMTutorialUI : MonoBehaviour
             case GMData.GMTutorialTalkData.TYPE.Scene:
                 // LoadScene takes effect at the end of the frame, so the following rows still run
                 // in this scene before the load.
+                GMIntro.IsIntro = false;
                 UnityEngine.SceneManagement.SceneManager.LoadScene(currentDB.TargetID);
                 NextTutorial();
                 break;
@@ -515,6 +516,7 @@ public class GMTutorialUI : MonoBehaviour
     void TutorialeEndChecked()
     {
         GMTutorialManager.tutorialEndTEXT = this.currentDB.TEXT;
+        GMData.Player.isTutorialOpen = false;
         // Only these saved steps write user data when the tutorial closes.
         switch ((TUTORIAL_SAVE_TYPE)GMTutorialManager.TutoriaSaveID)
         {
@@ -527,7 +529,6 @@ public class GMTutorialUI : MonoBehaviour
                 GMSvData.UserSaveData.Save();
                 break;
         }
-        GMData.Player.isTutorialOpen = false;
     }
 
     /// <summary>

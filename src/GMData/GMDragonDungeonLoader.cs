@@ -42,8 +42,8 @@ public class GMDragonDungeonLoader : ScriptableObject
     public DailyData GetFriday
     { get { return this.Friday; } }
     /// <summary>
-    /// Weekend days take the attribute and reward IDs of the weekday stored in the player's save
-    /// data, and only the counts from their own row.
+    /// Weekend days take the attribute, monsters and reward IDs of the weekday stored in the
+    /// player's save data, and only the counts from their own row.
     /// </summary>
     public DailyData GetSaturday
     {
@@ -56,6 +56,9 @@ public class GMDragonDungeonLoader : ScriptableObject
             retData.easy.ID = RetData.easy.ID;
             retData.normal.ID = RetData.normal.ID;
             retData.hard.ID = RetData.hard.ID;
+            retData.easy.monsterID = RetData.easy.monsterID;
+            retData.normal.monsterID = RetData.normal.monsterID;
+            retData.hard.monsterID = RetData.hard.monsterID;
             retData.easy.Cnt = Saturday.easy.Cnt;
             retData.normal.Cnt = Saturday.normal.Cnt;
             retData.hard.Cnt = Saturday.hard.Cnt;
@@ -78,6 +81,9 @@ public class GMDragonDungeonLoader : ScriptableObject
             retData.easy.ID = RetData.easy.ID;
             retData.normal.ID = RetData.normal.ID;
             retData.hard.ID = RetData.hard.ID;
+            retData.easy.monsterID = RetData.easy.monsterID;
+            retData.normal.monsterID = RetData.normal.monsterID;
+            retData.hard.monsterID = RetData.hard.monsterID;
             retData.easy.Cnt = Sunday.easy.Cnt;
             retData.normal.Cnt = Sunday.normal.Cnt;
             retData.hard.Cnt = Sunday.hard.Cnt;

@@ -447,10 +447,8 @@ namespace Popup
 
                 //아이템 추가
                 int itemID = targetItem.itemID;
-                // Amount is min..max inclusive and then doubled. Besides the direct AddMaterial
-                // here, AddItem also calls AddMaterial if the item's type is Material.
+                // Amount is min..max inclusive and then doubled.
                 int itemCnt = Random.Range(targetItem.min, targetItem.max + 1) *2;
-                GMData.Player.Inven.AddMaterial(targetItem.itemID, itemCnt);
 
                 AddItem(itemID, itemCnt);
 
@@ -468,8 +466,6 @@ namespace Popup
                 DrawEffect(tampItem);
                 
                 //아이템 추가
-                GMData.Player.COIN.Take(coinCnt);
-
                 AddItem(26001, coinCnt);
 
                 // 광물채굴
@@ -485,9 +481,6 @@ namespace Popup
                 DrawEffect(tampItem);
 
                 //아이템 추가
-                GMData.Player.DRAGON.Take(dragonCnt);
-
-
                 AddItem(26002, dragonCnt);
                 // 광물채굴
                 GMData.Player.dailyQuestInfo.QuestPlay(GMData.DailyQuestData.TYPE.MINERAL, 0, string.Empty, 1, GMData.JOB.NONE);

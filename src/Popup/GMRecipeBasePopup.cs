@@ -390,6 +390,7 @@ namespace Popup
                         MyUtil.UnityResources.Instantiate<Transform>(gridTRS.GetChild(0), gridTRS);
                     }
                     Transform child = gridTRS.GetChild(l);
+                    child.gameObject.SetActive(true);
 
                     LocalChange localChange = child.Find("recipe Label").GetComponent<LocalChange>();
 
@@ -421,7 +422,6 @@ namespace Popup
                     }
 
                     ++l;
-                    child.gameObject.SetActive(true);
                 }
                }
 

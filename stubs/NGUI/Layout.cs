@@ -27,7 +27,12 @@ public class UIGrid : MonoBehaviour
     public float cellHeight = 200f;
     public int maxPerLine = 0;
 
+    /// <summary>Lays the children out at the next frame (a released drag item asks for this, as in NGUI).</summary>
+    public bool repositionNow = false;
+
     void Start() { Reposition(); }
+
+    void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
 
     public void Reposition()
     {
@@ -163,6 +168,6 @@ public class UIDragDropItem : MonoBehaviour
         if (cloneOnDrag) { Destroy(gameObject); return; }
         mTrans.parent = mParent;
         UIGrid grid = mParent != null ? mParent.GetComponentInParent<UIGrid>() : null;
-        if (grid != null) grid.Reposition();
+        if (grid != null) grid.repositionNow = true;
     }
 }

@@ -26,8 +26,8 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-    Color mColor = Color.white;
-    int mWidth = 100, mHeight = 100;
+    [SerializeField] Color mColor = Color.white;
+    [SerializeField] int mWidth = 100, mHeight = 100;
 
     public Color color { get { return mColor; } set { mColor = value; } }
     public override float alpha { get { return mColor.a; } set { mColor.a = value; } }

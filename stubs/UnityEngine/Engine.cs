@@ -369,12 +369,14 @@ namespace UnityEngine
 
         static readonly Type[] engineBases = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(object) };
 
-        /// <summary>Copies fields (any visibility, not [NonSerialized]); references into the cloned hierarchy are remapped.</summary>
+        /// <summary>Copies the fields Unity serializes (public or [SerializeField], not [NonSerialized]); the others keep the
+        /// new instance's initial values, as in Unity. References into the cloned hierarchy are remapped.</summary>
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             for (var t = src.GetType(); Array.IndexOf(engineBases, t) < 0; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                        f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
         }
 
         static object CopyValue(object v, Dictionary<object, object> map, int depth)

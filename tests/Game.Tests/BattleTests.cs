@@ -13,25 +13,19 @@ public class BattleTests
 
     /// <summary>Boots past the tutorials with these dwarves and starts a fight with n monsters 60002 (map 1, TREE), up to
     /// the first turn: the battle-start popup's animation event BattleStart, then the 1 s wait.</summary>
-    public static void Fight(int n, params int[] dwarves)
+    internal static void Fight(int n, params int[] dwarves)
     {
         Play.Boot();
         Play.Veteran(dwarves);
         SceneMgr.BattleScene.OnBattle(60002, n);
-        Event<GMAnimationPopup_func>(AniPopup.BattleStart).BattleStart();
+        AniPopup.BattleStart.GetComponent<GMAnimationPopup_func>().BattleStart();
         Play.Run(1.2f);
     }
 
     public static GMAnimationPopup AniPopup { get { return (GMAnimationPopup)SceneMgr.UiScene.FindPopup(POPUP_TYPE.ANIMATION_POPUP); } }
 
-    /// <summary>The component an animator's clips send their events to.</summary>
-    public static T Event<T>(UnityEngine.Component animator) where T : UnityEngine.Component
-    {
-        return animator.GetComponent<T>() ?? animator.gameObject.AddComponent<T>();
-    }
-
     /// <summary>The attacker's dash clip reaches its hit (event AttackDamaage).</summary>
-    public static void Hit()
+    internal static void Hit()
     {
         var d = Bm._attacker as GMBattleCharacter_Dwarf;
         if (d != null) d.AttackDamaage(); else ((GMBattleCharacter_Monster)Bm._attacker).AttackDamaage();
@@ -39,7 +33,7 @@ public class BattleTests
 
     /// <summary>One exchange as the clips play it: the hit; the defender's hurt clip ends (back to IDLE) or its death
     /// clip ends (event Die); the attacker's clip ends (event NextTurn); then the pause before the next turn.</summary>
-    public static void Exchange()
+    internal static void Exchange()
     {
         var a = Bm._attacker;
         var d = Bm._defender;

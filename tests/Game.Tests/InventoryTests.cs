@@ -8,7 +8,6 @@ using Xunit;
 public class InventoryTests
 {
     static GMInventory Inv { get { return SceneMgr.UiScene.GetInventoryUI; } }
-    static GMPopupBase Top { get { return Manager.PopupList.Count > 0 ? Manager.PopupList.Peek() : null; } }
 
     /// <summary>The player taps the inventory slot under grid cell i.</summary>
     static void TapSlot(int i) { Inv.Clk_InventorySlot(Inv.itemListGridTRS.GetChild(i)); }
@@ -23,7 +22,7 @@ public class InventoryTests
         var worker = Player.GetCharacter(10001);
         float attack = worker.maxStats.Attack;
         TapSlot(0);
-        var popup = Assert.IsType<GMInvenItemPopup>(Top);
+        var popup = Assert.IsType<GMInvenItemPopup>(Play.Top());
         popup.Clk_Epuip();
         Assert.Equal(30001, worker.Weapon.ID);
         Assert.True(worker.maxStats.Attack > attack);
@@ -33,7 +32,7 @@ public class InventoryTests
         popup.Clk_Sell();
         Assert.Equal(coins + GMDBData.instance._itemLoader.FindItem(30001).price, Player.COIN.Count);
         Assert.False(Player.Inven.ContainsEquipment(30001));
-        Assert.Null(Top);
+        Assert.Null(Play.Top());
     }
 
     [Fact]
@@ -45,10 +44,10 @@ public class InventoryTests
         Player.TakeItem(30001);
         SceneMgr.UiScene.Clk_Inventory();
         TapSlot(1);   // sorted by id: 31001 second
-        var popup = (GMInvenItemPopup)Top;
+        var popup = (GMInvenItemPopup)Play.Top();
         popup.Clk_Epuip();
         Assert.Null(Player.GetCharacter(10001).Weapon);
-        Assert.IsType<GMMessagePopup>(Top);
+        Assert.IsType<GMMessagePopup>(Play.Top());
         Manager.Close();
         TapSlot(0);
         popup.Clk_Epuip();
@@ -56,7 +55,7 @@ public class InventoryTests
         popup.Clk_Sell();
         Assert.Equal(coins, Player.COIN.Count);
         Assert.True(Player.Inven.ContainsEquipment(30001));
-        Assert.IsType<GMMessagePopup>(Top);
+        Assert.IsType<GMMessagePopup>(Play.Top());
     }
 
     [Fact]
@@ -67,7 +66,7 @@ public class InventoryTests
         SceneMgr.UiScene.Clk_Inventory();
         Inv.Clk_TabSmithyMatrial();
         TapSlot(0);
-        var popup = Assert.IsType<GMInvenMaterialPopup>(Top);
+        var popup = Assert.IsType<GMInvenMaterialPopup>(Play.Top());
         popup.Clk_Up10();   // 1 + 10
         popup.Clk_Down1();
         int coins = Player.COIN.Count;
@@ -86,10 +85,10 @@ public class InventoryTests
         SceneMgr.UiScene.Clk_Inventory();
         Inv.Clk_Page_2();
         Assert.Equal(0, Inv.Page);
-        ((GMInventoryBuyPopup)Top).Clk_OK();
+        ((GMInventoryBuyPopup)Play.Top()).Clk_OK();
         Assert.Equal(pages, Player.Inven.ItemPageBuyCount);
         Assert.Equal(pages == 2 ? 0 : gems, Player.DRAGON.Count);
-        Assert.Equal(pages == 2, Top == null);   // refused: the "not enough gems" message
+        Assert.Equal(pages == 2, Play.Top() == null);   // refused: the "not enough gems" message
     }
 
     [Fact]

@@ -10,6 +10,12 @@ public class PartyTests
 
     static Popup.GMPopupBase Top { get { return Popup.Manager.PopupList.Count > 0 ? Popup.Manager.PopupList.Peek() : null; } }
 
+    static void DragCardOntoDwarf()
+    {
+        Play.Act("GMDragInvenItem.StartDragging @ 0");   // the card, first in the skill tab
+        Play.Act("GMDragInvenItem.StopDragging skill");   // dropped on the dwarf's skill panel
+    }
+
     [Fact]
     public void CardDraggedOntoDwarfTeachesItsSkill()
     {
@@ -20,8 +26,7 @@ public class PartyTests
         Player.Inven.AddItem(12077);
         Ui.Clk_Inventory();
         Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
-        var card = Player.Inven.GetCard.Single();
-        GMInventory.DragCardEquipment(card);
+        DragCardOntoDwarf();
         var skill = Ui.GetInventoryUI.characterInfoUI.inventoryCharacter.skill;
         skill.Clk_LearnSkill();
         Assert.Equal(1, dwarf.characterSkill[0].LEVEL);
@@ -39,10 +44,10 @@ public class PartyTests
         Player.Inven.AddItem(12077);
         Ui.Clk_Inventory();
         Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
-        GMInventory.DragCardEquipment(Player.Inven.GetCard.Single());
+        DragCardOntoDwarf();
         Ui.GetInventoryUI.characterInfoUI.inventoryCharacter.skill.Clk_LearnSkill();
         var ask = Assert.IsType<Popup.GMYesNoTextPopup>(Top);
-        Assert.Equal(1, Player.Inven.GetCard.Length);
+        Assert.Single(Player.Inven.GetCard);
         ask.Clk_OK();
         Assert.Equal(1, dwarf.characterSkill[0].LEVEL);
         Assert.Empty(Player.Inven.GetCard);

@@ -46,8 +46,11 @@ public static class Play
             GameHost.Boot(Folder);
             if (waitReady && !Until(Ready, 30f)) throw new InvalidOperationException("scenes not ready:\n" + log);
         }
-        finally { Console.SetOut(out0); Console.SetError(err0); }
+        finally { Console.SetOut(out0); Console.SetError(err0); BootLog = log.ToString(); }
     }
+
+    /// <summary>What the last (re)boot wrote to the console (e.g. the analytics stand-in's "[Adbrix] ..." lines).</summary>
+    public static string BootLog;
 
     /// <summary>As a new process would: every static field of the game back to default, then each type's
     /// initialiser run again (retried while one fails on another not yet run).</summary>
@@ -55,7 +58,9 @@ public static class Play
     {
         var types = typeof(GMSceneBase).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters
             && !t.IsDefined(typeof(CompilerGeneratedAttribute), false)).ToList();
-        foreach (var t in types) RuntimeHelpers.RunClassConstructor(t.TypeHandle);   // first boot: as the runtime would
+        // Each type is initialised before any scene exists (so is Player by the host's probes): Player's own
+        // initialiser fails if it first runs once the UI scene is up (PlayData.StageName -> MapNameRefresh).
+        foreach (var t in types) RuntimeHelpers.RunClassConstructor(t.TypeHandle);
         foreach (var t in types)
             foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);

@@ -14,20 +14,20 @@ public class Scratch3
         try {
         Play.Boot();
         Play.Veteran(10001);
-        var s = SceneMgr.UiScene.GetSmithyUI;
-        SceneMgr.UiScene.Clk_Smithy();
-        Player.Inven.AddMaterial(21101, 1);
-        s.EquipSlot(0, Player.Inven.GetMaterial.First(i => i.ID == 21101), 1);
-        sw.WriteLine("slot count " + s.makeSlot[0].GetSmithyEquipCount() + " id " + s.makeSlot[0].GetItemMakeSlotID());
-        s.Clk_MakeItem();
-        Play.Run(1);
-        sw.WriteLine("top " + Play.Top() + " msg " + Play.Message() + " stack " + Popup.Manager.PopupList.Count);
-        sw.WriteLine("expected " + GMLocal.Localize.Text("UI_MAKE_NOT_COST"));
-        Player.recipe.AddItem(25001);
-        s.Clk_Recipe_N();
-        Play.Act("GMRecipeBasePopup.Clk_Type Ingot");
-        sw.WriteLine("top " + Play.Top());
-        File.WriteAllText("/tmp/h3/screen.txt", Play.Screen());
+        Player.GetCharacter(10001).LEVEL = 5;
+        Player.Inven.AddItem(12077);
+        SceneMgr.UiScene.Clk_Inventory();
+        SceneMgr.UiScene.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
+        var d0 = Play.Find<GMDragInvenItem>();
+        var inv = SceneMgr.UiScene.GetInventoryUI;
+        var items = EngineHost.AllObjects.Select(g => g.GetComponent<GMDragInvenItem>()).Where(x => x != null && x.gameObject.activeInHierarchy).ToList();
+        sw.WriteLine("drag n " + items.Count + " first slot item " + (items[0].GetComponentInChildren<GMInvenSlot>()?.linkItem?.ID) + " type " + inv.INVEN_TYPE);
+        var skillObj = EngineHost.AllObjects.First(g => g.GetComponent<GMInventorySkillInfo>() != null);
+        sw.WriteLine("skill pos " + skillObj.transform.position + " vp " + SceneMgr.UiScene._cam.WorldToViewportPoint(skillObj.transform.position) + " name " + skillObj.name + " active " + skillObj.activeInHierarchy);
+        sw.WriteLine(GameHost.Act("GMDragInvenItem.StartDragging @ 0"));
+        sw.WriteLine(GameHost.Act("GMDragInvenItem.StopDragging skill"));
+        var skill = SceneMgr.UiScene.GetInventoryUI.characterInfoUI.inventoryCharacter.skill;
+        sw.WriteLine("card target " + Player.Inven.GetCard.Single().EquipTarget);
         } finally { Console.SetOut(old); Console.SetError(olde); File.WriteAllText("/tmp/h3/log.txt", sw.ToString()); }
     }
 }

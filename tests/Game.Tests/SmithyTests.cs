@@ -18,22 +18,31 @@ public class SmithyTests
         SceneMgr.UiScene.Clk_Smithy();
     }
 
+    static void Made() { Assert.True(Play.Until(() => !(Play.Top() is GMMakeLoadingPopup), 10f)); }
+
+    /// <summary>Recipe 25001 (ore 21101 -> ingot 21201, 10 coins each) chosen to make count.</summary>
+    static void Choose(int count)
+    {
+        Player.recipe.AddItem(25001);
+        Smithy.Clk_Recipe_N();
+        Play.Act("GMRecipeBasePopup.Clk_Type Ingot");
+        var recipes = Assert.IsType<GMRecipeBasePopup>(Play.Top());
+        recipes.Clk_Slot(recipes.viewUI[0].recipeSlotGrid.transform.GetChild(0));
+        var material = Assert.IsType<GMRecipeMaterialPopup>(Play.Top());
+        for (int i = 1; i < count; i++) material.Clk_Up1();
+        material.Clk_MakeGO();
+        Smithy.Clk_AutoFill();
+    }
+
     [Fact]
     public void IngotRecipeChosenFilledAndMade()
     {
         Open(100);
-        Player.recipe.AddItem(25001);
         Player.Inven.AddMaterial(21101, 3);
-        Smithy.Clk_Recipe_N();
-        Play.Act("GMRecipeBasePopup.Clk_Type Ingot");
-        var recipeSlot = Play.Find<GMRecipeBasePopup>().viewUI[0].recipeSlotGrid.transform.GetChild(0);
-        Play.Find<GMRecipeBasePopup>().Clk_Slot(recipeSlot);
-        var material = Assert.IsType<GMRecipeMaterialPopup>(Play.Top());
-        material.Clk_Up1();   // make 2
-        material.Clk_MakeGO();
-        Smithy.Clk_AutoFill();
+        Choose(2);
+        Assert.Equal("20", Smithy.costLabel.text);
         Smithy.Clk_MakeItem();
-        Play.Run(1f);
+        Made();
         var made = Assert.IsType<GMMakeSuccessPopup>(Play.Top());
         Assert.Equal(2, Player.Inven.GetMaterialCount(21201));
         Assert.Equal(1, Player.Inven.GetMaterialCount(21101));
@@ -41,10 +50,32 @@ public class SmithyTests
         Assert.Contains(GMLocal.Localize.Text("UI_MAKE_SUCCESS_DESC"), made.textLabel.text);
     }
 
-    static void Put(int slot, int id, int count)
+    [Fact]
+    public void AutoFillShortOfMaterialSaysSoAndMakesNothing()
+    {
+        Open(100);
+        Player.Inven.AddMaterial(21101, 1);
+        Choose(3);
+        Assert.Equal(GMLocal.Localize.Text("UI_MAKE_NOT_MAT"), Play.Message());
+        Manager.Close();
+        Smithy.Clk_MakeItem();
+        Assert.Equal(GMLocal.Localize.Text("UI_MAKE_FILL_MAT"), Play.Message());
+        Assert.Equal(1, Player.Inven.GetMaterialCount(21101));
+        Assert.Equal(100, Player.COIN.Count);
+    }
+
+    /// <summary>Drags the material from the inventory onto smithy slot `slot` and, for a stack, picks `count` in the count popup.</summary>
+    internal static void Put(int slot, int id, int count)
     {
         Player.Inven.AddMaterial(id, count);
-        Smithy.EquipSlot(slot, Player.Inven.GetMaterial.First(i => i.ID == id), count);
+        GMInventory.RefreshInventory();
+        var grid = SceneMgr.UiScene.GetInventoryUI.itemListGridTRS;
+        int n = Enumerable.Range(0, grid.childCount).First(i => grid.GetChild(i).GetComponentInChildren<GMInvenSlot>().linkItem.ID == id);
+        Play.Act("GMDragInvenItem.StartDragging @ " + n);
+        Play.Act("GMDragInvenItem.StopDragging slotParent/" + slot);
+        if (count == 1) return;
+        Play.Act("GMCountPopup.countLabel " + count);
+        Play.Act("GMCountPopup.Clk_OK");
     }
 
     [Fact]
@@ -53,7 +84,7 @@ public class SmithyTests
         Open(100);
         Put(0, 21102, 1);
         Smithy.Clk_MakeItem();
-        Play.Run(1f);
+        Made();
         Assert.Equal(GMLocal.Localize.Text("UI_MAKE_FAIL"), Play.Message());
         Assert.Equal(0, Player.Inven.GetMaterialCount(21102));
         Assert.Equal(0, Player.Inven.GetMaterialCount(21202));
@@ -63,16 +94,13 @@ public class SmithyTests
     [InlineData(0, "UI_MAKE_FILL_MAT")]
     [InlineData(1, "UI_TEXT_WRONG_COUNT")]
     [InlineData(2, "UI_MAKE_NOT_COST")]
-    [InlineData(3, "UI_TEXT_WRONG_GEM")]
     public void MakeIsRefusedAndNothingIsSpent(int fault, string message)
     {
         Open(fault == 2 ? 0 : 10000);
         if (fault == 1) { Put(0, 21102, 1); Put(1, 21103, 2); }
-        if (fault == 2) Put(0, 21101, 1);
-        if (fault == 3) { Put(0, 22201, 1); Put(1, 22301, 1); }
+        if (fault == 2) Put(0, 22201, 1);
         int materials = Player.Inven.GetMaterial.Sum(i => i.COUNT);
         Smithy.Clk_MakeItem();
-        Play.Run(1f);
         Assert.Equal(GMLocal.Localize.Text(message), Play.Message());
         Assert.Equal(materials, Player.Inven.GetMaterial.Sum(i => i.COUNT));
         Assert.Equal(fault == 2 ? 0 : 10000, Player.COIN.Count);

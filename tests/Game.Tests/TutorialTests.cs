@@ -64,8 +64,9 @@ public class TutorialTests
         Player.Playdata.TestAddExp();                    // level 5: the level-up popup
         Play.Run(3f);
         Play.Act("Popup.GMAnimationPopup.Clk_Close");
-        Assert.True(TouchUntil(() => Play.Screen().Contains("Level 5! Open My Info")));
-        Assert.True(Player.isTutorialOpen);
+        Assert.True(Play.Until(() => Play.Screen().Contains("Level 5! Open My Info"), 5f));
+        var button = GMTUtorialContainer.FindItem("MyInfo Btn Sprite").transform;
+        Assert.True(TouchUntil(() => button.parent.name == "UI Panel"));   // the tutorial lifts the button and points at it
         Play.Act("GMUIScene.Clk_MyInfo");
         Assert.True(TouchUntil(() => !Player.isTutorialOpen));
         Assert.Equal(9, GMTutorialManager.TutoriaSaveID);
@@ -73,5 +74,24 @@ public class TutorialTests
         Play.Reboot();
         Assert.Equal(9, GMTutorialManager.TutoriaSaveID);
         Assert.Equal(5, Player.Playdata.LEVEL);
+    }
+
+    [Fact]
+    public void ATiredDwarfOpensTheTiredTutorialOnceWhichRestsTheDwarfAndIsSaved()
+    {
+        Play.Boot();
+        Play.NoTutorials();
+        GMTutorialManager.GetTutorialData(GMTutorialManager.TutorialTermsType.TIRED).COMPLETE = false;
+        Play.Party(10001);
+        var dwarf = Player.party.GetPartyList[0];
+        dwarf.currentStats.Stamina = 0.5f;
+        Assert.True(Play.Until(() => { GameHost.Act("GMDwarfAniFunc.Mining"); return Player.isTutorialOpen; }, 10f));
+        Assert.True(Play.Until(() => Play.Screen().Contains("Your dwarf is worn out."), 5f));
+        Assert.True(TouchUntil(() => !Player.isTutorialOpen));
+        Assert.Equal(dwarf.maxStats.Stamina, dwarf.currentStats.Stamina);
+        Assert.Equal(0f, dwarf.hospital_ST_Time);
+
+        Play.Reboot();
+        Assert.False(GMTutorialManager.IsTiredTutorial);
     }
 }

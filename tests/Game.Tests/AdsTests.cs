@@ -1,0 +1,58 @@
+// Job 23 (ads): rewarded videos through OneWay (the ads screen and the chest popup's key ad), paced by AdsIntervalManager;
+// interstitials through Chartboost (none loaded), and the resume after a video not taken for a return to the game.
+using System.Linq;
+using GMData;
+using GMSceneManager;
+using Popup;
+using Xunit;
+
+public class AdsTests
+{
+    [Fact]
+    public void WatchedVideoPaysTheNextRewardThenTheButtonWaits()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        SceneMgr.UiScene.Clk_Ads();
+        var ads = SceneMgr.UiScene.GetAdsUI;
+        ads.Clk_ADS();
+        Play.Run(0.2f);
+        Assert.Equal(100, Player.COIN.Count);   // the first reward of the table: 100 coins
+        Assert.Equal(1, Player.Playdata.adsReward.COUNT);
+        Assert.IsType<GMTakeItemPopup>(Play.Top());
+        Assert.False(ads.adsButtonSprite.GetComponent<UnityEngine.BoxCollider>().enabled);
+        Manager.Close();
+        ads.Clk_ADS();   // within the three minutes: no video
+        Play.Run(0.2f);
+        Assert.Equal(100, Player.COIN.Count);
+        Assert.Equal(0, Player.DRAGON.Count);
+    }
+
+    [Fact]
+    public void ChestPopupKeyVideoGivesThreeKeys()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        var block = GMMapMaker.PatternArray.SelectMany(p => p._blockList).First(b => b._blockType == GMPatternData.BLOCK_TYPE.BLOCK);
+        block.Init(GMPatternData.BLOCK_TYPE.TREASURE_CHEST);
+        block.Mining(null, 1e6f, true);
+        var popup = Assert.IsType<GMChestOpenPopup>(Play.Top());
+        popup.Clk_ADS();
+        Play.Run(0.2f);
+        Assert.Equal(3, Player.KEY.Count);
+        Assert.False(popup.KeyADSButtonObj.activeSelf);
+    }
+
+    [Fact]
+    public void ResumeAfterAVideoIsNotTakenForAReturnToTheGame()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        var pause = Play.Find<GMPauseProcess>().transform;
+        SceneMgr.UiScene.Clk_Ads();
+        SceneMgr.UiScene.GetAdsUI.Clk_ADS();
+        Assert.True(AdsIntervalManager.Instance.isPauseByReward());
+        pause.SendMessage("OnApplicationPause", false);   // back from the video
+        Assert.False(AdsIntervalManager.Instance.isPauseByReward());
+    }
+}

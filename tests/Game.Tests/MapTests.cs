@@ -1,0 +1,160 @@
+// Job 12 (boss and map change): a cleared stage calls the boss (GMBossActionPopup, boss talk), a won boss fight ends with
+// GMBossActionEndPopup NextMap, a lost one with ReplayMap. Job 13 (dungeon picker): GMMinimap tabs, the normal stages
+// (GMMinimapBot_Normal, GMMinimapNormalSlot), the daily raid (GMMinimapBot_Raid, GMDragonDungeonLoader).
+using System;
+using System.Linq;
+using GMData;
+using GMSceneManager;
+using GMSvData;
+using Popup;
+using Xunit;
+
+public class MapTests
+{
+    static GMMinimap Minimap { get { return SceneMgr.UiScene.GetMinimapUI; } }
+    static T Bot<T>() where T : GMMinimapBot { return Minimap.BottomUI.OfType<T>().Single(); }
+
+    /// <summary>Every block of the stage mined away: the dwarves find none left and call the boss, whose popup,
+    /// talk and camera move lead into the boss fight; then the battle-start event.</summary>
+    static void CallTheBoss()
+    {
+        foreach (var b in GMMapMaker.PatternArray.SelectMany(p => p._blockList).ToList()) GMMapMaker.BlockDelete(b);
+        Assert.True(Play.Until(() => Play.Top() is GMBossActionPopup, 3f));
+        Assert.True(Play.Until(() => SceneMgr.BattleScene.gameObject.activeSelf, 30f));
+        Assert.True(BattleTests.Bm._monsterList[0].isBoss);
+        BattleTests.AniPopup.BattleStart.GetComponent<GMAnimationPopup_func>().BattleStart();
+        Play.Run(1.2f);
+    }
+
+    /// <summary>Fights until the result popup opens, then the player closes it.</summary>
+    static void FightToTheEnd()
+    {
+        for (int i = 0; i < 40 && !(Play.Top() is GMAnimationPopup); i++) { BattleTests.Exchange(); Play.Run(1f); }
+        Assert.IsType<GMAnimationPopup>(Play.Top());
+        BattleTests.AniPopup.Clk_Close();
+    }
+
+    [Fact]
+    public void BeatenBossLeadsToTheNextStage()
+    {
+        MinigameTests.Boot();
+        var worker = Player.GetCharacter(10001);
+        worker.currentStats.Attack = 10000;
+        worker.maxStats.Avoid = 100;
+        CallTheBoss();
+        FightToTheEnd();
+        Assert.True(Play.Until(() => Player.Playdata.StageName == "Slime2" && Play.Top() == null, 30f), Player.Playdata.StageName);
+        Assert.True(Player.Playdata.IsClear("Slime1"));
+        Assert.Equal(GMMapMaker.CurrentBlockData.stageData.patternCount, GMMapMaker.PatternArray.Length);
+        Assert.False(SceneMgr.isAction);
+    }
+
+    [Fact]
+    public void LostBossFightReplaysTheStage()
+    {
+        MinigameTests.Boot();
+        var worker = Player.GetCharacter(10001);
+        worker.currentStats.Health = 1;
+        worker.maxStats.Avoid = 0;
+        CallTheBoss();
+        FightToTheEnd();
+        Assert.True(Play.Until(() => Play.Top() == null && GMMapMaker.PatternArray != null, 30f));
+        Assert.Equal("Slime1", Player.Playdata.StageName);
+        Assert.False(Player.Playdata.IsClear("Slime1"));
+        Assert.Equal(GMMapMaker.CurrentBlockData.stageData.patternCount, GMMapMaker.PatternArray.Length);
+    }
+
+    static void ClearMaps(int maps)
+    {
+        for (int m = 0; m < maps; m++)
+            foreach (var b in GMDBData.instance._blockLoader.GetStageData(m).BlockDataList) Player.Playdata.InitMapClearData(b.Stage, true);
+    }
+
+    [Fact]
+    public void NormalTabEntersTheNextMapsFirstStage()
+    {
+        MinigameTests.Boot();
+        ClearMaps(1);
+        SceneMgr.UiScene.Clk_Minimap();
+        Assert.True(Minimap.NormalMapRightArrow.activeSelf);
+        Minimap.Clk_NormalMap_NextMap();
+        var slots = Bot<GMMinimapBot_Normal>().slotList;
+        Assert.Equal("2-1", slots[0].stageInfo.text);
+        Assert.True(slots[0].openGroup.activeSelf);
+        Assert.True(slots[1].closeGroup.activeSelf);
+        slots[0].Clk_InDungeon();
+        Assert.Equal(2, Player.Playdata.MAP);
+        Assert.Equal("Ant1", Player.Playdata.StageName);
+        Assert.Equal("Ant1", GMMapMaker.CurrentBlockData.Stage);
+        Assert.Null(SceneMgr.UiScene._currentUI);
+    }
+
+    [Fact]
+    public void NextMapStopsAtTheLastMap()
+    {
+        MinigameTests.Boot();
+        ClearMaps(3);
+        SceneMgr.UiScene.Clk_Minimap();
+        for (int i = 0; i < 3; i++) Minimap.Clk_NormalMap_NextMap();
+        Assert.Equal(2, Bot<GMMinimapBot_Normal>().SelectedMap);
+        Assert.Equal("3-1", Bot<GMMinimapBot_Normal>().slotList[0].stageInfo.text);
+        Assert.False(Minimap.NormalMapRightArrow.activeSelf);
+    }
+
+    /// <summary>The raid tab opens at level 175, above the level cap (PlayData.MAX_LEVEL 150), so no tap reaches it:
+    /// it is shown here as Clk_Left would show it past its level check.</summary>
+    static void ShowRaidTab()
+    {
+        SceneMgr.UiScene.Clk_Minimap();
+        typeof(GMMinimap).GetMethod("SetUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(Minimap, new object[] { GMMinimap.MINI_TYPE.DRAGON });
+    }
+
+    [Fact]
+    public void TabsStopAtBothEnds()
+    {
+        MinigameTests.Boot();
+        Player.Playdata.LEVEL = 50;
+        SceneMgr.UiScene.Clk_Minimap();
+        Minimap.Clk_RIght();
+        Minimap.Clk_RIght();
+        Assert.Equal(new[] { GMMinimap.MINI_TYPE.SCULPT }, Minimap.BottomUI.Where(b => b.gameObject.activeSelf).Select(b => b.type));
+        ShowRaidTab();
+        Minimap.Clk_Left();
+        Assert.Equal(new[] { GMMinimap.MINI_TYPE.DRAGON }, Minimap.BottomUI.Where(b => b.gameObject.activeSelf).Select(b => b.type));
+    }
+
+    [Fact]
+    public void RaidTabFightsTodaysMonsterAndRefusesWithoutGems()
+    {
+        MinigameTests.Boot();
+        ShowRaidTab();
+        Assert.True(Bot<GMMinimapBot_Raid>().minimapButton.freeLabelObject.activeSelf);   // the first raid of the day is free
+        Bot<GMMinimapBot_Raid>().Clk_FreeIn();
+        Assert.True(SceneMgr.BattleScene.isRaid);
+        Assert.Equal(GMDBData.instance._dailyLoader.GetDayData(DateTime.Now.DayOfWeek).easy.monsterID, BattleTests.Bm._monsterList[0].ID);
+        Assert.Equal(1, UserSaveData.UIData.dailyData.PlayCnt);
+
+        MinigameTests.Boot();
+        UserSaveData.UIData.dailyData.PlayCnt = 1;   // the second play costs 1 gem
+        UserSaveData.UIData.Save();
+        ShowRaidTab();
+        Bot<GMMinimapBot_Raid>().Clk_CostIn();
+        Assert.IsType<GMMessagePopup>(Play.Top());
+        Assert.False(SceneMgr.BattleScene.gameObject.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(DayOfWeek.Saturday)]
+    [InlineData(DayOfWeek.Sunday)]
+    public void WeekendRaidTakesTheSavedWeekdaysMonsters(DayOfWeek day)
+    {
+        Play.Boot();
+        UserSaveData.UIData.dailyData.dayoffweek = DayOfWeek.Wednesday;
+        var weekday = GMDBData.instance._dailyLoader.GetDayData(DayOfWeek.Wednesday);
+        var weekend = GMDBData.instance._dailyLoader.GetDayData(day);
+        Assert.Equal(new[] { weekday.easy.monsterID, weekday.normal.monsterID, weekday.hard.monsterID },
+            new[] { weekend.easy.monsterID, weekend.normal.monsterID, weekend.hard.monsterID });
+        Assert.NotEqual(0, weekend.easy.monsterID);
+    }
+}
