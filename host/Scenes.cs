@@ -90,6 +90,11 @@ public static class Scenes
         Filler.Kids["GMMinimapBot_Sculpt.gridTrs"] = "6:GMMinimapBot_SculptSlot";   // one per reward of the day
         Filler.Kids["GMAdsUI.slotListTRS"] = string.Join(",", Enumerable.Range(0, 20).Select(i => i + "/line Sprite:UISprite," + i + "/Panel"));
         s["GMSkillCardPopup.skillList"] = s["GMPartyInfoPopup.skillSlot"] = s["PartyListSLotData_USE.SkillIcon"] = 4;   // a dwarf's four skills
+        var jobs = new[] { "矿工", "战士", "厨师", "盗墓人" };   // one slot per dwarf, named by its id, in the roster's order
+        Filler.Kids["GMCharacterFindPopup.slotGridTRS"] = string.Join(",", ZKCSV.Read(Resources.Load<TextAsset>("Table/GMDwarfStatsLoader"))
+            .OrderBy(d => Array.IndexOf(jobs, d["Job"].ToString())).Select(d => "Slot " + d["ID"]).SelectMany(n => new[] { n + "/lock Sprite",
+                n + "/bg Sprite:UISprite", n + "/bg Sprite:UnityEngine.BoxCollider", n + "/line Sprite:UISprite", n + "/face:UI2DSprite" }));
+        foreach (var f in new[] { "POWER", "STAMINA", "LUCK", "ATTACK", "HP", "DEF" }) Filler.Kids["GMPartyInfoPopup.label_" + f] = "card:UILabel";   // the card bonus
         s["GMCardPacOpenPopup.skCardListPanel"] = 10; s["GMBattleCharacterSlot.conditionSprite"] = 7;
         s["MoneyInfoUI._KeyLabel"] = s["MoneyInfoUI._DragonLabel"] = s["MoneyInfoUI._CoinLabel"] = 1;
         Filler.Kids["GMSmithy.slotParent"] = "9";
@@ -260,7 +265,9 @@ public static class Scenes
     {
         root.AddComponent<UIRoot>();
         FillAll(root);
-        var face = root.GetComponent<GMBattleScene>()._battleManager._ui.awaiterPlayer[3];   // the slot the tutorial lifts
+        var ui = root.GetComponent<GMBattleScene>()._battleManager._ui;
+        ui.stealMsg.gameObject.AddComponent<UIWidget>();   // the banner the steal tween fades
+        var face = ui.awaiterPlayer[3];   // the slot the tutorial lifts
         face.name = "Battle Character Face X 86_P (4)";
         face.gameObject.AddComponent<GMTUtorialContainer>();
         face.gameObject.AddComponent<UIPanel>();

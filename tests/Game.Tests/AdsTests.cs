@@ -1,5 +1,5 @@
-// Job 23 (ads): rewarded videos through OneWay (the ads screen and the chest popup's key ad), paced by AdsIntervalManager;
-// interstitials through Chartboost (none loaded), and the resume after a video not taken for a return to the game.
+// Job 23 (ads): rewarded videos through OneWay (the ads screen and the chest popup's key ad), paced by AdsIntervalManager,
+// and the app's resume after a video (GMPauseProcess) not taken for the player coming back.
 using System.Linq;
 using GMData;
 using GMSceneManager;

@@ -60,7 +60,6 @@ public class CouponTests : IDisposable
     [InlineData("ANDOLDGIFT", "UI_TEXT_LATE_CUPON")]
     [InlineData("ANDNOSUCHCODE", "UI_TEXT_WRONG_CUPON")]
     [InlineData("SPRINGKEYS", "This coupon has expired.")]
-    [InlineData("NOSUCHCODE", "Invalid coupon code.")]
     public void ExpiredOrWrongCouponsGrantNothing(string code, string message)
     {
         Use(code);

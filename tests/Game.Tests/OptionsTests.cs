@@ -56,7 +56,7 @@ public class OptionsTests
     // ---- 26 messages ----
 
     [Fact]
-    public void LevelUpPopupGivesTheLevelRewards()
+    public void LevelUpPopupGivesTheLevelRewardsThenAHint()
     {
         Play.Boot();
         Play.Veteran(10001);
@@ -66,6 +66,16 @@ public class OptionsTests
         Assert.True(popup.levelUP.gameObject.activeSelf);
         Assert.Equal(5, Player.DRAGON.Count);   // level 2 reward: 200 coins and 5 gems
         Assert.True(Player.COIN.Count >= 200);
+        popup.Clk_Close();
+        Play.Run(0.1f);
+        var hint = SceneMgr.UiScene.helpMessage.Single(h => h.TYPE == HelpMessageData.TYPE.LEVEL);
+        Assert.True(hint.panelObj.activeSelf);   // the level-up hint, until a dwarf is levelled up
+        SceneMgr.UiScene.Clk_Party();
+        SceneMgr.UiScene.GetPartyUI.PartyInfo.partyAllList.slotList[0].Clk_Levelup();
+        SceneMgr.UiScene.Clk_CloseUI();
+        Play.Run(0.1f);
+        Assert.Equal(2, Player.GetCharacter(10001).LEVEL);
+        Assert.False(hint.panelObj.activeSelf);
     }
 
     [Fact]

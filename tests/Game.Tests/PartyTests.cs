@@ -8,8 +8,6 @@ public class PartyTests
 {
     static GMUIScene Ui { get { return SceneMgr.UiScene; } }
 
-    static Popup.GMPopupBase Top { get { return Popup.Manager.PopupList.Count > 0 ? Popup.Manager.PopupList.Peek() : null; } }
-
     static void DragCardOntoDwarf()
     {
         Play.Act("GMDragInvenItem.StartDragging @ 0");   // the card, first in the skill tab
@@ -27,8 +25,7 @@ public class PartyTests
         Ui.Clk_Inventory();
         Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
         DragCardOntoDwarf();
-        var skill = Ui.GetInventoryUI.characterInfoUI.inventoryCharacter.skill;
-        skill.Clk_LearnSkill();
+        Ui.GetInventoryUI.characterInfoUI.inventoryCharacter.skill.Clk_LearnSkill();
         Assert.Equal(1, dwarf.characterSkill[0].LEVEL);
         Assert.Equal(1f, dwarf.cardStats.Power);
         Assert.Empty(Player.Inven.GetCard);
@@ -46,7 +43,7 @@ public class PartyTests
         Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
         DragCardOntoDwarf();
         Ui.GetInventoryUI.characterInfoUI.inventoryCharacter.skill.Clk_LearnSkill();
-        var ask = Assert.IsType<Popup.GMYesNoTextPopup>(Top);
+        var ask = Assert.IsType<Popup.GMYesNoTextPopup>(Play.Top());
         Assert.Single(Player.Inven.GetCard);
         ask.Clk_OK();
         Assert.Equal(1, dwarf.characterSkill[0].LEVEL);

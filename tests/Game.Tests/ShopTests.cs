@@ -122,7 +122,7 @@ public class ShopTests
         finally { UnityPurchasing.TestStorePays = false; }
     }
 
-    [Fact]
+    [Fact]   // issue 9 #5: the "no inventory space" popup opened, but the pack was still rolled and added
     public void FreeCardPackWithoutRoomIsNotRolled()
     {
         Open(0);

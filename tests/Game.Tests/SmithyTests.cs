@@ -1,5 +1,5 @@
-// Job 19 (smithy): a recipe chosen in the recipe popups, slots auto-filled, the item made; recipe matching and the checks
-// that refuse to make.
+// Job 19 (smithy): a recipe chosen in the recipe popups, slots auto-filled (or filled by dragging materials from the
+// inventory), the item made; recipe matching and its failure, and the checks that refuse to make.
 using System.Linq;
 using GMData;
 using GMSceneManager;
