@@ -8,7 +8,7 @@ public class GMIntro : MonoBehaviour {
       return PlayerPrefs.GetString("IntroPlay", "N").Equals("N");
     }
     set{
-      PlayerPrefs.SetString("IntroPlay", value ? "Y" : "N");
+      PlayerPrefs.SetString("IntroPlay", value ? "N" : "Y");
     }
   }
 

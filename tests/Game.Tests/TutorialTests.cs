@@ -32,6 +32,7 @@ public class TutorialTests
         Assert.True(Play.Until(() => Play.Screen().Contains("Welcome Bob! Your dwarves are waiting in the mine."), 10f));
         Assert.True(TouchUntil(() => Play.Screen().Contains("Tap the blocks to help them!")));
         Assert.True(Play.Ready());
+        Assert.False(GMIntro.IsIntro); // a later run goes straight to PLAY
         Assert.Equal(new[] { 10001, 10101 }, Player.party.GetPartyList.Where(c => c != null).Select(c => c.ID));
         Assert.True(Player.isTutorialOpen);
         Assert.True(TouchUntil(() => !Player.isTutorialOpen, 10f));
