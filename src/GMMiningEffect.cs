@@ -1,13 +1,11 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Pooled hit effect on a mined block; it returns to the pool by deactivating once its particle
-/// stops.
+/// Pooled hit effect on a mined block; like every pooled particle it returns to the pool by
+/// deactivating once its particle stops.
 /// </summary>
-public class GMMiningEffect : MonoBehaviour
+public class GMMiningEffect : GMParticleEffect
 {
-	public ParticleSystem _particle;
 	public float randomRange = 3f;
 
 	/// <summary>
@@ -24,16 +22,5 @@ public class GMMiningEffect : MonoBehaviour
 
 		transform.position = pos;
 		gameObject.SetActive(true);
-		StartCoroutine(EndCoroutine());
-	}
-
-	IEnumerator EndCoroutine()
-	{
-		yield return new WaitForEndOfFrame();
-		while (_particle != null && _particle.isPlaying)
-		{
-			yield return new WaitForEndOfFrame();
-		}
-		gameObject.SetActive(false);
 	}
 }
