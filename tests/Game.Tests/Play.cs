@@ -58,8 +58,8 @@ public static class Play
     {
         var types = typeof(GMSceneBase).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters
             && !t.IsDefined(typeof(CompilerGeneratedAttribute), false)).ToList();
-        // Each type is initialised before any scene exists (so is Player by the host's probes): Player's own
-        // initialiser fails if it first runs once the UI scene is up (PlayData.StageName -> MapNameRefresh).
+        // Each type is initialised before any scene exists (as the host's boot does for Player, through GMDBData):
+        // Player's own initialiser fails if it first runs once the UI scene is up (PlayData.StageName -> MapNameRefresh).
         foreach (var t in types) RuntimeHelpers.RunClassConstructor(t.TypeHandle);
         foreach (var t in types)
             foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
