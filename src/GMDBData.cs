@@ -67,10 +67,10 @@ public class GMDBData
 	/// <summary>
 	/// Placeholder animators keyed by the ID column of a table, at the dwarf loader's path.
 	/// </summary>
-	static Dictionary<int, RuntimeAnimatorController> Animators(TextAsset table, string idColumn, string suffix)
+	static Dictionary<int, RuntimeAnimatorController> Animators(List<Dictionary<string, object>> rows, string idColumn, string suffix)
 	{
 		Dictionary<int, RuntimeAnimatorController> dic = new Dictionary<int, RuntimeAnimatorController>();
-		foreach (Dictionary<string, object> d in ZKCSV.Read(table))
+		foreach (Dictionary<string, object> d in rows)
 		{
 			string id = d[idColumn].ToString();
 			if (!string.IsNullOrEmpty(id))
@@ -99,8 +99,9 @@ public class GMDBData
 		_homeSmithyLoader.LoadData(Table("GMQuestSLoader"));
 
 		TextAsset dwarfTable = Table("GMDwarfStatsLoader");
+		List<Dictionary<string, object>> dwarfRows = ZKCSV.Read(dwarfTable);
 		_dwarfStatsLoader = New<GMDwarfStatsLoader>();
-		_dwarfStatsLoader.LoadData(dwarfTable, Animators(dwarfTable, "ID", string.Empty), Animators(dwarfTable, "ID", "B"));
+		_dwarfStatsLoader.LoadData(dwarfTable, Animators(dwarfRows, "ID", string.Empty), Animators(dwarfRows, "ID", "B"));
 		_dwarfSkillLoader = New<GMDwarfSkillLoader>();
 		_dwarfSkillLoader.LoadData(Table("GMDwarfSkillLoader"));
 		_dwarfSkillLoader.Init();
@@ -137,7 +138,7 @@ public class GMDBData
 
 		TextAsset monsterTable = Table("GMMonsterLoader");
 		_monsterLoader = New<GMMonsterLoader>();
-		_monsterLoader.LoadData(monsterTable, Animators(monsterTable, "Id", string.Empty));
+		_monsterLoader.LoadData(monsterTable, Animators(ZKCSV.Read(monsterTable), "Id", string.Empty));
 		_monsterLoader.Init();
 		List<TextAsset> patterns = new List<TextAsset>();
 		for (TextAsset t = Table("GMPatternLoader_0"); t != null; t = Table("GMPatternLoader_" + patterns.Count))
