@@ -21,7 +21,11 @@ public static class Filler
     /// <summary>Fields whose object sits in a group object of its own (carrying the given type), for code that
     /// works on the object's parent, by "DeclaringType.field".</summary>
     public static readonly Dictionary<string, Type> Parent = new Dictionary<string, Type>();
-    /// <summary>Transform fields wired to the component's own object, by "DeclaringType.field".</summary>
+    /// <summary>Fields whose object sits inside the group object that a sibling field holds (the object the code switches on
+    /// and off), by "DeclaringType.field" or "Type.*" for every other field of the type and its subtypes; an array group gives
+    /// its first element.</summary>
+    public static readonly Dictionary<string, string> Inside = new Dictionary<string, string>();
+    /// <summary>Transform and component fields wired to the component's own object, by "DeclaringType.field".</summary>
     public static readonly HashSet<string> Self = new HashSet<string>();
     /// <summary>Which prefab a prefab field holds: the component type of its template, by "DeclaringType.field" or "field".</summary>
     public static readonly Dictionary<string, Type> PrefabOf = new Dictionary<string, Type>();
@@ -51,8 +55,10 @@ public static class Filler
     /// <summary>Gives each null serialized field of target a blank object or an instance, as Unity's serializer and an empty scene would.</summary>
     static void Fill(object target, GameObject owner, int depth, string prefix)
     {
+        foreach (bool grouped in new[] { false, true })   // the groups first
         for (var t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                .Where(f => (GroupOf(target, t, f) != null) == grouped))
             {
                 if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                 var v = f.GetValue(target);
@@ -68,13 +74,15 @@ public static class Filler
                     f.SetValue(target, a);
                 }
                 else if (prefab != null && v as Object == null) f.SetValue(target, prefab);
-                else if (Self.Contains(t.Name + "." + f.Name)) f.SetValue(target, owner.transform);
+                else if (Self.Contains(t.Name + "." + f.Name)) f.SetValue(target, ft == typeof(Transform) ? owner.transform : Get(owner, ft) ?? addComponent.MakeGenericMethod(ft).Invoke(owner, null));
                 else if (IsRef(ft))
                 {
                     string kids;
                     if (v as Object != null || f.IsDefined(typeof(HideInInspector))) continue;
                     Type holder;
-                    var at = Parent.TryGetValue(t.Name + "." + f.Name, out holder) ? Child(owner, name + " group") : owner;
+                    var group = GroupOf(target, t, f);
+                    var inside = group == null ? owner : Holder(target.GetType().GetField(group).GetValue(target));
+                    var at = Parent.TryGetValue(t.Name + "." + f.Name, out holder) ? Child(inside, name + " group") : inside;
                     if (holder != null && holder != typeof(Transform)) addComponent.MakeGenericMethod(holder).Invoke(at, null);
                     v = Blank(Concrete(t, f, ft), at, name, depth);
                     f.SetValue(target, v = ft == typeof(GameObject) && v is Component ? ((Component)v).gameObject : v);
@@ -100,6 +108,21 @@ public static class Filler
                     Fill(v, owner, depth + 1, name + ".");
                 }
             }
+    }
+
+    static string GroupOf(object target, Type t, FieldInfo f)
+    {
+        string g;
+        if (Inside.TryGetValue(t.Name + "." + f.Name, out g)) return g;
+        for (var b = target.GetType(); b != null; b = b.BaseType)
+            if (Inside.TryGetValue(b.Name + ".*", out g)) return g == f.Name ? null : g;
+        return null;
+    }
+
+    static GameObject Holder(object v)
+    {
+        if (v is Array) v = ((Array)v).GetValue(0);
+        return v is GameObject ? (GameObject)v : ((Component)v).gameObject;
     }
 
     static object Prefab(Type owner, FieldInfo f, Type ft)
@@ -179,5 +202,5 @@ public static class Filler
         return false;
     }
 
-    public static void Reset() { placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); Self.Clear(); TypeOf.Clear(); Parent.Clear(); }
+    public static void Reset() { Inside.Clear(); placed.Clear(); Sizes.Clear(); PrefabOf.Clear(); prefabs.Clear(); Kids.Clear(); Self.Clear(); TypeOf.Clear(); Parent.Clear(); }
 }

@@ -101,14 +101,39 @@ public static class GameHost
         var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .FirstOrDefault(m => m.Name == member && m.GetParameters().Length == (arg == null ? 0 : 1));
         if (method == null && (field == null || field.FieldType != typeof(UILabel))) return "no method " + head + (arg == null ? "()" : "(arg)");
+        string off = "";
         foreach (var c in targets)
         {
             if (field != null && field.FieldType == typeof(UILabel)) { ((UILabel)field.GetValue(c)).text = arg; continue; }
             object[] args = arg == null ? null : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
+            if (!Clickable(c, member, args)) { off = "button off: " + head; continue; }
             try { method.Invoke(c, args); }
             catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
         }
-        return "";
+        return off;
+    }
+
+    /// <summary>The button a handler listens to where it is neither the handler's own object nor its argument: the
+    /// field path from the handler's component, by "Class.Method".</summary>
+    static readonly Dictionary<string, string> buttons = new Dictionary<string, string>
+    {
+        { "GMAchivementSlot.Clk_Reward", "buttonSprite" }, { "GMHomeUI.Clk_QuestUI", "quest.icon" }, { "GMHomeUI.Clk_TradeUI", "trade.icon" },
+        { "GMCharacterListSlot.Clk_Buy", "buySlotData._buttonSprite" }, { "GMCharacterListSlot.Clk_Levelup", "useSlotData.LevelUpButtonSprite" },
+        { "GMCharacterListSlot.Clk_Upgrade", "useSlotData.EvolveButtonSprite" }, { "GMMyInfoSkillSlot.Clk_LevelUp", "_buttonSprite" },
+        { "GMAdsUI.Clk_ADS", "adsButtonSprite" }, { "GMSmithy.Clk_AutoFill", "autoFillButton" }, { "GMInvenItemPopup.Clk_Sell", "leftButton.btnSprite" },
+        { "GMBattleScene.Clk_Skill", "_battleManager.skillInfoUI.buttonCollider" }, { "GMUIScene.SculptTouch", "sculptTouchArea" },
+    };
+
+    /// <summary>NGUI delivers a click only to an object whose collider is enabled.</summary>
+    static bool Clickable(Component c, string member, object[] args)
+    {
+        object o = args != null && (args[0] is Component || args[0] is GameObject) ? args[0] : c;
+        string path = null;
+        for (var t = c.GetType(); t != null && args == null && path == null; t = t.BaseType) buttons.TryGetValue(t.Name + "." + member, out path);
+        if (path != null)
+            foreach (var f in path.Split('.')) o = o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+        var col = (o is GameObject ? (GameObject)o : ((Component)o).gameObject).GetComponent<Collider>();
+        return col == null || col.enabled;
     }
 
     static object Convert(string s, Type t)

@@ -16,15 +16,21 @@ public static class Scenes
     public static void Register()
     {
         Filler.Reset();
+        EngineHost.SetClips(Clips.Of);
         Sizes();
         Filler.MakePrefab = t =>
         {
             var g = Filler.Child(null, t.Name);
             Place(g, t);
             if (t == typeof(UISprite)) Filler.Child(g, "Count").AddComponent<UILabel>();
-            if (t == typeof(GMCharacterListSlot))   // the face the player drags into a party slot
-                Filler.Child(Filler.Child(Filler.Child(g, "Face Point").AddComponent<UIPanel>().gameObject, "Face").AddComponent<GMDragObject>().gameObject, "Panel").AddComponent<UIPanel>();
             FillAll(g);
+            if (t == typeof(GMCharacterListSlot))   // the face the player drags into a party slot, in the hired row's group
+            {
+                var group = g.GetComponent<GMCharacterListSlot>().useSlotData.groupObject;
+                Filler.Child(Filler.Child(group, "Face").AddComponent<GMDragObject>().gameObject, "Panel").AddComponent<UIPanel>();
+                group.AddComponent<UIPanel>();
+                FillAll(g);
+            }
             return g;
         };
         var intro = Template<GMLogo>("UI Root (Intro)", g => { g.AddComponent<UIRoot>(); Filler.Add<GMIntro>(g); });
@@ -72,6 +78,14 @@ public static class Scenes
         s["GMPlayerSkillUI.slotList"] = 3; s["GMChestOpenPopup.chest"] = 5; s["GMUIScene.helpMessage"] = 3;
         s["CoinManagerData._coinPrefab"] = 4; s["BattleManager._player"] = s["BattleManager._monster"] = 2;
         s["BattleUI.awaiterPlayer"] = s["BattleUI.awaiterMonster"] = 4;
+        var u = Filler.Inside;   // what the code hides by switching its group off
+        u["GMSlotBase.*"] = "panel";
+        u["PartyListSLotData.*"] = "groupObject";
+        foreach (var f in new[] { "_name", "_levelLabel", "_animator" }) u["PartySelectSlotData." + f] = "_CharacterGroup";
+        foreach (var f in new[] { "mapSlotSprite", "mapName", "monLv", "stageInfo" }) u["GMMinimapNormalSlot." + f] = "openGroup";
+        u["DWARFTalkUI.*"] = "talkPanel";
+        foreach (var f in new[] { "timerLabel", "hpbar", "hpLabel", "countLabel" }) u["GMSculptUI." + f] = "LockObject";
+        s["GMSculptUI.LockObject"] = 1;
         Filler.TypeOf["BattleManager._player"] = typeof(GMBattleCharacter_Dwarf);
         Filler.TypeOf["BattleManager._monster"] = typeof(GMBattleCharacter_Monster);
         Filler.Kids["GMMinimapBot_Normal.slotGrid"] = "slot:GMMinimapNormalSlot";
@@ -108,6 +122,8 @@ public static class Scenes
         Filler.Parent["GMInvenItemPopup.AttackValueLabel"] = Filler.Parent["GMInvenItemPopup.PowerValueLabel"] = typeof(UILabel);
         Filler.Self.Add("GMDwarf._thisTRS");
         Filler.Self.Add("GMBattleCharacter._thisTRS");
+        Filler.Self.Add("GMBattleCharacter._animator");   // the clips' events go to the object's own scripts
+        Filler.Self.Add("GMChest._animator");
         var p = Filler.PrefabOf;
         foreach (var f in new[] { "slotPrefab", "invenSlotPrefab", "itemSlotPrefab" }) p[f] = typeof(GMInvenSlot);
         p["GMAchivement.slotPrefab"] = typeof(GMAchivementSlot);
@@ -157,6 +173,7 @@ public static class Scenes
         {
             party.PartyInfo._selectSlot[i].PartySelectSlotData.INDEX = i + 1;
             party.PartyInfo._selectSlot[i].transform.localPosition = new Vector3(i, 0, 0);
+            Filler.Fill(party.PartyInfo._selectSlot[i].PartySelectSlotData._animator.gameObject.AddComponent<GMDragObject_CharacterChange>());   // its face
         }
         var parts = new[] { GMData.ITEM_PART.Weapon, GMData.ITEM_PART.Helm, GMData.ITEM_PART.Armor, GMData.ITEM_PART.Boots, GMData.ITEM_PART.Accessory, GMData.ITEM_PART.Accessory };
         var equip = root.GetComponentInChildren<GMInventoryCharacterInfo>().equipSlot;
@@ -164,7 +181,8 @@ public static class Scenes
         var skills = s._playerSkillUI.slotList;
         var kinds = new[] { GMData.PLAYER_SKILL.AUTO_CLICK, GMData.PLAYER_SKILL.GAME_SPEED_UP, GMData.PLAYER_SKILL.RESURRECTION_PSTN };
         for (int i = 0; i < skills.Length; i++) { skills[i]._cashSkillType = kinds[i]; skills[i]._continuEffect.AddComponent<UILabel>(); }
-        for (int i = 0; i < s.helpMessage.Length; i++) s.helpMessage[i].TYPE = (GMData.HelpMessageData.TYPE)i;
+        var hints = new[] { GMData.HelpMessageData.TYPE.LEVEL, GMData.HelpMessageData.TYPE.SKILL, GMData.HelpMessageData.TYPE.EQUIP };
+        for (int i = 0; i < s.helpMessage.Length; i++) s.helpMessage[i].TYPE = hints[i];
         var map = root.GetComponentInChildren<GMMinimap>();
         map.BottomUI = new GMMinimapBot[] { Bot<GMMinimapBot_Raid>(map, GMMinimap.MINI_TYPE.DRAGON),
             Bot<GMMinimapBot_Normal>(map, GMMinimap.MINI_TYPE.NORMAL), Bot<GMMinimapBot_Sculpt>(map, GMMinimap.MINI_TYPE.SCULPT) };

@@ -28,11 +28,12 @@ public abstract class GMBattleCharacter : MonoBehaviour
 	public GMData.AnimationType STATE = GMData.AnimationType.IDLE;
 
 	/// <summary>
-	/// Places the body at a local position; 50 units out parks it off screen, 15 is the fighting
-	/// spot.
+	/// Shows the body and places it at a local position; 50 units out parks it off screen, 15 is
+	/// the fighting spot.
 	/// </summary>
 	public void Init(Vector3 localPos)
 	{
+		gameObject.SetActive(true);
 		_thisTRS = transform;
 		_thisTRS.localPosition = localPos;
 	}

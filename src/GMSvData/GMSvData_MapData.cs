@@ -152,8 +152,8 @@ namespace GMSvData
                     block.MaxHP = maxhp;
                     block.BLOCK_IMAGE_TYPE = ConvertStringToBLOCK_IMAGE_TYPE(imagneType);
                     // HP and MaxHP are set directly, then RefreshHP is called once with both in
-                    // place.
-                    block.RefreshHP();
+                    // place, as a load: a damaged block pays no coin again.
+                    block.RefreshHP(true);
                 }
             }
             // Tells the play scene the camera is restored from a load, then asks the map maker to

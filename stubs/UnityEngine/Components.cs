@@ -1,4 +1,5 @@
-// Stand-in for Unity's built-in components: Camera (orthographic, no rotation), Animator (parameters only),
+// Stand-in for Unity's built-in components: Camera (orthographic, no rotation), Animator (parameters, and the
+// clips' events from the host's table),
 // AudioSource/AudioListener, Renderer/SpriteRenderer, Collider/BoxCollider, ParticleSystem, and UI Image/Text.
 using System;
 using System.Collections.Generic;
@@ -51,6 +52,50 @@ namespace UnityEngine
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
+
+        AnimationClip clip;
+        float time;
+        bool playing;
+
+        /// <summary>One frame of the state machine: the clip that the host's table gives for the current parameters
+        /// (restarted when it changes or the object comes back on) advances by deltaTime * speed and sends the
+        /// events it passes to the object's scripts, as Unity's animation events do.</summary>
+        internal void Tick(float dt)
+        {
+            if (!enabled || !gameObject.activeInHierarchy) { playing = false; return; }
+            var now = Engine.clips == null ? null : Engine.clips(this);
+            if (now != clip || !playing) { clip = now; time = 0; }
+            playing = true;
+            if (clip == null || speed <= 0) return;
+            float from = time, to = time + dt * speed;
+            time = clip.isLooping ? to % clip.length : to;
+            for (; ; from = 0, to -= clip.length)
+            {
+                foreach (var e in clip.events)
+                    if (e.time >= from && e.time < to)
+                    {
+                        Engine.SendMessage(gameObject, e.functionName, e.parameter, e.parameter != null);
+                        if (!gameObject.activeInHierarchy || Engine.clips(this) != clip) return;
+                    }
+                if (!clip.isLooping || to < clip.length) return;
+            }
+        }
+    }
+
+    /// <summary>A clip as the Animator stand-in plays it: its length, whether it loops, and its events.</summary>
+    public sealed class AnimationClip
+    {
+        public float length = 1f;
+        public bool isLooping;
+        public readonly List<AnimationEvent> events = new List<AnimationEvent>();
+    }
+
+    /// <summary>A call to the animated object's scripts at a time of its clip, with an optional argument.</summary>
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public object parameter;
     }
 
     public sealed class AudioListener : Behaviour { }

@@ -11,6 +11,8 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();      // live objects, creation order
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Animator> animators = new List<Animator>();
+        internal static Func<Animator, AnimationClip> clips;
         internal static readonly List<Coroutine> routines = new List<Coroutine>();
         internal static readonly List<Object> toDestroy = new List<Object>();
         internal static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
@@ -75,6 +77,7 @@ namespace UnityEngine
 
         internal static void Added(Component c)
         {
+            if (c is Animator && c.go.live) animators.Add((Animator)c);
             var b = c as MonoBehaviour;
             if ((object)b == null || !c.go.live) return;
             behaviours.Add(b);
@@ -125,7 +128,7 @@ namespace UnityEngine
         {
             g.isPrefab = true;
             objects.Remove(g);
-            foreach (var c in g.comps) { var b = c as MonoBehaviour; if ((object)b != null) behaviours.Remove(b); }
+            foreach (var c in g.comps) { var b = c as MonoBehaviour; if ((object)b != null) behaviours.Remove(b); if (c is Animator) animators.Remove((Animator)c); }
             foreach (var ch in g.tr.children) MakePrefab(ch.go);
         }
 
@@ -287,6 +290,8 @@ namespace UnityEngine
                 if (b.started && b.enabled && Runs(b)) Message(b, "Update");
             RunRoutines(false);
             RunInvokes();
+            animators.RemoveAll(a => a.destroyed);
+            foreach (var a in animators.ToArray()) a.Tick(Time.deltaTime);
             foreach (var b in behaviours.ToArray())
                 if (b.started && b.enabled && Runs(b)) Message(b, "LateUpdate");
             inEndOfFrame = true;
@@ -363,7 +368,7 @@ namespace UnityEngine
         static void Register(GameObject g)
         {
             objects.Add(g);
-            foreach (var c in g.comps) { var b = c as MonoBehaviour; if ((object)b != null) behaviours.Add(b); }
+            foreach (var c in g.comps) { var b = c as MonoBehaviour; if ((object)b != null) behaviours.Add(b); if (c is Animator) animators.Add((Animator)c); }
             foreach (var ch in g.tr.children) Register(ch.go);
         }
 
@@ -415,7 +420,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.comps) c.destroyed = true; }
-            objects.Clear(); behaviours.Clear(); routines.Clear(); toDestroy.Clear(); operations.Clear(); invokes.Clear();
+            objects.Clear(); behaviours.Clear(); animators.Clear(); routines.Clear(); toDestroy.Clear(); operations.Clear(); invokes.Clear();
             scenes.Clear(); prefabs.Clear();
             frame = 0; inFrame = inEndOfFrame = quit = false;
             Time.time = Time.deltaTime = Time.realTime = 0; Time.timeScale = 1;

@@ -24,6 +24,9 @@ namespace UnityEngine
         /// <summary>build() creates the scene's root objects; SceneManager.LoadScene/LoadSceneAsync call it.</summary>
         public static void RegisterScene(string name, Action build) { Engine.scenes[name] = build; }
 
+        /// <summary>The clips' table: the clip an animator plays for its object and parameters now (null: none).</summary>
+        public static void SetClips(Func<Animator, AnimationClip> table) { Engine.clips = table; }
+
         /// <summary>Resources.Load&lt;GameObject/Transform/component&gt;(path) returns it.</summary>
         public static void RegisterPrefab(string path, Object prefab) { Engine.prefabs[path] = prefab; }
 

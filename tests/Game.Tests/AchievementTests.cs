@@ -26,12 +26,14 @@ public class AchievementTests
         var slot = Slot("ACHIEVE_ADD_PARTY");
         Assert.Equal("(2/2)", Progress(slot));
         Assert.Equal(GMLocal.Localize.Text("UI_BUTN_GET"), slot.buttonLabel.label.text);
-        slot.Clk_Reward();
+        Play.Act("GMAchivementSlot.Clk_Reward");   // every claim button: only a reached step's takes the tap
         Assert.Equal(5, Player.DRAGON.Count);
         Assert.IsType<Popup.GMTakeItemPopup>(Play.Top());
         Popup.Manager.Close();
         Assert.Equal("(2/4)", Progress(slot));
         Assert.Equal(GMLocal.Localize.Text("UI_BUTN_INCOMPLETE"), slot.buttonLabel.label.text);
+        Play.Act("GMAchivementSlot.Clk_Reward");
+        Assert.Equal(5, Player.DRAGON.Count);
         GMSvData.UserSaveData.Save();
         Play.Reboot();
         Assert.Equal("(3/4)", Progress(Slot("ACHIEVE_ADD_PARTY")));   // the three hired dwarves, the first step claimed

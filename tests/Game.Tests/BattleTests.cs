@@ -11,39 +11,25 @@ public class BattleTests
 {
     public static BattleManager Bm { get { return SceneMgr.BattleScene._battleManager; } }
 
-    /// <summary>Boots past the tutorials with these dwarves and starts a fight with n monsters 60002 (map 1, TREE), up to
-    /// the first turn: the battle-start popup's animation event BattleStart, then the 1 s wait.</summary>
+    /// <summary>Boots past the tutorials with these dwarves and starts a fight with n monsters 60002 (map 1, TREE); game
+    /// time runs (the battle-start clip, the 1 s wait) until the first attacker's dash begins.</summary>
     internal static void Fight(int n, params int[] dwarves)
     {
         Play.Boot();
         Play.Veteran(dwarves);
         SceneMgr.BattleScene.OnBattle(60002, n);
-        AniPopup.BattleStart.GetComponent<GMAnimationPopup_func>().BattleStart();
-        Play.Run(1.2f);
+        Assert.True(Play.Until(() => Bm._attacker != null && Bm._attacker.STATE == AnimationType.DASH, 5f));
     }
 
     public static GMAnimationPopup AniPopup { get { return (GMAnimationPopup)SceneMgr.UiScene.FindPopup(POPUP_TYPE.ANIMATION_POPUP); } }
 
-    /// <summary>The attacker's dash clip reaches its hit (event AttackDamaage).</summary>
-    internal static void Hit()
-    {
-        var d = Bm._attacker as GMBattleCharacter_Dwarf;
-        if (d != null) d.AttackDamaage(); else ((GMBattleCharacter_Monster)Bm._attacker).AttackDamaage();
-    }
+    /// <summary>Game time runs until the attacker's dash clip reaches its hit (event AttackDamaage).</summary>
+    internal static void Hit() { Assert.True(Play.Until(() => Bm._defender.STATE != AnimationType.IDLE, 1f)); }
 
-    /// <summary>One exchange as the clips play it: the hit; the defender's hurt clip ends (back to IDLE) or its death
-    /// clip ends (event Die); the attacker's clip ends (event NextTurn); then the pause before the next turn.</summary>
-    internal static void Exchange()
+    /// <summary>Game time runs, the fighters' clips playing, until the result popup opens.</summary>
+    internal static void ToTheResult()
     {
-        var a = Bm._attacker;
-        var d = Bm._defender;
-        Hit();
-        if (d.STATE != AnimationType.DIE) d.SetState(AnimationType.IDLE);
-        else if (d is GMBattleCharacter_Dwarf) ((GMBattleCharacter_Dwarf)d).Die();
-        else ((GMBattleCharacter_Monster)d).Die();
-        a.NextTurn();
-        if (Bm.currentMonster.STATE == AnimationType.RETURN) Bm.currentMonster.SetState(AnimationType.IDLE);   // the next monster's entry clip ends
-        Play.Run(0.6f);
+        Assert.True(Play.Until(() => Play.Top() == AniPopup && GMAnimationPopup.AniData.Type != AnimationPopupData.TYPE.BATTLE_START, 90f));
     }
 
     static Character Dwarf(int id) { return Player.GetCharacter(id); }
@@ -56,14 +42,13 @@ public class BattleTests
         Assert.Equal(AnimationType.DASH, Bm._attacker.STATE);   // a warrior in front strikes first
         Assert.Same(Bm.currentPlayer, Bm._attacker);
         int coins = Player.COIN.Count;
-        for (int i = 0; i < 40 && Bm._monsterList.Count > 0; i++) Exchange();
+        ToTheResult();
         Assert.Empty(Bm._monsterList);
-        Assert.True(Play.Until(() => Manager.PopupList.Count > 0 && Manager.PopupList.Peek() == AniPopup, 3f));
         Assert.Equal(AnimationPopupData.TYPE.BATTLE_WIN, GMAnimationPopup.AniData.Type);
         Assert.Equal(coins + Bm.takeItemList.Where(t => t.ID == 26001).Sum(t => t.Cnt), Player.COIN.Count);
         foreach (var t in Bm.takeItemList.Where(t => t.ID != 26001))
             Assert.True(Player.Inven.ContainsMaterial(t.ID) || Player.Inven.ContainsEquipment(t.ID), "loot " + t.ID);
-        AniPopup.Clk_Close();
+        Play.Act("Popup.GMAnimationPopup.Clk_Close");
         Assert.False(SceneMgr.BattleScene.gameObject.activeSelf);
         Assert.Empty(Manager.PopupList);
     }
@@ -74,13 +59,24 @@ public class BattleTests
         Fight(1, 10001, 10101);   // a worker in front: the monster opens
         foreach (int id in new[] { 10001, 10101 }) { Dwarf(id).currentStats.Health = 1; Dwarf(id).maxStats.Avoid = 0; }
         Assert.Same(Bm.currentMonster, Bm._attacker);
-        Exchange();
-        Assert.Same(Dwarf(10101), ((GMBattleCharacter_Dwarf)Bm.currentPlayer)._link_player);
-        Assert.Same(Bm.currentMonster, Bm._attacker);   // the replacement comes in as the defender
-        Exchange();
-        Assert.True(Play.Until(() => Manager.PopupList.Count > 0, 3f));
+        Assert.True(Play.Until(() => ((GMBattleCharacter_Dwarf)Bm.currentPlayer)._link_player == Dwarf(10101), 3f));
+        Assert.True(Bm.currentPlayer.gameObject.activeSelf);   // the replacement fights on the other body
+        ToTheResult();
         Assert.Equal(AnimationPopupData.TYPE.BATTLE_LOSE, GMAnimationPopup.AniData.Type);
         Assert.True(Dwarf(10001).hospital_HP_Time > 0);
+    }
+
+    [Fact]
+    public void TaggedDwarfComesInOnTheOtherBodyAndTheFightGoesOn()
+    {
+        Fight(2, 10101, 10001);
+        Dwarf(10101).maxStats.Avoid = Dwarf(10001).maxStats.Avoid = 100;
+        Assert.True(Play.Until(() => Bm.tagManager.isTag, 20f));   // every third turn
+        Play.Act("GMBattleCharacterSlot.Clk_TagDwarf @ awaiterPlayer 0");
+        Assert.True(Play.Until(() => ((GMBattleCharacter_Dwarf)Bm.currentPlayer)._link_player == Dwarf(10001), 5f));
+        Assert.True(Bm.currentPlayer.gameObject.activeSelf);
+        ToTheResult();
+        Assert.Equal(AnimationPopupData.TYPE.BATTLE_WIN, GMAnimationPopup.AniData.Type);
     }
 
     [Theory]

@@ -15,23 +15,20 @@ public class MapTests
     static T Bot<T>() where T : GMMinimapBot { return Minimap.BottomUI.OfType<T>().Single(); }
 
     /// <summary>Every block of the stage mined away: the dwarves find none left and call the boss, whose popup,
-    /// talk and camera move lead into the boss fight; then the battle-start event.</summary>
+    /// talk and camera move lead into the boss fight.</summary>
     static void CallTheBoss()
     {
         foreach (var b in GMMapMaker.PatternArray.SelectMany(p => p._blockList).ToList()) GMMapMaker.BlockDelete(b);
         Assert.True(Play.Until(() => Play.Top() is GMBossActionPopup, 3f));
         Assert.True(Play.Until(() => SceneMgr.BattleScene.gameObject.activeSelf, 30f));
         Assert.True(BattleTests.Bm._monsterList[0].isBoss);
-        BattleTests.AniPopup.BattleStart.GetComponent<GMAnimationPopup_func>().BattleStart();
-        Play.Run(1.2f);
     }
 
     /// <summary>Fights until the result popup opens, then the player closes it.</summary>
     static void FightToTheEnd()
     {
-        for (int i = 0; i < 40 && !(Play.Top() is GMAnimationPopup); i++) { BattleTests.Exchange(); Play.Run(1f); }
-        Assert.IsType<GMAnimationPopup>(Play.Top());
-        BattleTests.AniPopup.Clk_Close();
+        BattleTests.ToTheResult();
+        Play.Act("Popup.GMAnimationPopup.Clk_Close");
     }
 
     [Fact]

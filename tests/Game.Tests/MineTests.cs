@@ -1,4 +1,4 @@
-// Jobs 5-8: the mine map, dwarves mining it (animation event GMDwarfAniFunc.Mining), tap mining and the
+// Jobs 5-8: the mine map, dwarves mining it (their clip's event GMDwarfAniFunc.Mining, as time runs), tap mining and the
 // player skills, and the dwarves' mine skills.
 using System.Collections.Generic;
 using System.Linq;
@@ -19,11 +19,8 @@ public class MineTests
 
     static int Blocks() { return GMMapMaker.PatternArray.Sum(p => p._blockList.Count); }
 
-    /// <summary>The engine's animation event on each dwarf, once per frame, until cond holds.</summary>
-    static bool SwingUntil(System.Func<bool> cond, float max = 30f)
-    {
-        return Play.Until(() => { if (cond()) return true; Play.Act("GMDwarfAniFunc.Mining"); return false; }, max);
-    }
+    /// <summary>Game time runs, the dwarves swinging, until cond holds.</summary>
+    static bool SwingUntil(System.Func<bool> cond, float max = 60f) { return Play.Until(cond, max); }
 
     [Fact]
     public void TheMapMakerBuildsTheStagesPatternsOfBlocksMonstersAndItsBoss()
@@ -98,8 +95,7 @@ public class MineTests
         Assert.Equal(0f, dwarf.DWARF._animator.speed);   // no swings while it rests
         Play.Run(dwarf.maxStats.wipeOut - 2f);
         Assert.True(dwarf.isNotWork);
-        Play.Run(3f);
-        Assert.False(dwarf.isNotWork);
+        Assert.True(Play.Until(() => !dwarf.isNotWork, 3f));
         Assert.Equal(dwarf.maxStats.Stamina, dwarf.currentStats.Stamina);
         Assert.True(dwarf.DWARF._animator.speed > 0f);
     }
@@ -164,8 +160,11 @@ public class MineTests
         float speed = dwarf._animator.speed;
         Play.Act("GMPlayerSkillSlot.Clk_GameSpdUp @ slotList 1");
         Assert.Equal(2f * speed, dwarf._animator.speed);
-        Play.Run(31f);
-        Assert.Equal(speed, dwarf._character.currentStats.minerSpeed);   // the next swing's speed
+        Assert.True(Play.Until(() =>
+        {
+            if (Play.Top() != null) Play.Act("Popup.GMAnimationPopup.Clk_Close");   // a level reached meanwhile
+            return dwarf._character.currentStats.minerSpeed == speed;                // the next swing's speed
+        }, 40f));
     }
 
     [Theory]
@@ -203,8 +202,7 @@ public class MineTests
         float hp = pattern._blockList.Sum(b => b.HP);
         hotkey.Clk_SKill(hotkey._skill[0].skillSprite);
         Assert.True(c.DWARF._animator.GetBool("SKILL"));
-        Play.Act("GMDwarfAniFunc.PlaySkillEffect");     // the skill animation's events
-        Play.Act("GMDwarfAniFunc.StopSkillEffect");
+        Play.Run(0.95f);                                 // the skill clip plays its effect, then goes back to mining
         Assert.True(pattern == null || pattern._blockList.Sum(b => b.HP) < hp - c.maxStats.Power);
         Assert.Equal(0, c.DWARF._animator.GetInteger("State"));
     }
@@ -215,12 +213,13 @@ public class MineTests
         PlainMine(10001);
         var c = Player.party.GetPartyList[0];
         LearnMineSkill(c);
-        c.hospital_ST_Time = 30f;
-        int blocks = Blocks();
+        c.currentStats.Stamina = 1f;
+        Assert.True(SwingUntil(() => c.isNotWork));
+        float done = Damage(Blocks());
         var hotkey = Play.Find<GMHotkey_Mine>();
         hotkey.Clk_SKill(hotkey._skill[0].skillSprite);
-        Play.Act("GMDwarfAniFunc.PlaySkillEffect");
-        Assert.Equal(0f, Damage(blocks));
+        Play.Run(1f);
+        Assert.Equal(done, Damage(Blocks()));
     }
 
     [Fact]

@@ -32,15 +32,13 @@ public class MinigameTests
         int coins = Player.COIN.Count, gems = Player.DRAGON.Count;
         MineBlock(GMPatternData.BLOCK_TYPE.MINERAL);
         var game = Assert.IsType<GMMineralMiniGamePopup>(Play.Top());
-        var dwarf = game._dwarfAnimator.GetComponent<GMMiniGameDwarfAniFunc>();
         Assert.True(Play.Until(() => game._clkObject.activeSelf, 5f));   // the 3-2-1 countdown
         foreach (var zone in new[] { game._coinArea, game._dragonArea, game._mineralArea }.OrderBy(z => z.cachedTransform.localPosition.x))
         {
             float x = zone.cachedTransform.localPosition.x + 1;
             Assert.True(Play.Until(() => game._arrowTRS.localPosition.x >= x, 10f));
-            game.Clk();          // the swing clip: its hit event, then back to idle
-            dwarf.Mining();
-            dwarf.SetState(0);
+            Play.Act("GMMineralMiniGamePopup.Clk");
+            Play.Run(0.45f);     // the swing clip: its hit event, then back to idle
         }
         Assert.True(Play.Until(() => !game.gameObject.activeSelf, 60f));   // the three rounds run out
         Assert.IsType<GMTakeItemPopup>(Play.Top());
@@ -57,12 +55,11 @@ public class MinigameTests
         Boot();
         MineBlock(GMPatternData.BLOCK_TYPE.MINERAL);
         var game = (GMMineralMiniGamePopup)Play.Top();
-        var dwarf = game._dwarfAnimator.GetComponent<GMMiniGameDwarfAniFunc>();
         Assert.True(Play.Until(() => game._clkObject.activeSelf, 5f));
         float end = new[] { game._coinArea, game._dragonArea, game._mineralArea }.Max(z => z.cachedTransform.localPosition.x + z.width) + 1;
         Assert.True(Play.Until(() => game._arrowTRS.localPosition.x > end, 10f));
-        game.Clk();
-        dwarf.Mining();
+        Play.Act("GMMineralMiniGamePopup.Clk");
+        Play.Run(0.3f);
         Assert.Equal(2, game.MiningCount);   // the swing is spent
         Assert.True(game._coinArea.gameObject.activeSelf && game._dragonArea.gameObject.activeSelf && game._mineralArea.gameObject.activeSelf);
     }

@@ -71,6 +71,19 @@ public class PartyTests
         Assert.Equal("Lv1", Ui.GetPartyUI.PartyInfo._selectSlot[2].PartySelectSlotData._levelLabel.text);
     }
 
+    [Fact]
+    public void AMemberDraggedToAnotherSlotMovesThereAndItsOldSlotShowsEmpty()
+    {
+        Play.Boot();
+        Play.Veteran(10001, 10101);
+        Ui.Clk_Party();
+        Play.Act("GMDragObject_CharacterChange.StartDragging @ 0");   // the face in slot 1
+        Play.Act("GMDragObject_CharacterChange.StopDragging _selectSlot 2");
+        Assert.Null(Player.party.GetPartyList[0]);
+        Assert.Equal(10001, Player.party.GetPartyList[2].ID);
+        Assert.DoesNotContain(Play.Screen().Split('\n'), l => l.Contains("_selectSlot 0/") && l.Contains("\"Lv"));
+    }
+
     static string PartyMessage { get { return Ui.GetPartyUI.PartyInfo._buttonMessage._buttonLocalChange.label.text; } }
 
     [Theory]

@@ -19,13 +19,14 @@ public class SaveTests
         Player.Playdata.NickName = "Bob";
         Play.Act("key Escape");
         Play.Act("GMExitPopup.Clk_OK");
+        int coins = Player.COIN.Count, ore = Player.Inven.GetMaterialCount(21101);   // with what the dwarves mined meanwhile
         Assert.True(UnityEngine.EngineHost.QuitRequested);
         foreach (var f in new[] { "UiSvData.txt", "PlaySvData.txt", "itemSvData.txt", "characterSvData.txt", "AchivementData.txt", "MapSvData.txt" })
             Assert.DoesNotContain("{", File.ReadAllText(Path.Combine(Play.Folder, f)));
 
         Play.Reboot();
-        Assert.Equal(1234, Player.COIN.Count);
-        Assert.Equal(7, Player.Inven.GetMaterialCount(21101));
+        Assert.Equal(coins, Player.COIN.Count);
+        Assert.Equal(ore, Player.Inven.GetMaterialCount(21101));
         Assert.Equal("Bob", Player.Playdata.NickName);
         Assert.Equal(new[] { 10001, 10101, 0, 0, 0 }, PartyIds());
     }

@@ -38,11 +38,12 @@ public class SculptTests
         Play.Run(0.5f);   // the finished statue slides out and a new one in
         Assert.Equal(1, UserSaveData.UIData.sculptData.clearCnt);
         Assert.Equal("1", SceneMgr.UiScene.sculptUI.countLabel.text);
-        Assert.Equal("0/" + GMDBData.instance._sculptLoader.HpList[1], SceneMgr.UiScene.sculptUI.hpLabel.text);
+        Assert.EndsWith("/" + GMDBData.instance._sculptLoader.HpList[1], SceneMgr.UiScene.sculptUI.hpLabel.text);
         int coins = Player.COIN.Count;
         Assert.True(Play.Until(() => !GMSculptMgr.IsOpen, 65f));
         var paid = GMTakeItemPopup.takeItemArray;
-        Assert.Equal(GMDBData.instance._sculptLoader.GetData.scuiptdata.Where(r => r.scuiptCnt <= 1).Select(r => r.id), paid.Select(t => t.ID));
+        int cleared = UserSaveData.UIData.sculptData.clearCnt;   // the dwarves carve too
+        Assert.Equal(GMDBData.instance._sculptLoader.GetData.scuiptdata.Where(r => r.scuiptCnt <= cleared).Select(r => r.id), paid.Select(t => t.ID));
         Assert.Equal(coins + paid.Where(t => t.ID == 26001).Sum(t => t.Cnt), Player.COIN.Count);
         Assert.IsType<GMTakeItemPopup>(Play.Top());
         Assert.Same(SceneMgr.UiScene.GetMinimapUI, SceneMgr.UiScene._currentUI);

@@ -86,7 +86,7 @@ public class TutorialTests
         Play.Party(10001);
         var dwarf = Player.party.GetPartyList[0];
         dwarf.currentStats.Stamina = 0.5f;
-        Assert.True(Play.Until(() => { GameHost.Act("GMDwarfAniFunc.Mining"); return Player.isTutorialOpen; }, 10f));
+        Assert.True(Play.Until(() => Player.isTutorialOpen, 10f));
         Assert.True(Play.Until(() => Play.Screen().Contains("Your dwarf is worn out."), 5f));
         Assert.True(TouchUntil(() => !Player.isTutorialOpen));
         Assert.Equal(dwarf.maxStats.Stamina, dwarf.currentStats.Stamina);
