@@ -88,7 +88,7 @@ public class GMMyInfo : GMUIBase
         GMData.PlayerSkill touchSkill = GMData.Player.FindPlayerSkill(GMData.PLAYER_SKILL.GOD_FINGER);
         if(touchSkill != null)
         {
-            GMData.Player.Playdata.touchAttack = touchSkill.Value; 
+            GMData.Player.Playdata.touchAttack = touchSkill.Value + 2f;
         }
         // Unlike GOD_FINGER, BATTLE_GOD_ATTACK is read with no null check, so that skill must
         // always exist.

@@ -43,4 +43,15 @@ public class MyInfoTests
         Assert.Equal(level, skill.LEVEL);
         Assert.Equal(level == 0 ? money : 0, (cash ? Player.DRAGON : Player.COIN).Count);
     }
+
+    [Fact]
+    public void ClosingMyInfoKeepsTheTapAttack()
+    {
+        Play.Boot();
+        Play.NoTutorials();
+        float tap = Player.Playdata.touchAttack;
+        Play.Act("GMUIScene.Clk_MyInfo");
+        Play.Act("GMUIScene.Clk_CloseUI");
+        Assert.Equal(tap, Player.Playdata.touchAttack);   // the GOD_FINGER value plus the base 2, as at the start
+    }
 }
