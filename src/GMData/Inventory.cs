@@ -123,6 +123,7 @@ namespace GMData
                 this.MaterialList.Add(item);
             }
             GMSceneManager.SceneMgr.UiScene.RefreshUI();
+            GMSceneManager.SceneMgr.UiScene.materialInfo.Refresh(ID.ToString(), this.GetMaterialCount(ID));
             return true;
         }
 
@@ -236,6 +237,7 @@ namespace GMData
             {
                 this.DeleteItem(item);
             }
+            GMSceneManager.SceneMgr.UiScene.materialInfo.Refresh(item.ID.ToString(), this.GetMaterialCount(item.ID));
             if (GMSceneManager.SceneMgr.UiScene._currentUI != null)
             {
                 GMSceneManager.SceneMgr.UiScene._currentUI.RefreshUI();
@@ -450,6 +452,7 @@ namespace GMData
                     this.MaterialList.Remove(this.MaterialList[i]);
                 }
             }
+            GMSceneManager.SceneMgr.UiScene.materialInfo.Refresh(ID.ToString(), this.GetMaterialCount(ID));
             if (GMSceneManager.SceneMgr.UiScene._currentUI != null)
             {
                 GMSceneManager.SceneMgr.UiScene._currentUI.RefreshUI();

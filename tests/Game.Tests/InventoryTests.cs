@@ -75,6 +75,18 @@ public class InventoryTests
         Assert.Equal(20, Player.Inven.GetMaterialCount(21101));
     }
 
+    [Fact]
+    public void TheMaterialBoxShowsTheBagsCounts()
+    {
+        Play.Boot();
+        Player.TakeItem(21102, 30);
+        Play.Act("GMUIScene.Clk_Inventory");
+        Play.Act("GMInventory.Clk_TabSmithyMatrial");
+        TapSlot(0);
+        Play.Act("GMInvenMaterialPopup.Clk_Sale");   // one piece
+        Assert.Contains("materialInfo._grid/21102/Count: \"29\"", Play.Screen());
+    }
+
     [Theory]
     [InlineData(199, 1)]   // page 2 costs 200 gems: refused
     [InlineData(200, 2)]
