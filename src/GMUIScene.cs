@@ -200,6 +200,7 @@ public class GMUIScene : GMSceneBase
         // loaded data.
         GMSvData.UserSaveData.Load();        
         GMSceneManager.SceneMgr.UiScene._playerSkillUI.Refresh();
+        GMMapMaker.Instance.DwarfRefresh();
         materialInfo.Refresh();
 
 

@@ -58,4 +58,15 @@ public class SaveTests
         Assert.Contains("EMPTY_01", names);
         Assert.Empty(GMMapMaker.PatternArray.First(p => p.name == "EMPTY_01")._blockList);
     }
+
+    [Fact]
+    public void ThePartysDwarvesAreOnTheMapAfterARestart()
+    {
+        Play.Boot();
+        Play.NoTutorials();
+        Play.Party(10001);
+        GMSvData.UserSaveData.Save();
+        Play.Reboot();
+        Assert.NotNull(Player.party.GetPartyList[0].DWARF);
+    }
 }
