@@ -241,10 +241,6 @@ public class GMAdsUI : GMUIBase
                 break;
         }
 
-        // 얻은 아이템을 출력 한다.
-        Popup.GMTakeItemPopup.takeItemArray = takeItem;
-        Popup.Manager.Open(Popup.POPUP_TYPE.ITEM_TAKE);
-
         // 하나 카운트 해줌.
         GMData.Player.Playdata.adsReward.COUNT++;
         // The reward cycle wraps after 20 ads, so the 21st ad gives the first reward again.
@@ -256,6 +252,10 @@ public class GMAdsUI : GMUIBase
         SetADSButton();
         RefreshUI();
         GMSvData.UserSaveData.Save();
+        // 얻은 아이템을 출력 한다.
+        // After the save: the popup sets SceneMgr.isAction, while which Save writes nothing.
+        Popup.GMTakeItemPopup.takeItemArray = takeItem;
+        Popup.Manager.Open(Popup.POPUP_TYPE.ITEM_TAKE);
         // 데일리
         GMData.Player.dailyQuestInfo.QuestPlay(GMData.DailyQuestData.TYPE.ADS);
     }

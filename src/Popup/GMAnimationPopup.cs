@@ -111,6 +111,10 @@ namespace Popup
                     BattleStart.SetInteger("State", 0);
                     break;
                 case AnimationPopupData.TYPE.LEVEL_UP:
+                    // Progress is saved only once the tutorial save ID has reached 14, and before the
+                    // scene is marked busy (a busy scene is not saved).
+                    if (GMTutorialManager.TutoriaSaveID >= 14)
+                        GMSvData.UserSaveData.Save();
                     // Level-up stops the party and marks the scene busy; Close undoes both.
                     GMSceneManager.SceneMgr.isAction = true;
                     GMData.Player.party.DwarfForceStop(true);
@@ -157,10 +161,6 @@ namespace Popup
             TweenAlpha tw = TweenAlpha.Begin(itemPanel.gameObject, 0.6f, 1.0f);
             tw.eventReceiver = this.gameObject;
             tw.callWhenFinished = "LevelUP";
-
-            // Progress is saved here only once the tutorial save ID has reached 14.
-            if (GMTutorialManager.TutoriaSaveID >= 14)
-                GMSvData.UserSaveData.Save();
         }
 
         /// <summary>

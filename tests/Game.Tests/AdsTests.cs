@@ -29,6 +29,19 @@ public class AdsTests
     }
 
     [Fact]
+    public void AVideosRewardIsKeptAfterARestart()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        Play.Act("GMUIScene.Clk_Ads");
+        Play.Act("GMAdsUI.Clk_ADS");
+        Play.Run(0.2f);
+        Play.Reboot();
+        Assert.Equal(100, Player.COIN.Count);   // the first reward of the table
+        Assert.Equal(1, Player.Playdata.adsReward.COUNT);
+    }
+
+    [Fact]
     public void ChestPopupKeyVideoGivesThreeKeys()
     {
         Play.Boot();

@@ -116,6 +116,17 @@ public class MineTests
     }
 
     [Fact]
+    public void TheLevelReachedIsKeptAfterARestart()
+    {
+        PlainMine();
+        Player.Playdata.EXP = GMDBData.instance._expLoader.GetNextExp(1) - 1;
+        Assert.True(Play.Until(() => { GameHost.Act("GMUIScene.Mining"); return Player.Playdata.LEVEL == 2; }, 30f));
+        Play.Act("GMAnimationPopup_func.Open_Level");   // the level-up clip's event
+        Play.Reboot();
+        Assert.Equal(2, Player.Playdata.LEVEL);
+    }
+
+    [Fact]
     public void ATapHitsOneBlockWithTheTapAttackOncePerTouchIntervalAndShowsTheGodHand()
     {
         PlainMine();
