@@ -434,9 +434,9 @@ namespace GMData
 
             if (stageData.BlockDataList[lastIndex] == dataMap)
             {
-                // The map advances only while MAP + 1 is below the map count; on the last map,
-                // clearing its final block leaves MAP and StageName unchanged.
-                if (MAP + 1 < GMDBData.instance._blockLoader.mapData.Count)
+                // The map advances only while MAP (counted from 1) is below the map count; on the
+                // last map, clearing its final block leaves MAP and StageName unchanged.
+                if (MAP < GMDBData.instance._blockLoader.mapData.Count)
                 {
                     DukeManager.Instance.Retention("stage" + MAP.ToString());
 

@@ -87,6 +87,24 @@ public class MapTests
     }
 
     [Fact]
+    public void BeatenLastBossOfMapTwoOpensMapThree()
+    {
+        MinigameTests.Boot();
+        ClearMaps(2);
+        SceneMgr.UiScene.Clk_Minimap();
+        Minimap.Clk_NormalMap_NextMap();
+        Bot<GMMinimapBot_Normal>().slotList.Last(s => s.gameObject.activeSelf).Clk_InDungeon();   // map 2's last stage
+        var worker = Player.GetCharacter(10001);
+        worker.currentStats.Attack = 10000;
+        worker.maxStats.Avoid = 100;
+        CallTheBoss();
+        FightToTheEnd();
+        var first = GMDBData.instance._blockLoader.GetStageData(2).BlockDataList[0].Stage;
+        Assert.True(Play.Until(() => Player.Playdata.StageName == first && Play.Top() == null, 30f), Player.Playdata.StageName);
+        Assert.Equal(3, Player.Playdata.MAP);
+    }
+
+    [Fact]
     public void NextMapStopsAtTheLastMap()
     {
         MinigameTests.Boot();
