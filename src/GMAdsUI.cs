@@ -253,7 +253,7 @@ public class GMAdsUI : GMUIBase
         RefreshUI();
         GMSvData.UserSaveData.Save();
         // 얻은 아이템을 출력 한다.
-        // After the save: the popup sets SceneMgr.isAction, while which Save writes nothing.
+        // After the save: the popup sets SceneMgr.isAction, during which Save writes nothing.
         Popup.GMTakeItemPopup.takeItemArray = takeItem;
         Popup.Manager.Open(Popup.POPUP_TYPE.ITEM_TAKE);
         // 데일리

@@ -121,7 +121,7 @@ public class MineTests
         PlainMine();
         Player.Playdata.EXP = GMDBData.instance._expLoader.GetNextExp(1) - 1;
         Assert.True(Play.Until(() => { GameHost.Act("GMUIScene.Mining"); return Player.Playdata.LEVEL == 2; }, 30f));
-        Play.Act("GMAnimationPopup_func.Open_Level");   // the level-up clip's event
+        Play.Run(1.5f);   // the level-up popup's clip
         Play.Reboot();
         Assert.Equal(2, Player.Playdata.LEVEL);
     }
