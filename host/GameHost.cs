@@ -122,9 +122,10 @@ public static class GameHost
         { "GMCharacterListSlot.Clk_Upgrade", "useSlotData.EvolveButtonSprite" }, { "GMMyInfoSkillSlot.Clk_LevelUp", "_buttonSprite" },
         { "GMAdsUI.Clk_ADS", "adsButtonSprite" }, { "GMSmithy.Clk_AutoFill", "autoFillButton" }, { "GMInvenItemPopup.Clk_Sell", "leftButton.btnSprite" },
         { "GMBattleScene.Clk_Skill", "_battleManager.skillInfoUI.buttonCollider" }, { "GMUIScene.SculptTouch", "sculptTouchArea" },
+        { "GMAnimationPopup.Clk_Close", "closeButotn" },
     };
 
-    /// <summary>NGUI delivers a click only to an object whose collider is enabled.</summary>
+    /// <summary>NGUI delivers a click only to a shown object whose collider is enabled.</summary>
     static bool Clickable(Component c, string member, object[] args)
     {
         object o = args != null && (args[0] is Component || args[0] is GameObject) ? args[0] : c;
@@ -132,8 +133,9 @@ public static class GameHost
         for (var t = c.GetType(); t != null && args == null && path == null; t = t.BaseType) buttons.TryGetValue(t.Name + "." + member, out path);
         if (path != null)
             foreach (var f in path.Split('.')) o = o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
-        var col = (o is GameObject ? (GameObject)o : ((Component)o).gameObject).GetComponent<Collider>();
-        return col == null || col.enabled;
+        var g = o is GameObject ? (GameObject)o : ((Component)o).gameObject;
+        var col = g.GetComponent<Collider>();
+        return g.activeInHierarchy && (col == null || col.enabled);
     }
 
     static object Convert(string s, Type t)

@@ -84,6 +84,8 @@ public static class Scenes
         foreach (var f in new[] { "_name", "_levelLabel", "_animator" }) u["PartySelectSlotData." + f] = "_CharacterGroup";
         foreach (var f in new[] { "mapSlotSprite", "mapName", "monLv", "stageInfo" }) u["GMMinimapNormalSlot." + f] = "openGroup";
         u["DWARFTalkUI.*"] = "talkPanel";
+        u["CharacterInfo.ui2dSprite"] = "Panel";
+        u["GMUIScene.UITItleLocal"] = "UITItleObject";
         foreach (var f in new[] { "timerLabel", "hpbar", "hpLabel", "countLabel" }) u["GMSculptUI." + f] = "LockObject";
         s["GMSculptUI.LockObject"] = 1;
         Filler.TypeOf["BattleManager._player"] = typeof(GMBattleCharacter_Dwarf);
@@ -342,7 +344,7 @@ public static class Scenes
         Filler.Child(t.objectGroupTRS.gameObject, "UI Panel").SetActive(false);
         t.fadeInOutPanel = Filler.Child(g, "fadeInOutPanel").AddComponent<UIPanel>();
         Filler.Child(t.fadeInOutPanel.gameObject, "Sprite").AddComponent<UISprite>();
-        var text = Filler.Child(g, "textLabel");
+        var text = Filler.Child(Filler.Child(t.objectGroupTRS.gameObject, "Talk"), "textLabel");   // the text box: ON Talk rows show it, ObjectAllOff hides it
         t.textLabel = text.AddComponent<UILabel>();
         t.typeEffect = text.AddComponent<TypewriterEffect>();
         g.AddComponent<TypewriterWiring>();

@@ -175,7 +175,6 @@ public class GMTutorialUI : MonoBehaviour
             case GMData.GMTutorialTalkData.TYPE.Scene:
                 // LoadScene takes effect at the end of the frame, so the following rows still run
                 // in this scene before the load.
-                GMIntro.IsIntro = false;
                 UnityEngine.SceneManagement.SceneManager.LoadScene(currentDB.TargetID);
                 NextTutorial();
                 break;
@@ -526,6 +525,8 @@ public class GMTutorialUI : MonoBehaviour
             case TUTORIAL_SAVE_TYPE.RECIPE_END:
             case TUTORIAL_SAVE_TYPE.SHOP_COMPLETE:
             case TUTORIAL_SAVE_TYPE.TUTORIAL_END:
+                // The intro counts as played once the user's data is written: an earlier quit plays it again.
+                GMIntro.IsIntro = false;
                 GMSvData.UserSaveData.Save();
                 break;
         }
@@ -593,6 +594,15 @@ public class GMTutorialUI : MonoBehaviour
         GMData.Player.recipe.AddItem(25049);
         GMData.Player.recipe.AddItem(25058);
 
+        NextTutorial();
+    }
+
+    /// <summary>
+    /// The skill card that the card step points at (GMInvenSlot, TutorialHandPos "12077").
+    /// </summary>
+    void TakeSkillCard()
+    {
+        GMData.Player.TakeItem(12077);
         NextTutorial();
     }
 

@@ -132,6 +132,8 @@ namespace GMSceneManager
                 Object.Destroy(GMLoadingUI._loadingUI.gameObject);
                 GMLoadingUI._loadingUI = null;
                 _uiScene._imsiPanelAlpha.enabled = true;
+                // The loaded party's dwarves were placed while the battle scene still showed: now they work.
+                GMData.Player.party.SetWork(true);
             }
             else if (_battleScene == null)
             {

@@ -26,10 +26,11 @@ public class BattleTests
     /// <summary>Game time runs until the attacker's dash clip reaches its hit (event AttackDamaage).</summary>
     internal static void Hit() { Assert.True(Play.Until(() => Bm._defender.STATE != AnimationType.IDLE, 1f)); }
 
-    /// <summary>Game time runs, the fighters' clips playing, until the result popup opens.</summary>
+    /// <summary>Game time runs, the fighters' clips playing, until the result popup shows its close button.</summary>
     internal static void ToTheResult()
     {
-        Assert.True(Play.Until(() => Play.Top() == AniPopup && GMAnimationPopup.AniData.Type != AnimationPopupData.TYPE.BATTLE_START, 90f));
+        Assert.True(Play.Until(() => Play.Top() == AniPopup && GMAnimationPopup.AniData.Type != AnimationPopupData.TYPE.BATTLE_START
+            && AniPopup.closeButotn.gameObject.activeSelf, 90f));
     }
 
     static Character Dwarf(int id) { return Player.GetCharacter(id); }

@@ -21,7 +21,7 @@ public class PartyTests
         Play.Veteran(10001);
         var dwarf = Player.GetCharacter(10001);
         dwarf.LEVEL = 5;
-        Player.Inven.AddItem(12077);
+        Player.Inven.AddItem(12001);
         Ui.Clk_Inventory();
         Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
         DragCardOntoDwarf();
@@ -38,7 +38,7 @@ public class PartyTests
         Play.Veteran(10001);
         var dwarf = Player.GetCharacter(10001);
         dwarf.characterSkill[0].LEVEL = 1;   // level 1 dwarf: the skill is at its limit
-        Player.Inven.AddItem(12077);
+        Player.Inven.AddItem(12001);
         Ui.Clk_Inventory();
         Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
         DragCardOntoDwarf();

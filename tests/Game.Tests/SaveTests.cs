@@ -67,6 +67,9 @@ public class SaveTests
         Play.Party(10001);
         GMSvData.UserSaveData.Save();
         Play.Reboot();
-        Assert.NotNull(Player.party.GetPartyList[0].DWARF);
+        var dwarf = Player.party.GetPartyList[0];
+        Assert.NotNull(dwarf.DWARF);
+        float stamina = dwarf.currentStats.Stamina;
+        Assert.True(Play.Until(() => dwarf.currentStats.Stamina < stamina, 5f));   // and mines
     }
 }

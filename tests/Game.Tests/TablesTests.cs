@@ -26,7 +26,7 @@ public class TablesTests
     {
         Play.Boot();
         var tutorial = GMDBData.instance._tutorialLoader;
-        var row = tutorial.tutorialList[tutorial.DAILY_L - 1];   // the row whose last cell marks DAILY_L
+        var row = tutorial.tutorialList[tutorial.DAILY_L];   // the text after the row whose last cell marks DAILY_L
         Assert.Equal("You lost, but the monster keeps its wounds. Try again!", row.TEXT);
         Assert.True(row.isLeft);
     }

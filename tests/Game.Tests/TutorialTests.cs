@@ -32,11 +32,54 @@ public class TutorialTests
         Assert.True(Play.Until(() => Play.Screen().Contains("Welcome Bob! Your dwarves are waiting in the mine."), 10f));
         Assert.True(TouchUntil(() => Play.Screen().Contains("Tap the blocks to help them!")));
         Assert.True(Play.Ready());
-        Assert.False(GMIntro.IsIntro); // a later run goes straight to PLAY
+        Assert.True(GMIntro.IsIntro);   // played once the first checkpoint saves
         Assert.Equal(new[] { 10001, 10101 }, Player.party.GetPartyList.Where(c => c != null).Select(c => c.ID));
         Assert.True(Player.isTutorialOpen);
         Assert.True(TouchUntil(() => !Player.isTutorialOpen, 10f));
         Assert.Equal("T_MINING", GMTutorialManager.tutorialEndTEXT);
+    }
+
+    static string Row { get { var r = GMDBData.instance._tutorialLoader.tutorialList[GMTutorialManager.TutorialIndex]; return r.type + " " + r.TargetID; } }
+
+    /// <summary>A new player's first run up to the party step: the name, the mining step's swings, the party button.</summary>
+    static void ToThePartyStep()
+    {
+        Play.Boot(false);
+        Assert.True(TouchUntil(() => IdInput() != null));
+        IdInput().labelUI.text = "Bob";
+        Play.Act("GMTutorialID_Input.Clk_OK");
+        Assert.True(TouchUntil(() => Row == "UIOpen Party Btn Sprite", 120f));
+        Play.Act("GMUIScene.Clk_Party");
+        Assert.True(TouchUntil(() => Row == "CODE PartyChecked"));
+    }
+
+    [Fact]
+    public void AQuitBeforeTheFirstCheckpointPlaysTheIntroAgain()
+    {
+        ToThePartyStep();
+        Play.Reboot(false);
+        Assert.True(TouchUntil(() => IdInput() != null));
+    }
+
+    [Fact]
+    public void TheCardStepHandsTheWarriorsCardWhichTeachesTheSkillTheBattleStepUses()
+    {
+        ToThePartyStep();
+        foreach (var a in new[] { "GMParty.Clk_MenuDwarfList_Warrior menuSprite 1", "GMDragObject.StartDragging @ 0", "GMDragObject.StopDragging _selectSlot 0",
+            "GMParty.Clk_MenuDwarfList_Worker menuSprite 0", "GMDragObject.StartDragging @ 0", "GMDragObject.StopDragging _selectSlot 1" }) Play.Act(a);
+        Assert.True(TouchUntil(() => Row == "UIOpen Inventory Btn Sprite"));
+        Play.Act("GMUIScene.Clk_Inventory");
+        Assert.True(TouchUntil(() => Row == "CODE NextWait"));
+        Play.Act("GMCharacter.Clk_Tab_Skill");
+        Assert.True(TouchUntil(() => Row == "CODE NextWait" && GMTutorialManager.TutoriaSaveID == 4));
+        Assert.NotNull(GMInvenSlot.tutorialItemSlot);   // the hand points from the card
+        Play.Act("GMDragInvenItem.StartDragging @ 0");
+        Play.Act("GMDragInvenItem.StopDragging skill");
+        Play.Act("GMInventorySkillInfo.Clk_LearnSkill");
+        Assert.Equal(1, Player.GetCharacter(10101).characterSkill[1].LEVEL);
+        Assert.True(TouchUntil(() => Row == "CODE NextWait" && GMSceneManager.SceneMgr.BattleScene.gameObject.activeSelf));   // "Tap the skill button"
+        Play.Act("GMBattleScene.Clk_Skill");
+        Assert.True(TouchUntil(() => GMTutorialManager.TutoriaSaveID == 7, 60f));   // the tutorial battle won
     }
 
     [Fact]
