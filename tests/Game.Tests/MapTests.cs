@@ -31,15 +31,21 @@ public class MapTests
         Play.Act("Popup.GMAnimationPopup.Clk_Close");
     }
 
-    [Fact]
-    public void BeatenBossLeadsToTheNextStage()
+    /// <summary>A worker that hits hard and dodges every blow calls the boss and wins the fight.</summary>
+    static void BeatTheBoss()
     {
-        MinigameTests.Boot();
         var worker = Player.GetCharacter(10001);
         worker.currentStats.Attack = 10000;
         worker.maxStats.Avoid = 100;
         CallTheBoss();
         FightToTheEnd();
+    }
+
+    [Fact]
+    public void BeatenBossLeadsToTheNextStage()
+    {
+        MinigameTests.Boot();
+        BeatTheBoss();
         Assert.True(Play.Until(() => Player.Playdata.StageName == "Slime2" && Play.Top() == null, 30f), Player.Playdata.StageName);
         Assert.True(Player.Playdata.IsClear("Slime1"));
         Assert.Equal(GMMapMaker.CurrentBlockData.stageData.patternCount, GMMapMaker.PatternArray.Length);
@@ -94,11 +100,7 @@ public class MapTests
         SceneMgr.UiScene.Clk_Minimap();
         Minimap.Clk_NormalMap_NextMap();
         Bot<GMMinimapBot_Normal>().slotList.Last(s => s.gameObject.activeSelf).Clk_InDungeon();   // map 2's last stage
-        var worker = Player.GetCharacter(10001);
-        worker.currentStats.Attack = 10000;
-        worker.maxStats.Avoid = 100;
-        CallTheBoss();
-        FightToTheEnd();
+        BeatTheBoss();
         var first = GMDBData.instance._blockLoader.GetStageData(2).BlockDataList[0].Stage;
         Assert.True(Play.Until(() => Player.Playdata.StageName == first && Play.Top() == null, 30f), Player.Playdata.StageName);
         Assert.Equal(3, Player.Playdata.MAP);
