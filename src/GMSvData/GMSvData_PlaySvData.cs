@@ -27,10 +27,10 @@ namespace GMSvData
         public override void Load()
         {
             string text = MyUtil.FileIOTextAssets.Read(fileName);
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(text) || GMIntro.IsIntro)
             {
-                // First run: every stage from the block loader starts uncleared, then that state
-                // is saved.
+                // First run, or an intro played again after a quit before its first checkpoint:
+                // every stage from the block loader starts uncleared, then that state is saved.
                 for (int i = 0; i < GMDBData.instance._blockLoader.mapData.Count; i++)
                 {
                     for (int j = 0, cnt = GMDBData.instance._blockLoader.mapData[i].BlockDataList.Count; j < cnt; j++)

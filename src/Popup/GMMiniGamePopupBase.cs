@@ -50,17 +50,20 @@ namespace Popup
         public override void Close()
         {
             base.gameObject.SetActive(false);
+            // Clears the action flag set in Open and saves before the take popup marks the scene busy
+            // again (a busy scene is not saved).
+            GMSceneManager.SceneMgr.isAction= false;
+            GMSvData.UserSaveData.Save();
             if (takeitemList.Count > 0)
             {
                 GMTakeItemPopup.takeItemArray = takeitemList.ToArray();
                 GMTakeItemPopup.completeFunc = GMData.Player.party.DwarfWorkPlay;
-                // Clears the action flag set in Open before the take popup opens; when nothing was
-                // collected the flag stays set.
-                GMSceneManager.SceneMgr.isAction= false;
                 Manager.Open(POPUP_TYPE.ITEM_TAKE);
             }
-
-            GMSvData.UserSaveData.Save();
+            else
+            {
+                GMData.Player.party.DwarfWorkPlay();
+            }
         }
 
         protected virtual void SetTItleName(string ID)

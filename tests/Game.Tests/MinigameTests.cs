@@ -78,4 +78,18 @@ public class MinigameTests
         foreach (var t in GMTakeItemPopup.takeItemArray.Where(t => t.ID > 26001).GroupBy(t => t.ID))
             Assert.Equal(t.Sum(x => x.Cnt), Player.Inven.GetMaterialCount(t.Key));
     }
+    [Fact]
+    public void ClosingAGameSavesItsRewardsAndTheDwarvesGoBackToWork()
+    {
+        Boot();
+        MineBlock(GMPatternData.BLOCK_TYPE.GEMSTONE);
+        var gem = (GMGemMinigamePopup)Play.Top();
+        Assert.True(Play.Until(() => !gem.gameObject.activeSelf, 30f));   // the timer runs out: the opening roll alone
+        Assert.IsType<GMTakeItemPopup>(Play.Top());
+        Play.Act("GMTakeItemPopup.Clk_Close");
+        Assert.Equal(0, Player.party.GetPartyList[0].DWARF._animator.GetInteger("State"));   // mining again
+        int coins = Player.COIN.Count;
+        Play.Reboot();
+        Assert.Equal(coins, Player.COIN.Count);
+    }
 }

@@ -59,6 +59,11 @@ public class TutorialTests
         ToThePartyStep();
         Play.Reboot(false);
         Assert.True(TouchUntil(() => IdInput() != null));
+        IdInput().labelUI.text = "Again1";
+        Play.Act("GMTutorialID_Input.Clk_OK");
+        Assert.True(TouchUntil(() => Play.Screen().Contains("Tap the blocks to help them!")));
+        Assert.Equal("Again1", Player.Playdata.NickName);
+        Assert.Equal(new[] { 10001, 10101 }, Player.party.GetPartyList.Where(c => c != null).Select(c => c.ID));
     }
 
     [Fact]
