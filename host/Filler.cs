@@ -80,8 +80,7 @@ public static class Filler
                     string kids;
                     if (v as Object != null || f.IsDefined(typeof(HideInInspector))) continue;
                     Type holder;
-                    var group = GroupOf(target, t, f);
-                    var inside = group == null ? owner : Holder(target.GetType().GetField(group).GetValue(target));
+                    var inside = InsideOf(target, t, f, owner);
                     var at = Parent.TryGetValue(t.Name + "." + f.Name, out holder) ? Child(inside, name + " group") : inside;
                     if (holder != null && holder != typeof(Transform)) addComponent.MakeGenericMethod(holder).Invoke(at, null);
                     v = Blank(Concrete(t, f, ft), at, name, depth);
@@ -94,7 +93,7 @@ public static class Filler
                     var a = (Array)v;
                     if (a == null || sized && a.Length == 0) f.SetValue(target, a = Array.CreateInstance(ft.GetElementType(), sized ? size : 0));
                     for (int i = 0; i < a.Length; i++)
-                        if (a.GetValue(i) == null || a.GetValue(i) is Object && (Object)a.GetValue(i) == null) a.SetValue(Value(Concrete(t, f, ft.GetElementType()), owner, name + " " + i, depth), i);
+                        if (a.GetValue(i) == null || a.GetValue(i) is Object && (Object)a.GetValue(i) == null) a.SetValue(Value(Concrete(t, f, ft.GetElementType()), InsideOf(target, t, f, owner), name + " " + i, depth), i);
                 }
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 {
@@ -117,6 +116,13 @@ public static class Filler
         for (var b = target.GetType(); b != null; b = b.BaseType)
             if (Inside.TryGetValue(b.Name + ".*", out g)) return g == f.Name ? null : g;
         return null;
+    }
+
+    /// <summary>Where a field's new object goes: inside its group's object, or on the owner.</summary>
+    static GameObject InsideOf(object target, Type t, FieldInfo f, GameObject owner)
+    {
+        var group = GroupOf(target, t, f);
+        return group == null ? owner : Holder(target.GetType().GetField(group).GetValue(target));
     }
 
     static GameObject Holder(object v)
@@ -186,7 +192,7 @@ public static class Filler
         }
         if (t.IsAbstract || depth >= MaxDepth) return null;
         var g = Child(owner, name);
-        g.AddComponent<BoxCollider>();   // touchable, as NGUI's buttons are
+        if (!typeof(Collider).IsAssignableFrom(t)) g.AddComponent<BoxCollider>();   // touchable, as NGUI's buttons are
         if (t == typeof(GameObject)) return g;
         if (t == typeof(Transform)) return g.transform;
         var comp = (Component)addComponent.MakeGenericMethod(t).Invoke(g, null);

@@ -114,27 +114,50 @@ public static class GameHost
     }
 
     /// <summary>The button a handler listens to where it is neither the handler's own object nor its argument: the
-    /// field path from the handler's component, by "Class.Method".</summary>
+    /// path from the handler's component (or from its object argument) by "Class.Method", each step a field, an array
+    /// index or a child's name; "a&amp;b": both must be shown, "a|b": either button calls it.</summary>
     static readonly Dictionary<string, string> buttons = new Dictionary<string, string>
     {
         { "GMAchivementSlot.Clk_Reward", "buttonSprite" }, { "GMHomeUI.Clk_QuestUI", "quest.icon" }, { "GMHomeUI.Clk_TradeUI", "trade.icon" },
         { "GMCharacterListSlot.Clk_Buy", "buySlotData._buttonSprite" }, { "GMCharacterListSlot.Clk_Levelup", "useSlotData.LevelUpButtonSprite" },
         { "GMCharacterListSlot.Clk_Upgrade", "useSlotData.EvolveButtonSprite" }, { "GMMyInfoSkillSlot.Clk_LevelUp", "_buttonSprite" },
-        { "GMAdsUI.Clk_ADS", "adsButtonSprite" }, { "GMSmithy.Clk_AutoFill", "autoFillButton" }, { "GMInvenItemPopup.Clk_Sell", "leftButton.btnSprite" },
+        { "GMAdsUI.Clk_ADS", "adsButtonSprite" }, { "GMSmithy.Clk_AutoFill", "autoFillButton" },
+        { "GMInvenItemPopup.Clk_Sell", "leftButton.btnSprite|saleButton.btnSprite" }, { "GMInvenItemPopup.Clk_Epuip", "rightButton.btnSprite" },
         { "GMBattleScene.Clk_Skill", "_battleManager.skillInfoUI.buttonCollider" }, { "GMUIScene.SculptTouch", "sculptTouchArea" },
-        { "GMAnimationPopup.Clk_Close", "closeButotn" },
+        { "GMAnimationPopup.Clk_Close", "closeButotn" }, { "GMUIScene.Clk_CloseUI", "_closeObject" }, { "GMUIScene.Mining", "miningTouchArea" },
+        { "GMMinimapNormalSlot.Clk_InDungeon", "openGroup" }, { "GMMinimap.Clk_Left", "leftUI.boxSprite" }, { "GMMinimap.Clk_RIght", "rightUI.boxSprite" },
+        { "GMMinimap.Clk_NormalMap_PrevMap", "NormalMapLeftArrow" }, { "GMMinimap.Clk_NormalMap_NextMap", "NormalMapRightArrow" },
+        { "GMChestUI.Clk_Open", "_keyGroup&_btnSprite.0" }, { "GMChestUI.Clk_ADS", "_adsGroup&_btnSprite.0" }, { "GMChestOpenPopup.Clk_ADS", "KeyADSButtonObj" },
+        { "GMCharacterFindPopup.Clk_Slot", "bg Sprite" }, { "GMShopCardPopup.Clk_OK", "buyButton" },
+        { "GMSkillCardPopup.Clk_OK", "okButton" }, { "GMSkillCardPopup.Clk_NO", "noButton" }, { "GMHomeQuestSmithySlot.Clk_Reward", "buttonSprite" },
+        { "GMMineralMiniGamePopup.Clk", "_clkObject" }, { "GMGemMinigamePopup.Clk_Press", "blockObject" },
+        { "GMInventoryCharacterInfo.Clk_Left", "leftArrow" }, { "GMInventoryCharacterInfo.Clk_Right", "rightArrow" },
+        { "GMInventory.Clk_TabSmithyMatrial", "SmithGroupTab.0" }, { "GMInventory.Clk_TabSmithyItem", "SmithGroupTab.1" },
     };
 
     /// <summary>NGUI delivers a click only to a shown object whose collider is enabled.</summary>
     static bool Clickable(Component c, string member, object[] args)
     {
-        object o = args != null && (args[0] is Component || args[0] is GameObject) ? args[0] : c;
-        string path = null;
-        for (var t = c.GetType(); t != null && args == null && path == null; t = t.BaseType) buttons.TryGetValue(t.Name + "." + member, out path);
-        if (path != null)
-            foreach (var f in path.Split('.')) o = o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+        object from = args != null && (args[0] is Component || args[0] is GameObject) ? args[0] : c;
+        string paths = null;
+        for (var t = c.GetType(); t != null && paths == null; t = t.BaseType) buttons.TryGetValue(t.Name + "." + member, out paths);
+        if (paths == null) return Shown(from);
+        return paths.Split('|').Any(any => any.Split('&').All(path => Shown(path.Split('.').Aggregate(from, Walk))));
+    }
+
+    static object Walk(object o, string name)
+    {
+        int i;
+        if (o is Array && int.TryParse(name, out i)) return ((Array)o).GetValue(i);
+        var f = o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (f != null) return f.GetValue(o);
+        return (o is GameObject ? ((GameObject)o).transform : ((Component)o).transform).Find(name);
+    }
+
+    static bool Shown(object o)
+    {
         var g = o is GameObject ? (GameObject)o : ((Component)o).gameObject;
-        var col = g.GetComponent<Collider>();
+        var col = o as Collider ?? g.GetComponent<Collider>();
         return g.activeInHierarchy && (col == null || col.enabled);
     }
 

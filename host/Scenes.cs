@@ -86,6 +86,15 @@ public static class Scenes
         u["DWARFTalkUI.*"] = "talkPanel";
         u["CharacterInfo.ui2dSprite"] = "Panel";
         u["GMUIScene.UITItleLocal"] = "UITItleObject";
+        u["GMBattleCharacterSlot._dieIcon"] = u["GMBattleCharacterSlot._dieLabel"] = "_dieObject";
+        u["GMAnimationPopup.LocalChange_lv"] = "levelUP";
+        u["GMUIScene.miningTouchArea"] = "_MinningArea";
+        u["GMAchivementSlot.buttonSprite"] = u["GMAchivementSlot.buttonLabel"] = "buttonGroup";
+        foreach (var f in new[] { "saleSlots", "dragonSlots", "keySlots", "exchageSlots" }) u["GMShop." + f] = "tapContents1";
+        u["GMShop.packageSlots"] = "tapContents2";
+        foreach (var f in new[] { "recipeSlots", "skillSlots", "materialSlots" }) u["GMShop." + f] = "tapContents3";
+        u["GMHomeQuestUI.slotList"] = "dailyObj"; u["GMHomeQuestUI.smithySlot"] = "smithyObj";
+        u["ItemListViewUI.recipeSlotGrid"] = "recipeGroup";
         foreach (var f in new[] { "timerLabel", "hpbar", "hpLabel", "countLabel" }) u["GMSculptUI." + f] = "LockObject";
         s["GMSculptUI.LockObject"] = 1;
         Filler.TypeOf["BattleManager._player"] = typeof(GMBattleCharacter_Dwarf);
@@ -179,7 +188,12 @@ public static class Scenes
         }
         var parts = new[] { GMData.ITEM_PART.Weapon, GMData.ITEM_PART.Helm, GMData.ITEM_PART.Armor, GMData.ITEM_PART.Boots, GMData.ITEM_PART.Accessory, GMData.ITEM_PART.Accessory };
         var equip = root.GetComponentInChildren<GMInventoryCharacterInfo>().equipSlot;
-        for (int i = 0; i < equip.Length; i++) equip[i].parts = parts[i];
+        var slotNames = new[] { "Weapon", "Helm", "Armor", "Boots", "Ring1", "Ring2" };   // the names GMCharacter reads a slot's part from
+        for (int i = 0; i < equip.Length; i++) { equip[i].parts = parts[i]; equip[i].itemSlotTRS.name = slotNames[i]; }
+        var character = root.GetComponentInChildren<GMCharacter>();   // each tab's panel inside the group the tab switches
+        character.inventoryCharacter.skill.transform.SetParent(character.SkillGroup.transform, false);
+        character.inventoryCharacter.stats.transform.SetParent(character.StatusGroup.transform, false);
+        s.playerInfo.Level.ID = root.GetComponentInChildren<GMMyInfo>().lvLocal.ID = "UI_PLAYER_LEVEL";
         var skills = s._playerSkillUI.slotList;
         var kinds = new[] { GMData.PLAYER_SKILL.AUTO_CLICK, GMData.PLAYER_SKILL.GAME_SPEED_UP, GMData.PLAYER_SKILL.RESURRECTION_PSTN };
         for (int i = 0; i < skills.Length; i++) { skills[i]._cashSkillType = kinds[i]; skills[i]._continuEffect.AddComponent<UILabel>(); }
@@ -241,6 +255,7 @@ public static class Scenes
                 a.name = a == ani.levelUP ? "Levelup" : a == ani.BattleStart ? "Battle_Start" : a.name;   // the names GMAnimationPopup_func checks
                 a.gameObject.AddComponent<GMAnimationPopup_func>();
             }
+        if (ani != null) ani.LocalChange_lv.ID = "UI_PLAYER_LEVEL";
         var mineral = p.GetComponent<GMMineralMiniGamePopup>();
         if (mineral == null) return;
         mineral._barSprite.width = 550;   // the arrow runs from 2 to 550

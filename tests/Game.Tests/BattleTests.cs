@@ -62,6 +62,8 @@ public class BattleTests
         Assert.Same(Bm.currentMonster, Bm._attacker);
         Assert.True(Play.Until(() => ((GMBattleCharacter_Dwarf)Bm.currentPlayer)._link_player == Dwarf(10101), 3f));
         Assert.True(Bm.currentPlayer.gameObject.activeSelf);   // the replacement fights on the other body
+        Assert.Contains("awaiterPlayer 0/_dieObject", Play.Screen());   // the fallen one's card says so, the fighter's doesn't
+        Assert.DoesNotContain("Battler_P/_dieObject", Play.Screen());
         ToTheResult();
         Assert.Equal(AnimationPopupData.TYPE.BATTLE_LOSE, GMAnimationPopup.AniData.Type);
         Assert.True(Dwarf(10001).hospital_HP_Time > 0);

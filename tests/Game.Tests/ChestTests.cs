@@ -41,11 +41,9 @@ public class ChestTests
     public void WithoutKeysTheChestsStayShutAndThePopupClosesItself()
     {
         var popup = MineChest(0);
-        foreach (var chest in popup.chest.Where(c => c._keyGroup.activeSelf))   // key chests (an ad chest is free)
-        {
-            Assert.NotEmpty(chest._btnSprite);
-            Assert.All(chest._btnSprite, b => Assert.False(b.GetComponent<UnityEngine.BoxCollider>().enabled));
-        }
+        Assert.StartsWith("button off", GameHost.Act("GMChestUI.Clk_Open"));   // each chest's key button
+        Assert.Same(popup, Play.Top());
+        Assert.DoesNotContain(popup.chest, c => c.isItChecked());
         Play.Run(29);
         Assert.Same(popup, Play.Top());
         Play.Run(2);

@@ -26,12 +26,49 @@ public class InventoryTests
         popup.Clk_Epuip();
         Assert.Equal(30001, worker.Weapon.ID);
         Assert.True(worker.maxStats.Attack > attack);
+        Manager.Close();
+        Play.Act("GMCharacter.Clk_ItemPartSlot Weapon");   // the worn weapon's slot opens it
+        Assert.Equal("ITEM_NAME_30001", Assert.IsType<GMInvenItemPopup>(Play.Top()).itemName.ID);
         popup.Clk_Epuip();
         Assert.Null(worker.Weapon);
         int coins = Player.COIN.Count;
         popup.Clk_Sell();
         Assert.Equal(coins + GMDBData.instance._itemLoader.FindItem(30001).price, Player.COIN.Count);
         Assert.False(Player.Inven.ContainsEquipment(30001));
+        Assert.Null(Play.Top());
+        Player.TakeItem(30001);
+        Player.TakeItem(40001);   // a helm
+        Play.Act("GMCharacter.Clk_ItemPartSlot Helm");   // an empty slot: the bag shows its part only
+        TapSlot(0);
+        Assert.Equal("ITEM_NAME_40001", ((GMInvenItemPopup)Play.Top()).itemName.ID);
+    }
+
+    [Fact]
+    public void TheSmithysItemPopupSellsAndHasNoEquipButton()
+    {
+        Play.Boot();
+        Play.Veteran(10001);
+        Player.TakeItem(30001);
+        Play.Act("GMUIScene.Clk_Smithy");
+        Play.Act("GMInventory.Clk_TabSmithyItem");
+        TapSlot(0);
+        Assert.StartsWith("button off", GameHost.Act("GMInvenItemPopup.Clk_Epuip"));
+        Assert.Null(Player.GetCharacter(10001).Weapon);
+        Play.Act("GMInvenItemPopup.Clk_Sell");
+        Assert.False(Player.Inven.ContainsEquipment(30001));
+    }
+
+    [Fact]
+    public void ThePickerSelectsAHiredDwarfAndRefusesAnUnhiredOne()
+    {
+        Play.Boot();
+        Play.Veteran(10001, 10101);
+        Play.Act("GMUIScene.Clk_Inventory");
+        Play.Act("GMCharacter.Clk_FindCharacter");
+        Assert.StartsWith("button off", GameHost.Act("GMCharacterFindPopup.Clk_Slot Slot 10003"));
+        Assert.IsType<GMCharacterFindPopup>(Play.Top());
+        Play.Act("GMCharacterFindPopup.Clk_Slot Slot 10101");
+        Assert.Equal(10101, GMInventoryCharacterInfo.SelectedCharacter.ID);
         Assert.Null(Play.Top());
     }
 
@@ -80,8 +117,8 @@ public class InventoryTests
     {
         Play.Boot();
         Player.TakeItem(21102, 30);
-        Play.Act("GMUIScene.Clk_Inventory");
-        Play.Act("GMInventory.Clk_TabSmithyMatrial");
+        Play.Act("GMUIScene.Clk_Smithy");
+        Play.Act("GMInventory.Clk_TabSmithyMatrial");   // the bag's material tab, shown beside the smithy
         TapSlot(0);
         Play.Act("GMInvenMaterialPopup.Clk_Sale");   // one piece
         Assert.Contains("materialInfo._grid/21102/Count: \"29\"", Play.Screen());

@@ -79,13 +79,15 @@ public class MapTests
         MinigameTests.Boot();
         ClearMaps(1);
         SceneMgr.UiScene.Clk_Minimap();
-        Assert.True(Minimap.NormalMapRightArrow.activeSelf);
-        Minimap.Clk_NormalMap_NextMap();
+        Assert.StartsWith("button off", GameHost.Act("GMMinimap.Clk_NormalMap_PrevMap"));   // no map before the first
+        Play.Act("GMMinimap.Clk_NormalMap_NextMap");
         var slots = Bot<GMMinimapBot_Normal>().slotList;
         Assert.Equal("2-1", slots[0].stageInfo.text);
         Assert.True(slots[0].openGroup.activeSelf);
         Assert.True(slots[1].closeGroup.activeSelf);
-        slots[0].Clk_InDungeon();
+        Assert.StartsWith("button off", GameHost.Act("GMMinimapNormalSlot.Clk_InDungeon @ 1"));   // the locked second stage
+        Assert.Equal(1, Player.Playdata.MAP);
+        Play.Act("GMMinimapNormalSlot.Clk_InDungeon @ 0");
         Assert.Equal(2, Player.Playdata.MAP);
         Assert.Equal("Ant1", Player.Playdata.StageName);
         Assert.Equal("Ant1", GMMapMaker.CurrentBlockData.Stage);
@@ -115,7 +117,7 @@ public class MapTests
         for (int i = 0; i < 3; i++) Minimap.Clk_NormalMap_NextMap();
         Assert.Equal(2, Bot<GMMinimapBot_Normal>().SelectedMap);
         Assert.Equal("3-1", Bot<GMMinimapBot_Normal>().slotList[0].stageInfo.text);
-        Assert.False(Minimap.NormalMapRightArrow.activeSelf);
+        Assert.StartsWith("button off", GameHost.Act("GMMinimap.Clk_NormalMap_NextMap"));   // its arrow is hidden
     }
 
     /// <summary>The raid tab opens at level 175, above the level cap (PlayData.MAX_LEVEL 150), so no tap reaches it:

@@ -113,6 +113,8 @@ public class MineTests
         Assert.Equal(0, Player.Playdata.EXP);
         Assert.Equal(dwarf.maxStats.Stamina, dwarf.currentStats.Stamina);
         Assert.Equal(Popup.POPUP_TYPE.ANIMATION_POPUP, Popup.Manager.PopupList.Peek()._popupType);
+        Assert.Contains("Levelup/LocalChange_lv/label: \"Lv.2\"", Play.Screen());   // the popup and the HUD show the level
+        Assert.Contains("playerInfo.Level/label: \"Lv.2\"", Play.Screen());
     }
 
     [Fact]

@@ -21,6 +21,7 @@ public class MyInfoTests
         Play.Boot();
         Player.COIN.Take(1000);
         SceneMgr.UiScene.Clk_MyInfo();
+        Assert.Contains("lvLocal/label: \"Lv.1\"", Play.Screen());
         var slot = Slots[CoinSlot(PLAYER_SKILL.GOD_FINGER)];
         slot.Clk_LevelUp();
         Assert.Equal(1, Player.FindPlayerSkill(PLAYER_SKILL.GOD_FINGER).LEVEL);

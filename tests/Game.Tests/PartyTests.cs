@@ -25,10 +25,17 @@ public class PartyTests
         Ui.Clk_Inventory();
         Ui.GetInventoryUI.characterInfoUI.Clk_Tab_Skill();
         DragCardOntoDwarf();
+        Assert.Contains("cardSlotTRS 0/", Play.Screen());
+        Play.Act("GMCharacter.Clk_Tab_Equip");   // the skill panel hides and empties its card slot
+        Assert.DoesNotContain("SkillGroup", Play.Screen());
+        Play.Act("GMCharacter.Clk_Tab_Skill");
+        Assert.DoesNotContain("cardSlotTRS 0/", Play.Screen());
+        DragCardOntoDwarf();
         Ui.GetInventoryUI.characterInfoUI.inventoryCharacter.skill.Clk_LearnSkill();
         Assert.Equal(1, dwarf.characterSkill[0].LEVEL);
         Assert.Equal(1f, dwarf.cardStats.Power);
         Assert.Empty(Player.Inven.GetCard);
+        Assert.DoesNotContain("card.skillSlot", Play.Screen());   // no sprite left in the bag or the card slot
     }
 
     [Fact]
