@@ -151,15 +151,17 @@ public static class GameHost
         if (o is Array && int.TryParse(name, out i)) return ((Array)o).GetValue(i);
         var f = o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         if (f != null) return f.GetValue(o);
-        return (o is GameObject ? ((GameObject)o).transform : ((Component)o).transform).Find(name);
+        return ObjectOf(o).transform.Find(name);
     }
 
     static bool Shown(object o)
     {
-        var g = o is GameObject ? (GameObject)o : ((Component)o).gameObject;
-        var col = o as Collider ?? g.GetComponent<Collider>();
+        var g = ObjectOf(o);
+        var col = g.GetComponent<Collider>();
         return g.activeInHierarchy && (col == null || col.enabled);
     }
+
+    static GameObject ObjectOf(object o) { return o as GameObject ?? ((Component)o).gameObject; }
 
     static object Convert(string s, Type t)
     {
