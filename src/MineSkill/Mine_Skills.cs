@@ -91,7 +91,8 @@ namespace MineSkill
 
 		        for (int i = savePattern._blockList.Count - 1; i >= attCount; i--)
 		        {
-			        if (savePattern._blockList[i]._blockType == GMPatternData.BLOCK_TYPE.BLOCK)
+			        // Blocks broken between two steps leave the list, so an index past its end is skipped.
+			        if (i < savePattern._blockList.Count && savePattern._blockList[i]._blockType == GMPatternData.BLOCK_TYPE.BLOCK)
 			        {
                         savePattern._blockList[i].Mining(_character, dmg, false);
 			        }

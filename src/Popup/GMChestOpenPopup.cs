@@ -184,7 +184,7 @@ namespace Popup
             isAutoTimeClose = false;
             clkGrade = boxGrade;
 
-            if (AdsIntervalManager.Instance.isItPossibleToShowAds(eIntervalType.R_Video_Key)) {
+            if (AdsIntervalManager.Instance.isItPossibleToShowAds(eIntervalType.R_Video_Gift)) {
                 if (OneWayManager.Instance.isReadyToShow ()) {
                     
                     AdsIntervalManager.Instance.PauseNow ();
@@ -195,7 +195,7 @@ namespace Popup
                         // chest.
                         if (_state == "COMPLETED") {
                             BoxADSResult_BOX_ADColony ();
-                            AdsIntervalManager.Instance.RefreshAdsInterval(eIntervalType.R_Video_Key);
+                            AdsIntervalManager.Instance.RefreshAdsInterval(eIntervalType.R_Video_Gift);
                             DukeManager.Instance.WatchRewardGiftVideo();
                         }
                         else {

@@ -1,4 +1,4 @@
-// Job 23 (ads): rewarded videos through OneWay (the ads screen and the chest popup's key ad), paced by AdsIntervalManager,
+// Job 23 (ads): rewarded videos through OneWay (the ads screen, the chest popup's key ad and its free chests), paced by AdsIntervalManager,
 // and the app's resume after a video (GMPauseProcess) not taken for the player coming back.
 using System.Linq;
 using GMData;
@@ -41,8 +41,10 @@ public class AdsTests
         Assert.Equal(1, Player.Playdata.adsReward.COUNT);
     }
 
-    [Fact]
-    public void ChestPopupKeyVideoGivesThreeKeys()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ChestPopupKeyVideoAndAFreeChestsVideoEachPlayAndPayOnce(bool keyFirst)
     {
         Play.Boot();
         Play.Veteran(10001);
@@ -50,10 +52,29 @@ public class AdsTests
         block.Init(GMPatternData.BLOCK_TYPE.TREASURE_CHEST);
         block.Mining(null, 1e6f, true);
         var popup = Assert.IsType<GMChestOpenPopup>(Play.Top());
-        popup.Clk_ADS();
-        Play.Run(0.2f);
-        Assert.Equal(3, Player.KEY.Count);
-        Assert.False(popup.KeyADSButtonObj.activeSelf);
+        var free = popup.chest[0];
+        free.SetFree(true);                    // as the popup's free roll marks a chest
+        free.BoxRefresh();
+        for (int step = 0; step < 2; step++)
+        {
+            if (keyFirst == (step == 0))
+            {
+                int keys = Player.KEY.Count;
+                Play.Act("GMChestOpenPopup.Clk_ADS");
+                Play.Run(0.2f);
+                Assert.Equal(keys + 3, Player.KEY.Count);
+                Assert.False(popup.KeyADSButtonObj.activeSelf);
+            }
+            else
+            {
+                Play.Act("GMChestUI.Clk_ADS");
+                Play.Run(0.2f);
+                Assert.IsType<GMChestListPopup>(Play.Top());   // the chest's bundle is granted
+                Assert.True(free.isItChecked());
+                Manager.Close();
+            }
+        }
+        Assert.Same(popup, Play.Top());
     }
 
     [Fact]

@@ -206,7 +206,7 @@ public class MineTests
     [Fact]
     public void AMineSkillKeyPlaysTheSkillAndItsEffectHitsTheBlocks()
     {
-        PlainMine(10001);
+        PlainMine(10001, 10305);
         var c = Player.party.GetPartyList[0];
         LearnMineSkill(c);
         var hotkey = Play.Find<GMHotkey_Mine>();
@@ -218,6 +218,26 @@ public class MineTests
         Play.Run(0.95f);                                 // the skill clip plays its effect, then goes back to mining
         Assert.True(pattern == null || pattern._blockList.Sum(b => b.HP) < hp - c.maxStats.Power);
         Assert.Equal(0, c.DWARF._animator.GetInteger("State"));
+
+        // The thief's dot sweeps the blocks from index 25 to the end each second, with the other dwarf mining beside it;
+        // blocks that leave the list between two steps are skipped.
+        var thief = Player.party.GetPartyList[1];
+        LearnMineSkill(thief);
+        GMMapMaker.Instance.PatternNewMap();             // whole blocks, which one step of the dot doesn't break
+        pattern = GMMapMaker.CurrentPattern;
+        var list = pattern._blockList;
+        Assert.True(list.Count > 27);
+        var last = list[list.Count - 1];
+        float lastHp = last.HP;
+        hotkey.Clk_SKill(hotkey._skill[1].skillSprite);
+        Assert.True(Play.Until(() => last.HP < lastHp, 3f));   // the sweep's first step
+        list[0].Mining(null, 1e6f, false);
+        list[0].Mining(null, 1e6f, false);
+        var swept = list.Skip(25).ToList();
+        var before = swept.Select(b => b.HP).ToList();
+        Play.Run(1.5f);
+        Assert.Same(pattern, GMMapMaker.CurrentPattern);
+        Assert.All(swept.Zip(before, (b, h) => b.HP < h), Assert.True);
     }
 
     [Fact]
