@@ -55,25 +55,24 @@ public class AdsTests
         var free = popup.chest[0];
         free.SetFree(true);                    // as the popup's free roll marks a chest
         free.BoxRefresh();
-        for (int step = 0; step < 2; step++)
+        System.Action keyVideo = () =>
         {
-            if (keyFirst == (step == 0))
-            {
-                int keys = Player.KEY.Count;
-                Play.Act("GMChestOpenPopup.Clk_ADS");
-                Play.Run(0.2f);
-                Assert.Equal(keys + 3, Player.KEY.Count);
-                Assert.False(popup.KeyADSButtonObj.activeSelf);
-            }
-            else
-            {
-                Play.Act("GMChestUI.Clk_ADS");
-                Play.Run(0.2f);
-                Assert.IsType<GMChestListPopup>(Play.Top());   // the chest's bundle is granted
-                Assert.True(free.isItChecked());
-                Manager.Close();
-            }
-        }
+            int keys = Player.KEY.Count;
+            Play.Act("GMChestOpenPopup.Clk_ADS");
+            Play.Run(0.2f);
+            Assert.Equal(keys + 3, Player.KEY.Count);
+            Assert.False(popup.KeyADSButtonObj.activeSelf);
+        };
+        System.Action freeChestVideo = () =>
+        {
+            Play.Act("GMChestUI.Clk_ADS");
+            Play.Run(0.2f);
+            Assert.IsType<GMChestListPopup>(Play.Top());   // the chest's bundle is granted
+            Assert.True(free.isItChecked());
+            Manager.Close();
+        };
+        if (keyFirst) { keyVideo(); freeChestVideo(); }
+        else { freeChestVideo(); keyVideo(); }
         Assert.Same(popup, Play.Top());
     }
 
