@@ -6,19 +6,15 @@ namespace MineSkill
         protected GMData.Character _character;
         private string _cooltime = string.Empty;
 
-        /// <summary>
-        /// The cooldown always reads 0 and the setter ignores its value, so Play's cooldown check
-        /// always passes.
-        /// </summary>
         public float CoolTime
         {
             get
             {
-                return 0f;
+                return MyUtil.MyEncrypt.DecryptFloat(_cooltime);
             }
             set
             {
-                _cooltime = MyUtil.MyEncrypt.Encrypt(0);
+                _cooltime = MyUtil.MyEncrypt.Encrypt(value);
             }
         }
 
@@ -26,7 +22,7 @@ namespace MineSkill
         {
             get
             {
-                return 0f;
+                return _skillData.coolTime;
             }
         }
 

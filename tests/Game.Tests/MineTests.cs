@@ -218,6 +218,9 @@ public class MineTests
         Play.Run(0.95f);                                 // the skill clip plays its effect, then goes back to mining
         Assert.True(pattern == null || pattern._blockList.Sum(b => b.HP) < hp - c.maxStats.Power);
         Assert.Equal(0, c.DWARF._animator.GetInteger("State"));
+        hotkey.Clk_SKill(hotkey._skill[0].skillSprite);  // refused while the key cools down
+        Assert.False(c.DWARF._animator.GetBool("SKILL"));
+        Assert.InRange(hotkey._skill[0].cooltimeSprite.fillAmount, 0.8f, 1f);
 
         // The thief's dot sweeps the blocks from index 25 to the end each second, with the other dwarf mining beside it;
         // blocks that leave the list between two steps are skipped.
@@ -266,7 +269,12 @@ public class MineTests
         Assert.True(c.characterSkill[0].isAuto);
         Assert.True(hotkey._skill[0].chefToggleEffect.activeSelf);
         Assert.False(c.DWARF._animator.GetBool("SKILL"));
+        Assert.True(Play.Until(() => c.mineSkillProc.CoolTime > 9f, 3f));    // the chef plays it by itself
+        Assert.True(Play.Until(() => c.mineSkillProc.CoolTime <= 0f, 11f));
+        Assert.True(Play.Until(() => c.mineSkillProc.CoolTime > 9f, 3f));    // and again once it has cooled down
         hotkey.Clk_SKill(hotkey._skill[0].skillSprite);
         Assert.False(c.characterSkill[0].isAuto);
+        Play.Run(11f);
+        Assert.True(c.mineSkillProc.CoolTime <= 0f);
     }
 }
