@@ -169,8 +169,12 @@ public class GMBattleScene : GMSceneBase {
     }
 
     private void EndRaidWin() {
-        // Shows the raid's gathered items. Dwarf work resumes only after the popup closes.
+        // Grants and shows the raid's gathered items. Dwarf work resumes only after the popup closes.
         Popup.GMTakeItemPopup.takeItemArray = GMMinimapBot_Raid.takeItemList.ToArray();
+        for (int i = 0; i < GMMinimapBot_Raid.takeItemList.Count; i++)
+        {
+            GMData.Player.TakeItem(GMMinimapBot_Raid.takeItemList[i].ID, GMMinimapBot_Raid.takeItemList[i].Cnt);
+        }
         Popup.GMTakeItemPopup.completeFunc = GMData.Player.party.DwarfWorkPlay;
         Popup.Manager.Open(POPUP_TYPE.ITEM_TAKE);
     }

@@ -324,7 +324,7 @@ namespace GMData
 
     public class PlayData
     {
-        public const int MAX_LEVEL = 150;
+        public const int MAX_LEVEL = 175;
 
         public string NickName = string.Empty;
 
@@ -498,7 +498,7 @@ namespace GMData
             if (EXP + exp >= nextExp)
             {
                 // Clamped here and in the LEVEL getter, so a stored value above MAX_LEVEL still
-                // reads as 150.
+                // reads as 175.
                 LEVEL = Mathf.Min(LEVEL + 1 , MAX_LEVEL);
                 EXP = 0;
 

@@ -120,21 +120,24 @@ public class MapTests
         Assert.StartsWith("button off", GameHost.Act("GMMinimap.Clk_NormalMap_NextMap"));   // its arrow is hidden
     }
 
-    /// <summary>The raid tab opens at level 175, above the level cap (PlayData.MAX_LEVEL 150), so no tap reaches it:
-    /// it is shown here as Clk_Left would show it past its level check.</summary>
+    /// <summary>The raid tab: at the raid's level, 175, the minimap's left arrow leads to it from the map tab.</summary>
     static void ShowRaidTab()
     {
+        Player.Playdata.LEVEL = 175;
         SceneMgr.UiScene.Clk_Minimap();
-        typeof(GMMinimap).GetMethod("SetUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .Invoke(Minimap, new object[] { GMMinimap.MINI_TYPE.DRAGON });
+        Play.Act("GMMinimap.Clk_Left");
     }
+
+    static int Owned(int id) { return id == 26002 ? Player.DRAGON.Count : Player.Inven.GetMaterialCount(id); }
 
     [Fact]
     public void TabsStopAtBothEnds()
     {
         MinigameTests.Boot();
-        Player.Playdata.LEVEL = 50;
+        Player.Playdata.LEVEL = 174;
         SceneMgr.UiScene.Clk_Minimap();
+        Play.Act("GMMinimap.Clk_Left");                  // the raid's level not reached
+        Assert.Equal(new[] { GMMinimap.MINI_TYPE.NORMAL }, Minimap.BottomUI.Where(b => b.gameObject.activeSelf).Select(b => b.type));
         Minimap.Clk_RIght();
         Minimap.Clk_RIght();
         Assert.Equal(new[] { GMMinimap.MINI_TYPE.SCULPT }, Minimap.BottomUI.Where(b => b.gameObject.activeSelf).Select(b => b.type));
@@ -147,12 +150,21 @@ public class MapTests
     public void RaidTabFightsTodaysMonsterAndRefusesWithoutGems()
     {
         MinigameTests.Boot();
+        Play.NoTutorials();
+        Player.GetCharacter(10001).currentStats.Attack = 10000;
         ShowRaidTab();
         Assert.True(Bot<GMMinimapBot_Raid>().minimapButton.freeLabelObject.activeSelf);   // the first raid of the day is free
         Bot<GMMinimapBot_Raid>().Clk_FreeIn();
         Assert.True(SceneMgr.BattleScene.isRaid);
         Assert.Equal(GMDBData.instance._dailyLoader.GetDayData(DateTime.Now.DayOfWeek).easy.monsterID, BattleTests.Bm._monsterList[0].ID);
         Assert.Equal(1, UserSaveData.UIData.dailyData.PlayCnt);
+        var reward = GMMinimapBot_Raid.takeItemList.Single();   // today's reward, shown on the tab
+        int owned = Owned(reward.ID);
+        FightToTheEnd();
+        Assert.True(Play.Until(() => Play.Top() is GMTakeItemPopup, 10f));
+        Assert.Equal(owned + reward.Cnt, Owned(reward.ID));
+        Play.Act("Popup.GMTakeItemPopup.Clk_Close");
+        Assert.Equal(owned + reward.Cnt, Owned(reward.ID));
 
         MinigameTests.Boot();
         UserSaveData.UIData.dailyData.PlayCnt = 1;   // the second play costs 1 gem
