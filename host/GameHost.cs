@@ -48,7 +48,8 @@ public static class GameHost
             + GMMapMaker.Instance.PatternCount + " patterns" },
         { "tutorial", () => Player.isTutorialOpen && GMTutorialManager.TutorialIndex >= 0 ? Row(GMTutorialManager.TutorialIndex) : null },
         { "dwarves", () => string.Join(", ", Player.party.GetPartyList.Where(c => c != null && c.DWARF != null)
-            .Select(c => c.ID + (c.DWARF.transform.parent == null ? " waiting" : " on " + c.DWARF.transform.parent.parent.name + " " + c.DWARF.transform.position))) },
+            .Select(c => c.ID + (c.DWARF.transform.parent == null ? " waiting" : " on " + c.DWARF.transform.parent.parent.name + " " + c.DWARF.transform.position)
+            + (c.DWARF._animator.GetBool("SKILL") ? " playing its skill" : ""))) },
     };
     static string Row(int i)
     {
@@ -189,8 +190,10 @@ public static class GameHost
                 string shown = w is UILabel ? "\"" + ((UILabel)w).text.Replace("\n", "\\n") + "\""
                     : w is UISprite ? "[" + ((UISprite)w).spriteName + "]"
                     : w is UI2DSprite && ((UI2DSprite)w).sprite2D != null ? "[" + ((UI2DSprite)w).sprite2D.name + "]" : null;
-                if (shown != null && shown != "\"\"" && shown != "[]" && w.enabled) sb.Append(PathOf(w.transform)).Append(": ").Append(shown)
-                    .Append(w.alpha < 1f ? " (alpha " + w.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "").Append('\n');
+                float fill = w is UIBasicSprite ? ((UIBasicSprite)w).fillAmount : 1f;
+                if (shown != null && shown != "\"\"" && (shown != "[]" || !(fill >= 1f)) && w.enabled) sb.Append(PathOf(w.transform)).Append(": ").Append(shown)
+                    .Append(w.alpha < 1f ? " (alpha " + w.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "")
+                    .Append(!(fill >= 1f) ? " (fill " + fill.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "").Append('\n');
             }
         return sb.ToString();
     }
