@@ -173,6 +173,8 @@ public class MapTests
         Bot<GMMinimapBot_Raid>().Clk_CostIn();
         Assert.IsType<GMMessagePopup>(Play.Top());
         Assert.False(SceneMgr.BattleScene.gameObject.activeSelf);
+        Player.Playdata.TestAddExp();                    // a level-up at the cap stays at the raid's level
+        Assert.Equal(175, Player.Playdata.LEVEL);
     }
 
     [Theory]
