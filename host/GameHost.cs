@@ -191,9 +191,10 @@ public static class GameHost
                     : w is UISprite ? "[" + ((UISprite)w).spriteName + "]"
                     : w is UI2DSprite && ((UI2DSprite)w).sprite2D != null ? "[" + ((UI2DSprite)w).sprite2D.name + "]" : null;
                 float fill = w is UIBasicSprite ? ((UIBasicSprite)w).fillAmount : 1f;
-                if (shown != null && shown != "\"\"" && (shown != "[]" || !(fill >= 1f)) && w.enabled) sb.Append(PathOf(w.transform)).Append(": ").Append(shown)
+                bool partFilled = !(fill >= 1f);   // NaN included
+                if (shown != null && shown != "\"\"" && (shown != "[]" || partFilled) && w.enabled) sb.Append(PathOf(w.transform)).Append(": ").Append(shown)
                     .Append(w.alpha < 1f ? " (alpha " + w.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "")
-                    .Append(!(fill >= 1f) ? " (fill " + fill.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "").Append('\n');
+                    .Append(partFilled ? " (fill " + fill.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "").Append('\n');
             }
         return sb.ToString();
     }
