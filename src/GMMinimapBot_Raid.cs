@@ -115,13 +115,21 @@ public class GMMinimapBot_Raid : GMMinimapBot
 
     void InitDragonDungeon()
     {
+        int needDragonCost = GMSvData.UserSaveData.UIData.dailyData.NeedCost;
+        if (GMData.Player.DRAGON.Count < needDragonCost)
+        {
+            Popup.Manager.Open(Popup.POPUP_TYPE.TextOk, GMLocal.Localize.Text("UI_MONEY_NOT_ENOUGH_GEM"));
+            return;
+        }
+        GMData.Player.DRAGON.Use(needDragonCost);
+        GMSvData.UserSaveData.UIData.dailyData.RefreshCnt++;
         GMSvData.UserSaveData.UIData.dailyData.isClear = false;
         minimapButton.OpenRaidDungeon();
     }
 
     /// <summary>
-    /// When today's raid is marked cleared, the popup asks to reset it at NeedCost; the reset only
-    /// clears the flag and charges nothing.
+    /// When today's raid is marked cleared, the popup asks to reset it at NeedCost; the reset spends
+    /// NeedCost gems, counts the refresh and clears the flag.
     /// </summary>
     public void Clk_CostIn()
     {

@@ -742,7 +742,7 @@ namespace GMBattle
 					{
 						GMSceneManager.SceneMgr.PlayScene.OrthographicSizeCameraInit();
 						
-						if(battleMonster._link_monster.isBoss)
+						if(battleMonster._link_monster.isBoss || GMSceneManager.SceneMgr.BattleScene.isRaid)
 						{
 							GMAnimationPopup.OnBattleLosePopup(BattleBossLoseEnd, battleMonster._link_monster);
 						}

@@ -166,6 +166,17 @@ public class MapTests
         Play.Act("Popup.GMTakeItemPopup.Clk_Close");
         Assert.Equal(owned + reward.Cnt, Owned(reward.ID));
 
+        var daily = UserSaveData.UIData.dailyData;
+        Player.DRAGON.Take(600 - Player.DRAGON.Count);
+        Bot<GMMinimapBot_Raid>().Clk_CostIn();            // try again, at 500 gems
+        Play.Act("Popup.GMYesNoTextPopup.Clk_OK");
+        Assert.Equal(new object[] { 100, 2, false, 1 }, new object[] { Player.DRAGON.Count, daily.RefreshCnt, daily.isClear, daily.NeedCost });
+        daily.isClear = true;                             // cleared again: 1000 gems now, with 100 held
+        Bot<GMMinimapBot_Raid>().Clk_CostIn();
+        Play.Act("Popup.GMYesNoTextPopup.Clk_OK");
+        Assert.IsType<GMMessagePopup>(Play.Top());
+        Assert.Equal(new object[] { 100, 2, true }, new object[] { Player.DRAGON.Count, daily.RefreshCnt, daily.isClear });
+
         MinigameTests.Boot();
         UserSaveData.UIData.dailyData.PlayCnt = 1;   // the second play costs 1 gem
         UserSaveData.UIData.Save();
@@ -175,6 +186,35 @@ public class MapTests
         Assert.False(SceneMgr.BattleScene.gameObject.activeSelf);
         Player.Playdata.TestAddExp();                    // a level-up at the cap stays at the raid's level
         Assert.Equal(175, Player.Playdata.LEVEL);
+    }
+
+    [Fact]
+    public void LostRaidKeepsTheMonstersHpForTheNextEntry()
+    {
+        MinigameTests.Boot();
+        Play.NoTutorials();
+        var worker = Player.GetCharacter(10001);
+        worker.maxStats.Avoid = 0;
+        ShowRaidTab();
+        Bot<GMMinimapBot_Raid>().Clk_FreeIn();
+        var reward = GMMinimapBot_Raid.takeItemList.Single();
+        int owned = Owned(reward.ID);
+        FightToTheEnd();
+        var daily = UserSaveData.UIData.dailyData;
+        Assert.False(Play.Until(() => Play.Top() is GMTakeItemPopup, 3f));
+        Assert.Equal(owned, Owned(reward.ID));
+        Assert.False(daily.isClear);
+        Assert.InRange(daily.bossLastHP, 1, GMDBData.instance._monsterLoader.FindItem(BattleTests.Bm._monsterList[0].ID).Health - 1);
+        Assert.Equal(1, daily.NeedCost);
+
+        Player.DRAGON.Take(1 - Player.DRAGON.Count);
+        Play.Act("GMUIScene.Clk_CloseUI");
+        Assert.True(Play.Until(() => !worker.isNotBattle, 90f));   // back from rest
+        ShowRaidTab();
+        Bot<GMMinimapBot_Raid>().Clk_CostIn();
+        Assert.True(SceneMgr.BattleScene.isRaid);
+        Assert.Equal(daily.bossLastHP, BattleTests.Bm._monsterList[0].Health);
+        Assert.Equal(0, Player.DRAGON.Count);
     }
 
     [Theory]
