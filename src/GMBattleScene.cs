@@ -137,17 +137,17 @@ public class GMBattleScene : GMSceneBase {
 
     private void EndRaidBattle(bool isWin) {
         if (isRaid) {
+            // Set before the raid tab opens, so its button shows the price that now applies.
+            UserSaveData.UIData.dailyData.isClear = isWin;
             GMSceneManager.SceneMgr.UiScene.Clk_Minimap();
             GMSceneManager.SceneMgr.UiScene.GetMinimapUI.Clk_Left();
             isRaid = false;
             if (isWin) {
-                UserSaveData.UIData.dailyData.isClear = true;
                 GMTutorialManager.OnOpenTermsTutorial(GMTutorialManager.TutorialTermsType.DAILY_WIN, GMDBData.instance._tutorialLoader.DAILY_W,
                     EndRaidWin
                     );
             }
             else {
-                UserSaveData.UIData.dailyData.isClear = false;
                 // The first monster's remaining HP is kept so the next attempt can resume from it.
                 // With an empty list, the old value stays.
                 if (_battleManager._monsterList.Count > 0) {

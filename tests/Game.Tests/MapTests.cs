@@ -166,6 +166,7 @@ public class MapTests
         Play.Act("Popup.GMTakeItemPopup.Clk_Close");
         Assert.Equal(owned + reward.Cnt, Owned(reward.ID));
 
+        Assert.Equal("500", Bot<GMMinimapBot_Raid>().minimapButton.costValueLabel.text);   // the tab opened at the win
         var daily = UserSaveData.UIData.dailyData;
         Player.DRAGON.Take(600 - Player.DRAGON.Count);
         Bot<GMMinimapBot_Raid>().Clk_CostIn();            // try again, at 500 gems
