@@ -87,9 +87,9 @@ namespace BattleSkill
         {
             // Heals 30% of the value Attack returns, e.g. 100 gives 30.
             float recoveryValue = DamageApply() * 0.3f;
-            // The current health is added to the amount passed to RecoveryHealth, so the value
-            // handed over is larger than 30% of the hit.
-            _character.RecoveryHealth(_character.currentStats.Health + recoveryValue);
+            // Only the recovery value is passed to RecoveryHealth, so the value
+            // handed over is 30% of the hit.
+            _character.RecoveryHealth(recoveryValue);
         }
     }
 

@@ -156,4 +156,25 @@ public class BattleTests
         Assert.Equal(5 + Dwarf(10001).maxStats.Health * 0.1f, Dwarf(10001).currentStats.Health, 3);
         Assert.Equal(10f, Dwarf(10101).currentStats.Health);
     }
+
+    [Fact]
+    public void DrainingSkillHealsItsCasterByAThirdOfTheHit()
+    {
+        Fight(1, 10101);
+        var warrior = Dwarf(10101);
+        warrior.characterSkill[1].LEVEL = 1;
+        warrior.currentStats.Attack = 100;
+        warrior.currentStats.Health = 10;
+        warrior.maxStats.Health = 1000;
+        warrior.maxStats.rat.TREE = 0;
+        warrior.maxStats.Critical = 0;
+        Bm._monsterList[0].Health = Bm._monsterList[0].MAX_Health = 1000;
+        var skill = new BattleSkill.EnemeyDmg_Recovery();
+        var data = new DwarfSkillData();
+        data.valueData.Add(new SkillValueData { value = 100 });   // a hit of the whole attack
+        skill.Init(data, warrior);
+        skill.PlayFunc();
+        Assert.Equal(900f, Bm._monsterList[0].Health);
+        Assert.Equal(10 + 100 * 0.3f, warrior.currentStats.Health, 3);
+    }
 }
