@@ -50,9 +50,9 @@ public class DukeUtil
             double time_based_second = (System.DateTime.UtcNow - Time1970).TotalSeconds;
             
             // Three hex parts joined with no separator: seconds since the epoch above, Time.time
-            // in microseconds, and a random number below 1000. Convert.ToInt32 throws once a value
-            // passes int.MaxValue.
-            unique_code_ = System.String.Format("{0:X}", System.Convert.ToInt32(time_based_second)) + System.String.Format("{0:X}", System.Convert.ToInt32(Time.time*1000000)) + System.String.Format("{0:X}", rand.Next(1000));
+            // in microseconds, and a random number below 1000. Convert.ToInt32 throws once the seconds
+            // value passes int.MaxValue.
+            unique_code_ = System.String.Format("{0:X}", System.Convert.ToInt32(time_based_second)) + System.String.Format("{0:X}", System.Convert.ToInt64(Time.time*1000000)) + System.String.Format("{0:X}", rand.Next(1000));
 
             SetString(KEY_UNIQUE_CODE, unique_code_);
             SecurityPlayerPrefs.Save();
