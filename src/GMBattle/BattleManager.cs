@@ -449,7 +449,7 @@ namespace GMBattle
 			else
 			{
 				ConditionData condi = GetConditionData(ConditionData.TYPE.ATT_DOWN);
-				if(condi.type == ConditionData.TYPE.ATT_DOWN)
+				if(condi != null && condi.type == ConditionData.TYPE.ATT_DOWN)
 				{
 					// ATT_DOWN scales monster damage by val and drops the fraction;
 					// GetConditionData may return an unused NONE slot, hence the type check.
