@@ -232,7 +232,7 @@ public class GMBlock : MonoBehaviour
 			
 		
 			
-			RefreshHP();
+			RefreshHP(false, character);
 			
 			if(HP <= 0)
 			{

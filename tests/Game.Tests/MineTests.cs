@@ -56,6 +56,19 @@ public class MineTests
         Assert.Contains("moneyInfo._CoinLabel 0: \"" + Player.COIN.Count + "\"", Play.Screen());
     }
 
+    [Fact]
+    public void TheMinersCoinDropAddsToTheCoinsOfACrackingBlock()
+    {
+        PlainMine();
+        Player.Playdata.PassiveSkill.Coin_take_rate = 9;   // ten times the coins, as the coin blessing gives
+        int blocks = Blocks();
+        var data = GMMapMaker.CurrentBlockData;
+        Play.Party(10001);
+        Assert.True(SwingUntil(() => Player.COIN.Count > 0));
+        Assert.Equal(blocks, Blocks());   // not broken yet: only its look changed
+        Assert.InRange(Player.COIN.Count, 10 * data.minCoin, 10 * data.maxCoin);
+    }
+
     [Theory]
     [InlineData(GMPatternData.BLOCK_TYPE.MINERAL, Popup.POPUP_TYPE.MINI_GAME)]
     [InlineData(GMPatternData.BLOCK_TYPE.GEMSTONE, Popup.POPUP_TYPE.GEM_MINIGAME)]
