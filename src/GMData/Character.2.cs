@@ -616,6 +616,11 @@ namespace GMData
             rat.WATER = characterStats.rat.WATER + itemStats.rat.WATER;
             rat.WIND = characterStats.rat.WIND + itemStats.rat.WIND;
             rat.TREE = characterStats.rat.TREE + itemStats.rat.TREE;
+
+            rdf.FIRE = characterStats.rdf.FIRE + itemStats.rdf.FIRE;
+            rdf.WATER = characterStats.rdf.WATER + itemStats.rdf.WATER;
+            rdf.WIND = characterStats.rdf.WIND + itemStats.rdf.WIND;
+            rdf.TREE = characterStats.rdf.TREE + itemStats.rdf.TREE;
         }
     }
     /// <summary>
