@@ -346,9 +346,9 @@ namespace ACHIVEMENT {
 		}
 
 		public void Complete() {
-			// Capped at the last index, so with 5 steps RewardCount stops at 4 and never points
-			// past the list.
-			RewardCount = Mathf.Min (RewardCount + 1, DB.AchivementList.Count - 1);
+			// Capped at the step count, so with 5 steps RewardCount stops at 5 once every step
+			// has been rewarded.
+			RewardCount = Mathf.Min (RewardCount + 1, DB.AchivementList.Count);
 		}
 
 		public virtual void Play<T>(T t) {
