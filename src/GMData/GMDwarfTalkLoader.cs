@@ -246,22 +246,27 @@ public class GMDwarfTalkLoader: ScriptableObject
 
 			for(int count=0; count<_linkTextList.Count; count++)
 			{
+				bool hasTalker = false;
+				bool hasTarget = false;
 				for(int partyCount=0; partyCount<GMData.Player.party.GetPartyList.Length; partyCount++)
 				{
 					// A negative talkID or targetID acts as a wildcard, so "!" or "?" matches any
-					// member; otherwise a single working member must match both IDs.
+					// member; otherwise some working member must match each ID.
 					if(GMData.Player.party.GetPartyList[partyCount] != null
-						&& GMData.Player.party.GetPartyList[partyCount].DWARF != null 
-						&& (GMData.Player.party.GetPartyList[partyCount].ID == _linkTextList[count]._textList[0].talkID
-						|| _linkTextList[count]._textList[0].talkID < 0)
-						&& (GMData.Player.party.GetPartyList[partyCount].ID == _linkTextList[count]._textList[0].targetID 
-						||_linkTextList[count]._textList[0].targetID < 0) 
-						&& GMData.Player.party.GetPartyList[partyCount].DWARF != null 
+						&& GMData.Player.party.GetPartyList[partyCount].DWARF != null
 						&& !GMData.Player.party.GetPartyList[partyCount].isNotWork)
 					{
-						_sortTextList.Add(_linkTextList[count]);
-						break;
+						if(GMData.Player.party.GetPartyList[partyCount].ID == _linkTextList[count]._textList[0].talkID
+							|| _linkTextList[count]._textList[0].talkID < 0)
+							hasTalker = true;
+						if(GMData.Player.party.GetPartyList[partyCount].ID == _linkTextList[count]._textList[0].targetID
+							|| _linkTextList[count]._textList[0].targetID < 0)
+							hasTarget = true;
 					}
+				}
+				if(hasTalker && hasTarget)
+				{
+					_sortTextList.Add(_linkTextList[count]);
 				}
 
 				// 프레임 한번 쏘기
