@@ -210,10 +210,10 @@ namespace GMData
 		{
 			get
 			{
-				// Random.Range(0,100) gives an integer from 0 to 99 and the test uses <=. A rate
-				// of 0 therefore still succeeds on a roll of 0, about 1 time in 100, while a rate
-				// of 99 or more always succeeds.
-				return (UnityEngine.Random.Range(0, 100) <= rate) ? GetRandomItemID : 0;  
+				// Random.Range(0,100) gives an integer from 0 to 99 and the test uses <. A rate
+				// of 0 therefore never succeeds, while a rate
+				// of 100 or more always succeeds.
+				return (UnityEngine.Random.Range(0, 100) < rate) ? GetRandomItemID : 0;  
 			}
 		}
 
