@@ -91,8 +91,8 @@ public class GMPlayerSkillLoader : ScriptableObject
 		{
 			string skill_id = listData ["skill_ID"].ToString();
 			PlayerCoinSkill coinItem = this._playerSkillCoinList.Find(x => x.skill_ID.Equals(skill_id));
-			// A skill ID seen before reuses its object, but that object is still added to the list
-			// again below.
+			// A skill ID seen before reuses its object, which is added to the list only once.
+			bool isNew = coinItem == null;
 			if(coinItem == null)
 				coinItem = new PlayerCoinSkill();
 			
@@ -105,6 +105,7 @@ public class GMPlayerSkillLoader : ScriptableObject
 			coinItem.incValue		= float.Parse (listData ["incValue"].ToString ().Replace ("%", string.Empty));
 
 			CoinList list = null;
+			coinItem.money.Clear();
 			// Skills with no column in the cost sheet keep an empty money list.
 			if(dicCoinList.TryGetValue(skill_id, out list))
 			{
@@ -114,7 +115,8 @@ public class GMPlayerSkillLoader : ScriptableObject
 			}
 		
 
-			this._playerSkillCoinList.Add (coinItem);			
+			if (isNew)
+				this._playerSkillCoinList.Add (coinItem);			
 		}
     }
 
