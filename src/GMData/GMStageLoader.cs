@@ -16,8 +16,8 @@ public class GMStageLoader
             tempResult.Stage = stage;
             tempResult.patternCount = int.Parse(dic["pattern"].ToString());
             // Percent signs are stripped, so "120%" is stored as 120, not 1.2.
-            tempResult.monAttack = float.Parse(dic["monAttack"].ToString().Replace("%", string.Empty));
-            tempResult.monHealth = float.Parse(dic["monHealth"].ToString().Replace("%", string.Empty));
+            tempResult.monAttack = float.Parse(dic["monAttack"].ToString().Replace("%", string.Empty), System.Globalization.CultureInfo.InvariantCulture);
+            tempResult.monHealth = float.Parse(dic["monHealth"].ToString().Replace("%", string.Empty), System.Globalization.CultureInfo.InvariantCulture);
             tempResult.lv_1_min = int.Parse(dic["levelMob1min"].ToString());
             tempResult.lv_1_max = int.Parse(dic["levelMob1max"].ToString());
             tempResult.lv_2_min = int.Parse(dic["levelMob2min"].ToString());
