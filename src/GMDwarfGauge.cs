@@ -24,6 +24,9 @@ public class GMDwarfGauge : MonoBehaviour {
         _list.Add(this);
         gameObject.SetActive(false);
     }
+    void OnDestroy() {
+        _list.Remove(this);
+    }
     public void Open(Transform target, GMDwarf dwarf) {
         Target = target;
         TargetScript = dwarf;
