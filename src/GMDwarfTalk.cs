@@ -178,6 +178,12 @@ public class GMDwarfTalk : MonoBehaviour
         // Random.Range with ints excludes the upper bound, so with 3 dwarves this picks index 0 or
         // 1 and the last dwarf is never first; at least two working dwarves are needed for both
         // picks.
+        if (_dwarfList.Count < 2)
+        {
+            TalkEnd();
+            return;
+        }
+
         int rand = Random.Range(0, _dwarfList.Count - 1);
 
         GMData.Character c1 = _dwarfList[rand];
@@ -257,8 +263,10 @@ public class GMDwarfTalk : MonoBehaviour
             }
         }
 
-        if (character.DWARF != null)
+        if (character != null && character.DWARF != null)
                 StartCoroutine(SelfTalk(data, character));
+        else
+            TalkEnd();
     } 
 
     IEnumerator SelfTalk(GMData.DwarfTalk data, GMData.Character targetCharacter)
@@ -313,13 +321,14 @@ public class GMDwarfTalk : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < _dwarfList.Count; ++i)
+        for (int i = 0; i < _dwarfList.Count && i < data._textList.Count; ++i)
         {
             if(_dwarfList[i].ID == data._textList[i].talkID
                 || _dwarfList[i].ID == data._textList[i].targetID)
             {
                 character = _dwarfList[i];
                 _dwarfList.Remove(character);
+                break;
             }
         }
 
@@ -345,7 +354,8 @@ public class GMDwarfTalk : MonoBehaviour
             {
                 if (_fixRandCharacter == null)
                 {
-                    _fixRandCharacter = _dwarfList[Random.Range(0, _dwarfList.Count)];
+                    if (_dwarfList.Count > 0)
+                        _fixRandCharacter = _dwarfList[Random.Range(0, _dwarfList.Count)];
                     _dwarfList.Remove(_fixRandCharacter);
                 }
 
