@@ -53,6 +53,7 @@ public class GMInventoryCharacterInfo : MonoBehaviour
          // Rebuilt on each call so that empty party slots are dropped and the arrows only step
          // over real characters.
          partyInfo.Clear();
+        partyIndex = 0;
         for (int i = 0; i < GMData.Player.party.GetPartyList.Length; i++)
         {
             if (GMData.Player.party.GetPartyList[i] != null)
