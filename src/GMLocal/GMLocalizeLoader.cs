@@ -73,19 +73,19 @@ namespace GMLocal
 		public static void SetLocal(LANGUAGE_TYPE type)
 		{
 			// UI Localize 로딩
-			if(loader_UI == null)
+			if(loader_UI == null || selectType != type)
 			{
 				LoadLocal(ref loader_UI, LocalFileName_UI(type), type);
 			}
 
 			// ITEM Localize 로딩
-			if(loader_ITEM == null)
+			if(loader_ITEM == null || selectType != type)
 			{
 				LoadLocal(ref loader_ITEM, LocalFileName_ITEM(type), type);
 			}
 
 			// SKILL Localize 로딩
-			if(loader_SKILL == null)
+			if(loader_SKILL == null || selectType != type)
 			{
 				LoadLocal(ref loader_SKILL, LocalFileName_SKILL(type), type);
 			}
