@@ -113,7 +113,11 @@ public class GMMyInfoSkillSlot : MonoBehaviour
 
 
             skill.LEVEL++;
-            if (skill.TYPE != PLAYER_SKILL.GOD_FINGER)
+            if (skill.TYPE == PLAYER_SKILL.GOD_BLESS_COIN)
+            {
+                nextSkillText = Mathf.RoundToInt(skill.Value * 100).ToString();
+            }
+            else if (skill.TYPE != PLAYER_SKILL.GOD_FINGER)
             {
                 nextSkillText = skill.Value.ToString("F2");
             }
@@ -152,6 +156,10 @@ public class GMMyInfoSkillSlot : MonoBehaviour
         {
             this._lineSprite.spriteName = "UI_BTN_Line_1";
             this._iconSprite.color = Color.gray;
+        }
+        else
+        {
+            this._iconSprite.color = Color.white;
         }
 
         SetButton(skill.LEVEL, this._skillDB.money[tmpMoneyIndex]);
