@@ -47,7 +47,8 @@ namespace GMSceneManager
         {
             Instance._playScene = (GMPlayScene)scene;
 
-            if (Instance._uiScene == null)
+            // When battle registered first, its PLAY load chains on to UI itself.
+            if (Instance._uiScene == null && Instance._battleScene == null)
             {
                 scene.StartCoroutine(Instance.LoadScene("UI"));
             }
