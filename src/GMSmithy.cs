@@ -160,8 +160,10 @@ public class GMSmithy : GMUIBase
             // 비용 삭감
             int cost = GetMakeCost(makeSlot, data);
             GMData.Player.COIN.Use(cost);
+            makeCnt = 0;
             for (int i = 0; i < makeSlot.Length; i++)
             {
+                makeCnt = Mathf.Max(makeCnt, makeSlot[i].GetSmithyEquipCount());
                 makeSlot[i].UseItem();
             }
 

@@ -90,6 +90,18 @@ public class SmithyTests
         Assert.Equal(0, Player.Inven.GetMaterialCount(21202));
     }
 
+    [Fact]
+    public void AStackSwappedForASmallerOneMakesOnlyTheSmallerCount()
+    {
+        Open(100);
+        Put(0, 21101, 3);
+        Put(0, 21101, 2);   // in place of the 3
+        Smithy.Clk_MakeItem();
+        Made();
+        Assert.Equal(2, Player.Inven.GetMaterialCount(21201));
+        Assert.Equal(3, Player.Inven.GetMaterialCount(21101));
+    }
+
     [Theory]
     [InlineData(0, "UI_MAKE_FILL_MAT")]
     [InlineData(1, "UI_TEXT_WRONG_COUNT")]
