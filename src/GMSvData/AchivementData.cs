@@ -78,6 +78,8 @@ namespace GMSvData
                 {
                     string key = GMDBData.instance._achivementLoader.achivementList[i].type.ToString();
                     string str = jsonObj.GetString(key);
+                    if (string.IsNullOrEmpty(str))
+                        continue;
                     // Each value is encrypted again on its own, so it is decrypted a second time
                     // after the outer object is parsed.
                     str = MyUtil.MyEncrypt.Decrypt( str );
