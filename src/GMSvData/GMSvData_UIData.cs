@@ -23,6 +23,7 @@ namespace GMSvData
             string text = MyUtil.FileIOTextAssets.Read(fileName);
             if (string.IsNullOrEmpty(text))
             {
+                dailyData.Load(new JSONObject());
                 Save();
                 return;
             }

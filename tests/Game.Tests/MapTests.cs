@@ -152,6 +152,7 @@ public class MapTests
         MinigameTests.Boot();
         Play.NoTutorials();
         Player.GetCharacter(10001).currentStats.Attack = 10000;
+        Assert.InRange(UserSaveData.UIData.dailyData.dayoffweek, DayOfWeek.Monday, DayOfWeek.Friday);   // a first start takes a weekday
         ShowRaidTab();
         Assert.True(Bot<GMMinimapBot_Raid>().minimapButton.freeLabelObject.activeSelf);   // the first raid of the day is free
         Bot<GMMinimapBot_Raid>().Clk_FreeIn();
