@@ -47,9 +47,10 @@ namespace GMSvData {
                 long savetick = (long)loadData.GetNumber("SAVE_TICK");
                 DateTime saveDatetime = new DateTime(savetick);
                 // The saved time is moved back one hour before its date is taken. This matches
-                // Play(), which stores now plus one hour. For example, a save at 00:30 keeps that
-                // day, and 05:00 becomes 04:00 on the same day.
-                if(saveDatetime.TimeOfDay.TotalHours >= 1)
+                // Play(), which stores now plus one hour. For example, a stored 00:30 becomes 23:30
+                // the day before, and 05:00 becomes 04:00 on the same day. A tick of 0 was never
+                // played and is left as it is.
+                if (savetick > 0)
                     saveDatetime = saveDatetime.AddHours(-1);
 
                 saveDatetime = new DateTime(saveDatetime.Year, saveDatetime.Month, saveDatetime.Day, 0, 0, 0);

@@ -49,4 +49,14 @@ public class SculptTests
         Assert.Same(SceneMgr.UiScene.GetMinimapUI, SceneMgr.UiScene._currentUI);
         Assert.True(SceneMgr.UiScene.GetMinimapUI.BottomUI.OfType<GMMinimapBot_Sculpt>().Single().minimapButton.waitGroupObject.activeSelf);   // next run in an hour
     }
+
+    [Fact]
+    public void ARunLateInTheEveningIsForgottenTheNextDay()
+    {
+        Play.Boot();
+        var sculpt = UserSaveData.UIData.sculptData;
+        long stored = System.DateTime.Today.AddMinutes(-30).AddHours(1).Ticks;   // played at 23:30 yesterday, stored an hour ahead
+        sculpt.Load(new Boomlagoon.JSON.JSONObject { { "SAVE_TICK", stored }, { "clearCnt", 3 }, { "Attribute", "FIRE" } });
+        Assert.Equal(0, sculpt.clearCnt);
+    }
 }
