@@ -12,8 +12,8 @@ public class GMTUtorialContainer : MonoBehaviour {
 	public GameObject lockObject;
 
 	/// <summary>
-	/// Keyed by GameObject name, so two registered objects with the same name make Dictionary.Add
-	/// throw in Awake.
+	/// Keyed by GameObject name, so a later registered object with the same name replaces the
+	/// earlier entry in Awake.
 	/// </summary>
 	static Dictionary<string, GameObject> objList = new Dictionary<string, GameObject>();
 	/// <summary>
@@ -43,7 +43,7 @@ public class GMTUtorialContainer : MonoBehaviour {
 			if(lockObject != null) {lockObject.SetActive(false);}
 			return;
 		}
-        objList.Add(this.gameObject.name, this.gameObject);
+        objList[this.gameObject.name] = this.gameObject;
 		copyObjList.Add(this.gameObject);
         if(lockObject != null) {lockObject.SetActive(true);}
     }
