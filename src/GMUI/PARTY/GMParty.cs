@@ -160,10 +160,13 @@ namespace GMUI.PARTY {
             }
         }
         /// <summary>
-        /// Slots are only created, never destroyed. Extra slots from a longer earlier list keep
-        /// their old character.
+        /// Slots are only created, never destroyed. Extra slots from a longer earlier list are
+        /// hidden.
         /// </summary>
         void MenuSelect(List<GMData.Character> charList) {
+            for (int i = charList.Count; i < slotList.Count; i++) {
+                slotList[i].gameObject.SetActive(false);
+            }
             for (int i = 0; i < charList.Count; i++) {
                 if (i >= slotList.Count) {
                     GMCharacterListSlot newSlot = MyUtil.UnityResources.Instantiate<GMCharacterListSlot>(_slotPrefab, listGrid.transform);
@@ -171,6 +174,7 @@ namespace GMUI.PARTY {
                     listGrid.Reposition();
                     slotList.Add(newSlot);
                 }
+                slotList[i].gameObject.SetActive(true);
                 slotList[i].Init(scrollView, charList[i]);
             }
         }
