@@ -141,7 +141,7 @@ public class GMUIScene : GMSceneBase
     protected override void initialize()
     {
         // Closes any menu first so party work and the mining area start enabled.
-        Clk_CloseUI();
+        CloseUI();
         
         RefreshUI();
         materialInfo.Init(this);
