@@ -22,6 +22,7 @@ public class LocalChange : MonoBehaviour {
 	}
 
 	void Awake(){
+		if (label == null) label = GetComponent<UILabel> ();
 		if (label == null) {
 			Debug.Log ("Error : Local Label Not Found!");
 			return;
@@ -35,9 +36,13 @@ public class LocalChange : MonoBehaviour {
 			return;
 		}
 
-		// Registered only when a label exists. Entries are never removed, so Refresh still reaches
-		// labels whose objects were destroyed.
+		// Registered only when a label exists. Entries are removed in OnDestroy, so Refresh only
+		// reaches labels whose objects still exist.
 		_localLabelList.Add (this);
+	}
+
+	void OnDestroy(){
+		_localLabelList.Remove (this);
 	}
 
 	void Start () {
