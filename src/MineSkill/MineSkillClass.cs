@@ -48,7 +48,7 @@ namespace MineSkill
 
                 PlaySkill();
 
-                yield return new WaitForSeconds(Time.deltaTime);
+                yield return null;
             }
 
             // EndSkill runs exactly once after the loop, whichever condition ended it.
