@@ -200,8 +200,8 @@ namespace Popup
 
             if (popupData != null)
             {
-                // GetItemList rolls every entry's drop rate again, so the list may be empty; a
-                // slot that lands on the 90% branch then indexes an empty list.
+                // GetItemList rolls every entry's drop rate again, so the list may be empty; every
+                // slot is then a miss.
                 List<MinigameReturnData> itemIDList = popupData.GetItemList();
 
                 for (int i = 0; i < blockSlot.Length; i++)
@@ -210,7 +210,7 @@ namespace Popup
 
                     // Roughly a 10% chance per block to be a miss, marked by the item ID -1 with
                     // count 0.
-                    if(10 > Random.Range(0, 100))
+                    if(itemIDList.Count == 0 || 10 > Random.Range(0, 100))
                     {
                         blockSlot[i].SetSlot(slotPrefab, this, -1, 0, blockHP);
                     }
