@@ -316,7 +316,7 @@ namespace Popup
         /// </summary>
         public void Clk_Sell()
         {
-            if (item != null && itemDB != null)
+            if (item != null && itemDB != null && !item.LOCK)
             {
                 if (item.EquipTarget == 0)
                 {
