@@ -22,7 +22,7 @@ public class GMBlockLoader : ScriptableObject
 
 			BlockData data = new BlockData();
 			data.Stage = stage;
-			data.HP = float.Parse(d["HP"].ToString());
+			data.HP = float.Parse(d["HP"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			data.Exp = int.Parse(d["Exp"].ToString());
 			data.minCoin = int.Parse(d["minCoin"].ToString());
 			data.maxCoin = int.Parse(d["maxCoin"].ToString());

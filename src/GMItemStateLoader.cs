@@ -82,7 +82,7 @@ public class GMItemStateLoader
 			string valueStr = item["value"].ToString();
 			// Parsed as double then narrowed to float; a unit of "-%" flips the sign, so 5 with
 			// "-%" stores -5 with unit "%".
-			stateData.Value = (float)double.Parse(valueStr);
+			stateData.Value = (float)double.Parse(valueStr, System.Globalization.CultureInfo.InvariantCulture);
 			
 			// 단위
 			stateData.unit = item["unit"].ToString();
@@ -113,7 +113,7 @@ public class GMItemStateLoader
 			///////////////////////////////
 			// 세트 아이템 등급 별 옵션
 			data.SetID = int.Parse(item["setID"].ToString());
-			data.attrPer = float.Parse(item["attrPer"].ToString());
+			data.attrPer = float.Parse(item["attrPer"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			
 			switch(item["grade"].ToString())
 			{

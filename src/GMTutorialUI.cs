@@ -126,7 +126,7 @@ public class GMTutorialUI : MonoBehaviour
                 string waitID = currentDB.TargetID;
                 // An empty TargetID waits 0 seconds; a non-numeric one makes float.Parse throw.
                 if (string.IsNullOrEmpty(waitID)) waitID = "0";
-                float wait = float.Parse(waitID);
+                float wait = float.Parse(waitID, System.Globalization.CultureInfo.InvariantCulture);
                 Invoke("NextTutorial", wait); break;
             case GMData.GMTutorialTalkData.TYPE.MAP:
                 SetUI_Map();

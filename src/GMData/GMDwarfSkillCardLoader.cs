@@ -78,7 +78,7 @@ public class GMDwarfSkillCardLoader : ScriptableObject
             item.Skill[2] = d["skill3"].ToString();
             item.Skill[3] = d["skill4"].ToString();
             item.type = GMItemStateLoader.GetStateTypeToString(d["type"].ToString());
-            item.value = float.Parse(d["value"].ToString());
+            item.value = float.Parse(d["value"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
             // Card name is a text key built from the ID, e.g. card 205 gives ITEM_NAME_205.
             item.cardName = "ITEM_NAME_" + item.ID;
             cardInfo.Add(item);

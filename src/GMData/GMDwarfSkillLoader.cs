@@ -33,7 +33,7 @@ public class GMDwarfSkillLoader : ScriptableObject
             data.baEffect = d["baEffect"].ToString();
 		data.baUIEffect = d ["baUIEffect"].ToString ();
             data.sound = d["sound"].ToString();
-            data.coolTime = float.Parse(d["coolTime(Turn)"].ToString());
+            data.coolTime = float.Parse(d["coolTime(Turn)"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
             string value = d["value1"].ToString ();
             // The second value pair is read only when its value cell is filled, so valueData may
@@ -44,11 +44,11 @@ public class GMDwarfSkillLoader : ScriptableObject
 			// A percent sign is stripped so "15%" parses as 15, not 0.15; an empty incValue cell
 			// with a filled value throws.
 			value = value.Replace("%",string.Empty);
-			skillValue.value = float.Parse(value);
+			skillValue.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 
 			value = d["incValue1"].ToString ();
 			value = value.Replace("%",string.Empty);
-			skillValue.incValue = float.Parse(value);
+			skillValue.incValue = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 			data.valueData.Add(skillValue);
             }
 
@@ -57,11 +57,11 @@ public class GMDwarfSkillLoader : ScriptableObject
 		{
 			SkillValueData skillValue = new SkillValueData ();
 			value = value.Replace("%",string.Empty);
-			skillValue.value = float.Parse(value);
+			skillValue.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 
 			value = d["incValue2"].ToString ();
 			value = value.Replace("%",string.Empty);
-			skillValue.incValue = float.Parse(value);
+			skillValue.incValue = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 			data.valueData.Add(skillValue);
 		}
             data.minLevel = int.Parse(d["minLevel"].ToString());

@@ -65,7 +65,7 @@ public class GMMassRateLoader
 		{
 			// Text before the first percent sign is parsed, so "12.5%" gives 12.5; an empty cell
 			// gives 0.
-			return float.Parse(str.Split('%')[0]);
+			return float.Parse(str.Split('%')[0], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		return 0.0f;
 	}

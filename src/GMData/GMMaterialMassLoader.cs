@@ -28,7 +28,7 @@ public class GMMaterialMassLoader : ScriptableObject
 			itemData.item_text = listData["item_text"].ToString();   
 			// A trailing percent sign is stripped, so "12.5%" and "12.5" both parse to 12.5; the
 			// value stays on a 0-100 scale.
-			itemData.Rate = float.Parse(listData["Rate"].ToString().Replace("%", string.Empty));
+			itemData.Rate = float.Parse(listData["Rate"].ToString().Replace("%", string.Empty), System.Globalization.CultureInfo.InvariantCulture);
 			itemData.quanMin = int.Parse(listData["quanMin"].ToString());
 			itemData.quanMax = int.Parse(listData["quanMax"].ToString());
 

@@ -45,7 +45,7 @@ public class GMMeterial_grpLoader
 		{
 			// Only the text before the first percent sign is parsed, so "7.5%" gives 7.5; an empty
 			// cell yields 0.
-			return float.Parse (str.Split('%')[0]);
+			return float.Parse (str.Split('%')[0], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		return 0.0f;
 	}

@@ -60,8 +60,8 @@ public class GMMonsterLoader : ScriptableObject
 				monsterData.attribute = GMData.Attribute.TREE;
 				break;
 			}
-			monsterData.Attack		= float.Parse(listData ["attack"].ToString());            
-			monsterData.Health		= float.Parse(listData ["health"].ToString());  
+			monsterData.Attack		= float.Parse(listData ["attack"].ToString(), System.Globalization.CultureInfo.InvariantCulture);            
+			monsterData.Health		= float.Parse(listData ["health"].ToString(), System.Globalization.CultureInfo.InvariantCulture);  
 
 			string	rateStr			= listData ["rate"].ToString();
 			rateStr = rateStr.Replace("%", string.Empty);
@@ -244,7 +244,7 @@ namespace GMData
 			string rateStr			= itemRate.Replace("%", string.Empty);
 			if (!string.IsNullOrEmpty(rateStr))
 			{
-				rate = float.Parse(rateStr);
+				rate = float.Parse(rateStr, System.Globalization.CultureInfo.InvariantCulture);
 			} 
 			else 
 			{

@@ -102,7 +102,7 @@ public class GMPlayerSkillLoader : ScriptableObject
 			coinItem.skill_name		= listData ["skill_name"].ToString ();
 			coinItem.textID			= listData["textID"].ToString();
 			coinItem.maxLevel		= int.Parse (listData["maxLevel"].ToString());
-			coinItem.incValue		= float.Parse (listData ["incValue"].ToString ().Replace ("%", string.Empty));
+			coinItem.incValue		= float.Parse (listData ["incValue"].ToString ().Replace ("%", string.Empty), System.Globalization.CultureInfo.InvariantCulture);
 
 			CoinList list = null;
 			coinItem.money.Clear();

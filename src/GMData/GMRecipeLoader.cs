@@ -157,7 +157,7 @@ public class GMRecipeLoader : ScriptableObject
         GMRecipeData_Result result = new GMRecipeData_Result();
 
         result.ID = int.Parse(ID);
-        result.Rate = float.Parse(Rate);
+        result.Rate = float.Parse(Rate, System.Globalization.CultureInfo.InvariantCulture);
         
         list.Add(result);
     }

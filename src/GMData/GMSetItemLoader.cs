@@ -55,7 +55,7 @@ public class GMSetItemLoader : ScriptableObject
         item.Cnt = int.Parse(Need);
         item.stateData = new ItemStateData();
         item.stateData.Type = GMItemStateLoader.GetStateTypeToString(option);
-        item.stateData.Value = float.Parse(value);
+        item.stateData.Value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
         item.unit = unit;
 
         return true;

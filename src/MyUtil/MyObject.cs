@@ -8,7 +8,7 @@ namespace MyUtil
 		{
 			if(!string.IsNullOrEmpty(obj))
 			{
-				return float.Parse(obj);
+				return float.Parse(obj, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			return 0.0f;
 		}
