@@ -315,7 +315,7 @@ public class GMPlayerSkillSlot : MonoBehaviour
         {
             _coolTimeSprite.fillAmount = 1 - (f + (Time.deltaTime));
             f = f + Time.deltaTime;
-            yield return new WaitForSeconds(Time.deltaTime);
+            yield return null;
         }
 
         gameObject.GetComponent<BoxCollider>().enabled = true;
