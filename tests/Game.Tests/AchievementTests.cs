@@ -1,4 +1,4 @@
-// Job 20 (achievements): progress counted as the player plays, shown on the achievement screen, claimed for gems, saved.
+// Achievements: progress counted as the player plays, shown on the achievement screen, claimed for gems, saved.
 using System.Linq;
 using GMData;
 using GMSceneManager;

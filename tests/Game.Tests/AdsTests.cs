@@ -1,4 +1,4 @@
-// Job 23 (ads): rewarded videos through OneWay (the ads screen, the chest popup's key ad and its free chests), paced by AdsIntervalManager,
+// Ads: rewarded videos through OneWay (the ads screen, the chest popup's key ad and its free chests), paced by AdsIntervalManager,
 // and the app's resume after a video (GMPauseProcess) not taken for the player coming back.
 using System.Linq;
 using GMData;

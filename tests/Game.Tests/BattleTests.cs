@@ -1,4 +1,4 @@
-// Job 11 (battle): GMBattleScene.OnBattle, the BattleManager turn loop driven by the fighters' animation events,
+// Battle: GMBattleScene.OnBattle, the BattleManager turn loop driven by the fighters' animation events,
 // loot, win and lose; the damage rules (attributes, criticals, misses, defence) and battle skills.
 using System.Linq;
 using GMBattle;

@@ -1,4 +1,4 @@
-// Job 10 (chests): a mined chest block opens GMChestOpenPopup; a chest opened with keys (GMChestUI.Clk_Open) rolls
+// Chests: a mined chest block opens GMChestOpenPopup; a chest opened with keys (GMChestUI.Clk_Open) rolls
 // its bundle and GMChestListPopup grants it; too few keys leave a chest shut; the popup closes itself after 30 s.
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Job 24 (coupons): a code typed into GMCouponPopup goes to one of the two coupon servers (the loopback stand-in speaks
+// Coupons: a code typed into GMCouponPopup goes to one of the two coupon servers (the loopback stand-in speaks
 // both): granted, expired, wrong, or already used on this device.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 22 (home): the home menu's daily quests and smithy quests, counted by play and claimed, and the gem trade.
+// Home: the home menu's daily quests and smithy quests, counted by play and claimed, and the gem trade.
 using System.Linq;
 using GMData;
 using GMSceneManager;

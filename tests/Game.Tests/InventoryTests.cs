@@ -1,4 +1,4 @@
-// Job 16 (inventory): GMInventory pages and page purchase, slots, the item popup (equip, unequip, sell) and the
+// Inventory: GMInventory pages and page purchase, slots, the item popup (equip, unequip, sell) and the
 // material popup (sell a count); full inventory and refused purchases.
 using GMData;
 using GMSceneManager;

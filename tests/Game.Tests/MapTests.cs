@@ -1,5 +1,5 @@
-// Job 12 (boss and map change): a cleared stage calls the boss (GMBossActionPopup, boss talk), a won boss fight ends with
-// GMBossActionEndPopup NextMap, a lost one with ReplayMap. Job 13 (dungeon picker): GMMinimap tabs, the normal stages
+// Boss and map change: a cleared stage calls the boss (GMBossActionPopup, boss talk), a won boss fight ends with
+// GMBossActionEndPopup NextMap, a lost one with ReplayMap. The dungeon picker: GMMinimap tabs, the normal stages
 // (GMMinimapBot_Normal, GMMinimapNormalSlot), the daily raid (GMMinimapBot_Raid, GMDragonDungeonLoader).
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 5-8: the mine map, dwarves mining it (their clip's event GMDwarfAniFunc.Mining, as time runs), tap mining and the
+// The mine map, dwarves mining it (their clip's event GMDwarfAniFunc.Mining, as time runs), tap mining and the
 // player skills, and the dwarves' mine skills.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 9 (minigames): a mined mineral block opens GMMineralMiniGamePopup (swing as the arrow crosses the coin, gem
+// Minigames: a mined mineral block opens GMMineralMiniGamePopup (swing as the arrow crosses the coin, gem
 // and ore zones), a mined gem block opens GMGemMinigamePopup (break the blocks before the timer); each reward is
 // granted once, and the popup hands the list to the take-item popup when it ends.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 15 (my info): GMMyInfo lists the cash skills (GMMyInfoSkillSlot_Cash, paid in gems) and the coin skills
+// My info: GMMyInfo lists the cash skills (GMMyInfoSkillSlot_Cash, paid in gems) and the coin skills
 // (GMMyInfoSkillSlot, paid in coins); a level up spends the money.
 using System;
 using GMData;

@@ -1,4 +1,4 @@
-// Jobs 25 (options and exit), 26 (messages) and 27 (analytics and device id).
+// Options and exit, messages, and analytics with the device id.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 17 (skill cards) and 18 (party): learning from cards, hiring, level up, evolve, setting the party by drag.
+// Skill cards and the party: learning from cards, hiring, level up, evolve, setting the party by drag.
 using System.Linq;
 using GMData;
 using GMSceneManager;

@@ -1,4 +1,4 @@
-// Job 3: UserSaveData writes every part as AES text in the data folder, and the next start reads it back.
+// Saves: UserSaveData writes every part as AES text in the data folder, and the next start reads it back.
 using System.IO;
 using System.Linq;
 using GMData;

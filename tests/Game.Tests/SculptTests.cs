@@ -1,4 +1,4 @@
-// Job 14 (sculpt): the sculpt tab's start button opens GMSculptMgr; after Ready-Set-GO the player's taps carve the
+// Sculpt: the sculpt tab's start button opens GMSculptMgr; after Ready-Set-GO the player's taps carve the
 // statue (GMUIScene.SculptTouch), a finished statue counts a clear and its milestone reward, and when the 60 s run
 // out the rewards are paid and the minimap comes back.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 21 (shop): buying with gems, the free box and card pack, and real-money packs through the store stand-in (unpaid
+// Shop: buying with gems, the free box and card pack, and real-money packs through the store stand-in (unpaid
 // unless this test makes it pay).
 using System.Linq;
 using GMData;
@@ -122,7 +122,7 @@ public class ShopTests
         finally { UnityPurchasing.TestStorePays = false; }
     }
 
-    [Fact]   // issue 9 #5: the "no inventory space" popup opened, but the pack was still rolled and added
+    [Fact]   // the "no inventory space" popup must also keep the pack from being rolled and added
     public void FreeCardPackWithoutRoomIsNotRolled()
     {
         Open(0);

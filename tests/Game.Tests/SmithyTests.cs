@@ -1,4 +1,4 @@
-// Job 19 (smithy): a recipe chosen in the recipe popups, slots auto-filled (or filled by dragging materials from the
+// Smithy: a recipe chosen in the recipe popups, slots auto-filled (or filled by dragging materials from the
 // inventory), the item made; recipe matching and its failure, and the checks that refuse to make.
 using System.Linq;
 using GMData;

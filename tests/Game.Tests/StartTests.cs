@@ -1,4 +1,4 @@
-// Job 1: logo, intro, the three scenes loaded behind the loading screen and initialised in order.
+// Start: logo, intro, the three scenes loaded behind the loading screen and initialised in order.
 using System.Collections.Generic;
 using System.Reflection;
 using GMSceneManager;

@@ -1,4 +1,4 @@
-// Job 2: GMDBData loads every table, builds the look-ups and the dwarf roster; Localize loads the text tables.
+// Tables: GMDBData loads every table, builds the look-ups and the dwarf roster; Localize loads the text tables.
 using System.Linq;
 using GMData;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 4: the intro and main tutorial rows (GMTutorialUI), the nickname input, the checkpoint saves and a
+// Tutorials: the intro and main tutorial rows (GMTutorialUI), the nickname input, the checkpoint saves and a
 // conditional tutorial.
 using System;
 using System.Linq;
