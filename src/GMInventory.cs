@@ -294,7 +294,7 @@ public class GMInventory : GMUIBase
 	private void SlotRefresh()
 	{
 		// Page p shows items from p*40, e.g. page 2 starts at item 80.
-		int start = Page * 40;
+		int start = Page * GMData.Inventory.InventorySlotMaxCount;
 		
 		for (int i=0; i<slotList.Count; i++)
 		{

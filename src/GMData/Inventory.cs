@@ -131,7 +131,7 @@ namespace GMData
         {
             // The page count is capped at 10 (InventoryMaxPage), so at the cap the price asked is
             // for page 10 again.
-            int itemPageBuyCount = Mathf.Min(this.ItemPageBuyCount + 1, 10);
+            int itemPageBuyCount = Mathf.Min(this.ItemPageBuyCount + 1, InventoryMaxPage);
             int inventoryPageMoney = Popup.GMInventoryBuyPopup.GetInventoryPageMoney(itemPageBuyCount);
             if (Player.DRAGON.Count >= inventoryPageMoney)
             {
@@ -149,7 +149,7 @@ namespace GMData
 
         public void BuyInventory_MaterialPage()
         {
-            int materialPageBuyCount = Mathf.Min(this.MaterialPageBuyCount + 1, 10);
+            int materialPageBuyCount = Mathf.Min(this.MaterialPageBuyCount + 1, InventoryMaxPage);
             int inventoryPageMoney = Popup.GMInventoryBuyPopup.GetInventoryPageMoney(materialPageBuyCount);
             if (Player.DRAGON.Count >= inventoryPageMoney)
             {
@@ -357,11 +357,8 @@ namespace GMData
         public int ItemEmptySlotCount =>
             (this.ItemMax - this.GetItem.Length);
 
-        /// <summary>
-        /// 40 is InventorySlotMaxCount written as a literal; the two must change together.
-        /// </summary>
         public int ItemMax =>
-            (this.ItemPageBuyCount * 40);
+            (this.ItemPageBuyCount * InventorySlotMaxCount);
 
         public int ItemPageBuyCount
         {
@@ -378,7 +375,7 @@ namespace GMData
             (this.MaterialMax - this.GetMaterial.Length);
 
         public int MaterialMax =>
-            (this.MaterialPageBuyCount * 40);
+            (this.MaterialPageBuyCount * InventorySlotMaxCount);
 
         public int MaterialPageBuyCount
         {
