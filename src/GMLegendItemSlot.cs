@@ -125,6 +125,11 @@ public class GMLegendItemSlot : MonoBehaviour
         obj_price_text_.text = Belbevio.XsollaConnector.Instance.vc_packages_[sku_].price_.ToString() + " 元";
     }
 
+    void OnDestroy()
+    {
+        GMLegendItemSlot.LegendListSlot.Remove(this);
+    }
+
     void OnEnable()
     {
         Refresh();
