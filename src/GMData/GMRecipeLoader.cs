@@ -62,16 +62,16 @@ public class GMRecipeLoader : ScriptableObject
             switch(d["Job"].ToString())
             {
                 case "矿工":
-                    item.job = GMData.JOB.WARRIOR;
-                    break;
-                case "战士":
                     item.job = GMData.JOB.WORKER;
                     break;
+                case "战士":
+                    item.job = GMData.JOB.WARRIOR;
+                    break;
                 case "厨师":
-                    item.job = GMData.JOB.THIEF;
+                    item.job = GMData.JOB.CHEF;
                     break;
                 case "盗墓人":
-                    item.job = GMData.JOB.CHEF;
+                    item.job = GMData.JOB.THIEF;
                     break;
             }
 

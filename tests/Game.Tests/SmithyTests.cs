@@ -51,6 +51,21 @@ public class SmithyTests
     }
 
     [Fact]
+    public void AJobTabListsTheRecipesThatMakeThatJobsItems()
+    {
+        Open(100);
+        Player.recipe.AddItem(25031);   // the miner's pick
+        Player.recipe.AddItem(25040);   // the warrior's axe
+        Smithy.Clk_Recipe_N();
+        Play.Act("GMRecipeBasePopup.Clk_Type Weapon");
+        Play.Act("GMRecipeBasePopup.Clk_Job WORKER");
+        var grid = Assert.IsType<GMRecipeBasePopup>(Play.Top()).viewUI[1].recipeSlotGrid.transform;
+        var shown = Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).Where(c => c.gameObject.activeSelf)
+            .Select(c => c.GetComponentInChildren<GMInvenSlot>().recipe.recipe).Where(r => r != null).Select(r => r.ID);
+        Assert.Equal(new[] { 25031 }, shown);
+    }
+
+    [Fact]
     public void AutoFillShortOfMaterialSaysSoAndMakesNothing()
     {
         Open(100);
